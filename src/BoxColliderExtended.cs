@@ -1,0 +1,55 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+/// <summary>
+/// Wraps a BoxCollider that this component adds itself and reports every trigger entry together
+/// with the sender.
+/// </summary>
+public class BoxColliderExtended : MonoBehaviour
+{
+    public UnityEvent<Collider, BoxColliderExtended> OnTriggered =
+        new UnityEvent<Collider, BoxColliderExtended>();
+    
+    private BoxCollider coll;
+
+    public bool isTrigger
+    {
+        get { return coll.isTrigger; }
+        set
+        {
+            // Re-adds the collider if it was removed. The other accessors have no such guard.
+            if (!coll) coll = gameObject.AddComponent<BoxCollider>();
+            coll.isTrigger = value;
+        }
+    }
+
+    public Vector3 center
+    {
+        get { return coll.center; }
+        set { coll.center = value; }
+    }
+
+    public Vector3 size
+    {
+        get { return coll.size; }
+        set { coll.size = value; }
+    }
+
+
+    private void OnDestroy()
+    {
+        // Removes the collider this component added, so it does not stay on the object.
+        Destroy(coll);
+    }
+
+    private void Awake()
+    {
+        coll = gameObject.AddComponent<BoxCollider>();
+    }
+
+    private void OnTriggerEnter(Collider other) {
+        OnTriggered.Invoke(other, this );
+    }
+
+   
+}

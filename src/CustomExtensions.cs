@@ -1,0 +1,41 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class CustomExtensions
+{
+    /// <summary>
+    /// Expects a child named text whose second child carries the Text component that gets the
+    /// value.
+    /// </summary>
+    internal static void SetText(this GameObject go, string text, string value)
+    {
+        go.transform.Find(text).GetChild(1).GetComponent<Text>().text = value;
+    }
+
+    /// <summary>
+    /// Appends each quiz's time and success to the collector with the same name, then adds a new
+    /// collector for each quiz name not yet in the list.
+    /// </summary>
+    internal static void AddQuizList(this List<UserStatManager.Collector> collectors, List<UserManager.Quiz> value)
+    {
+        if (value == null || collectors == null || value.Count == 0) return;
+        // Runs before the new names are added, so a newly added quiz is never counted twice.
+        foreach (var collector in collectors)
+        foreach (var quiz in value)
+            if (collector.Name == quiz.Name)
+            {
+                collector.AddTime(quiz.Time);
+                collector.AddSuccess(quiz.Success);
+            }
+
+        foreach (var quiz in value)
+            if (collectors.All(x => x.Name != quiz.Name))
+                collectors.Add(new UserStatManager.Collector
+                {
+                    Name = quiz.Name, successes = new List<bool> { quiz.Success },
+                    times = new List<float> { quiz.Time }
+                });
+    }
+}

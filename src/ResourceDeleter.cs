@@ -1,0 +1,53 @@
+using GILES.Interface;
+using NaughtyAttributes;
+using System.IO;
+using UnityEngine;
+
+
+/// <summary>
+/// Deletes a stored resource from disk and from the prefab browser after the user confirms.
+/// </summary>
+public class ResourceDeleter : MonoBehaviour
+{
+    [Button]
+    public void Delete()
+    {
+
+        YesNoPopupManager.instance.ShowPopup(Macro.T("CONFIRM_DIALOG"), Macro.T("CONFIRM_DELETE"));
+        YesNoPopupManager.instance.InvokeOnYes(ActualDelete);
+    }
+
+    private void ActualDelete()
+    {
+        pb_PrefabBrowserItemButton pb_PBIB = GetComponentInParent<pb_PrefabBrowserItemButton>();
+
+        // An empty path marks an entry with no file behind it, and nothing is deleted then.
+        if (pb_PBIB.fullFilePath != "")
+        {
+            TagCloud tagCloud = pb_PBIB.asset.GetComponent<TagCloud>();
+            if (tagCloud)
+            {
+                // Includes inactive objects, so every tag cloud pointing at the same file is
+                // removed, including hidden ones.
+                TagCloud[] clouds = UnityEngine.Object.FindObjectsOfType<TagCloud>(true);
+                foreach (TagCloud cloud in clouds)
+                {
+                    if (cloud.filePath == tagCloud.filePath)
+                    {
+                        Destroy(cloud.gameObject);
+                    }
+                }
+            }
+            // The file is deleted before the browser entry is removed, and the reload at the end
+            // rebuilds the list without it.
+            File.Delete(pb_PBIB.fullFilePath);
+            pb_PrefabBrowser.instance.DeleteAsset(pb_PBIB.asset);
+            Destroy(pb_PBIB.asset);
+            Destroy(transform.parent.gameObject); //Destroy entire bar that the button was associated with
+
+            pb_PrefabBrowser.instance.Reload(false);
+
+        }
+    }
+
+}

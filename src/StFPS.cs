@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class StFPS
+{
+    static List<float> fpsBuffer = new List<float>();
+    static float fpsB = 0;
+    static int fps = 0;
+
+    /// <summary>
+    /// Averages 1/Time.deltaTime over frameUpdate+1 calls and returns that value until the next
+    /// batch. With frameUpdate 9, it updates every 10 calls and returns 0 before the first batch.
+    /// </summary>
+    public static int Counter(int frameUpdate, float deltaTime)
+    {
+        int count = fpsBuffer.Count;
+
+        if (count <= frameUpdate)
+            fpsBuffer.Add(1.0f / Time.deltaTime);
+        else
+        {
+            for (int i = 0; i < count; i++)
+            {
+                fpsB += fpsBuffer[i];
+            }
+            fpsBuffer = new List<float>() { 1.0f / Time.deltaTime };
+            fpsB /= count;
+            fps = Mathf.RoundToInt(fpsB);
+            fpsB = 0;
+        }
+        return fps;
+    }
+}

@@ -1,0 +1,266 @@
+using UnityEngine;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System;
+using NaughtyAttributes;
+using System.Collections.Generic;
+
+/// <summary>
+/// Sends this side's tracked parts to the server over one TCP socket and eases the remote parts
+/// toward the last values received.
+/// </summary>
+public class TanodaClient : MonoBehaviour
+{
+    const ushort PORT_NO = 42069;
+    const string SERVER_IP = "192.168.10.165";
+
+    TcpClient client;
+
+    Thread t;
+    public Transform[] MyPlayer;
+    public Transform[] RemotePlayer;
+    Vector3[] RemotePos, RemoteRot;
+
+    public Transform[] MyLocalPlayer;
+    public Transform[] RemoteLocalPlayer;
+    Vector3[] RemoteLocalPos, RemoteLocalRot;
+
+    System.Net.Sockets.Socket s;
+    // Start is called before the first frame update
+    System.Collections.IEnumerator Start()
+    {
+        // Allocated before the first yield so Update can index them from the first frame.
+        RemotePos = new Vector3[RemotePlayer.Length];
+        RemoteRot = new Vector3[RemotePlayer.Length];
+        RemoteLocalPos = new Vector3[RemoteLocalPlayer.Length];
+        RemoteLocalRot = new Vector3[RemoteLocalPlayer.Length];
+
+        yield return null; // wait
+
+        s = new System.Net.Sockets.Socket(System.Net.Sockets.AddressFamily.InterNetwork, System.Net.Sockets.SocketType.Stream, System.Net.Sockets.ProtocolType.Tcp);
+        try
+        {
+            s.Connect(SERVER_IP, PORT_NO);
+            if (s.Connected)
+            {
+                // Every message, this greeting included, ends with {EOS}, which the receiver uses
+                // to split the stream.
+                string smth = "helószija!{EOS}";
+                byte[] byteBuffer = Encoding.GetEncoding("iso-8859-1").GetBytes(smth);
+                s.Send(byteBuffer, 0, byteBuffer.Length, System.Net.Sockets.SocketFlags.None);
+
+                t = new Thread(new ThreadStart(StartRecieve));
+                t.Start();
+            }
+        } catch(Exception e)
+        {
+            Debug.Log(e.Message);
+        }
+
+        // Started even if Connect failed; it then idles each frame while the socket is not
+        // connected.
+        StartCoroutine(NetworkUpdate());
+        
+    }
+
+    void Update()
+    {
+        for(int i = 0; i < RemotePlayer.Length; ++i)
+        {
+            // Closes 10% of the remaining gap each frame: a 10-unit gap becomes 9, then 8.1.
+            RemotePlayer[i].position = Vector3.Lerp(RemotePlayer[i].position, RemotePos[i], 0.1f);
+            RemotePlayer[i].eulerAngles = Macro.LerpAngle(RemotePlayer[i].eulerAngles, RemoteRot[i], 0.1f);
+        }
+        for(int i = 0; i < RemoteLocalPlayer.Length; ++i)
+        {
+            RemoteLocalPlayer[i].localEulerAngles = Macro.LerpAngle(RemoteLocalPlayer[i].localEulerAngles, RemoteLocalRot[i], 0.1f);
+        }
+    }
+
+    System.Collections.IEnumerator NetworkUpdate()
+    {
+        while (true)
+        {
+            if (!s.Connected)
+            {
+                yield return null;
+                continue;
+            }
+            yield return new WaitForSeconds(0.1f);
+
+            // Index i names the slot on the receiving side, so both machines must list parts in
+            // the same order.
+            for (int i = 0; i < MyPlayer.Length; ++i)
+            {
+                Transform tr = MyPlayer[i];
+                // Wire form, e.g. "{POS}2;1.5;0;-3;{EOS}"; the trailing ';' leaves an empty fifth
+                // chunk after splitting.
+                s.Send(Encoding.GetEncoding("iso-8859-1").GetBytes(
+                   "{POS}" + i + ";" + Macro.FtoS(tr.position.x, '.') + ";" + Macro.FtoS(tr.position.y, '.') + ";" + Macro.FtoS(tr.position.z, '.') + ";{EOS}"));
+                s.Send(Encoding.GetEncoding("iso-8859-1").GetBytes(
+                   "{ROT}" + i + ";" + Macro.FtoS(tr.eulerAngles.x, '.') + ";" + Macro.FtoS(tr.eulerAngles.y, '.') + ";" + Macro.FtoS(tr.eulerAngles.z, '.') + ";{EOS}"));
+
+            }
+            for (int i = 0; i < MyLocalPlayer.Length; ++i)
+            {
+                Transform tr = MyLocalPlayer[i];
+                s.Send(Encoding.GetEncoding("iso-8859-1").GetBytes(
+                   "{ROTL}" + i + ";" + Macro.FtoS(tr.localEulerAngles.x, '.') + ";" + Macro.FtoS(tr.localEulerAngles.y, '.') + ";" + Macro.FtoS(tr.localEulerAngles.z, '.') + ";{EOS}"));
+
+            }
+        }
+    }
+
+    [Button()]
+    void spamRequest()
+    {
+        // Sends "request0" through "request24" back to back.
+        for (int i = 0; i < 25; i++)
+        {
+            RequestGO("request" + i);
+        }
+    }
+    public void RequestGO(string goname)
+    {
+        if (!s.Connected)
+        {
+            return;
+        }
+        // goname must not contain "{EOS}", or the receiver splits it into two messages.
+        s.Send(Encoding.GetEncoding("iso-8859-1").GetBytes(
+           "{REQ}" + goname + "{EOS}"));
+    }
+
+    /// <summary>
+    /// Runs on the receive thread; it writes only the target arrays, which Update applies on the
+    /// main thread.
+    /// </summary>
+    void ProcessResponse(string command)
+    {
+        // Tags include the closing brace, so "{POSL}" never matches the "{POS}" prefix.
+        if (command.StartsWith("{POS}"))
+        {
+            string[] chunks = command.Remove(0, "{POS}".Length).Split(';');
+            int index;
+            if (!TryGetIndex(chunks, RemotePos.Length, out index))
+            {
+                return;
+            }
+
+            RemotePos[index] = new Vector3(Macro.StoF(chunks[1]), Macro.StoF(chunks[2]), Macro.StoF(chunks[3]));
+        }
+        if (command.StartsWith("{ROT}"))
+        {
+            string[] chunks = command.Remove(0, "{ROT}".Length).Split(';');
+            int index;
+            if (!TryGetIndex(chunks, RemoteRot.Length, out index))
+            {
+                return;
+            }
+
+            RemoteRot[index] = new Vector3(Macro.StoF(chunks[1]), Macro.StoF(chunks[2]), Macro.StoF(chunks[3]));
+        }
+
+        if (command.StartsWith("{POSL}"))
+        {
+            string[] chunks = command.Remove(0, "{POSL}".Length).Split(';');
+            int index;
+            if (!TryGetIndex(chunks, RemoteLocalPos.Length, out index))
+            {
+                return;
+            }
+
+            RemoteLocalPos[index] = new Vector3(Macro.StoF(chunks[1]), Macro.StoF(chunks[2]), Macro.StoF(chunks[3]));
+        }
+        if (command.StartsWith("{ROTL}"))
+        {
+            string[] chunks = command.Remove(0, "{ROTL}".Length).Split(';');
+            int index;
+            if (!TryGetIndex(chunks, RemoteLocalRot.Length, out index))
+            {
+                return;
+            }
+
+            RemoteLocalRot[index] = new Vector3(Macro.StoF(chunks[1]), Macro.StoF(chunks[2]), Macro.StoF(chunks[3]));
+        }
+    }
+
+    /// <summary>
+    /// Needs the index plus three components; a non-numeric or out-of-range index drops the
+    /// message.
+    /// </summary>
+    private static bool TryGetIndex(string[] chunks, int length, out int index)
+    {
+        index = -1;
+        if (chunks.Length < 4)
+        {
+            return false;
+        }
+        if (!int.TryParse(chunks[0], out index))
+        {
+            return false;
+        }
+        return index >= 0 && index < length;
+    }
+
+    void StartRecieve()
+    {
+        string message = "";
+        List<byte> currentMessage = new List<byte>();
+        while (true)
+        {
+            try
+            {
+                byte[] byteBuffer = new byte[1];
+                if (s.Receive(byteBuffer, 1, System.Net.Sockets.SocketFlags.None) > 0)
+                {
+                    string readbyte = Encoding.GetEncoding("iso-8859-1").GetString(byteBuffer);
+                    // message holds how much of "{EOS}" has matched so far; those bytes stay out
+                    // of the payload until the match completes or fails.
+                    if ((readbyte == "{" && message == "") ||
+                       (readbyte == "E" && message == "{") ||
+                       (readbyte == "O" && message == "{E") ||
+                       (readbyte == "S" && message == "{EO") ||
+                       (readbyte == "}" && message == "{EOS"))
+                    {
+                        message += readbyte;
+                        if (message == "{EOS}")
+                        {
+                            string response = Encoding.GetEncoding("ISO-8859-1").GetString(currentMessage.ToArray());
+                            currentMessage.Clear();
+                            message = "";
+                            ProcessResponse(response);
+                        }
+                    }
+                    else
+                    {
+                        // On a broken match the partly matched bytes belong to the payload, so
+                        // they go in before the current byte.
+                        if (message != "")
+                        {
+                            currentMessage.AddRange(Encoding.GetEncoding("ISO-8859-1").GetBytes(message));
+                        }
+                        message = "";
+                        currentMessage.Add(byteBuffer[0]);
+                    }
+                }
+            }
+            catch (Exception)
+            {
+                // Errors are swallowed; the loop ends only once the socket reports it is
+                // disconnected.
+                if (!s.Connected)
+                {
+                    break;
+                }
+            }
+
+        }
+    }
+
+    private void OnDisable()
+    {
+        client?.Close();
+    }
+}

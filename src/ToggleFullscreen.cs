@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class ToggleFullscreen : MonoBehaviour
+{
+	public void Toggle()
+	{
+		// Flips between fullscreen and windowed mode.
+		Screen.fullScreen = !Screen.fullScreen;
+	}
+}

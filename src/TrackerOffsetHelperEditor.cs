@@ -1,0 +1,16 @@
+using UnityEngine;
+using ViveHandTracking;
+/// <summary>
+/// Records the tracker's position in this renderer's local space as the model offset.
+/// </summary>
+[RequireComponent(typeof(ModelRenderer))]
+public class TrackerOffsetHelperEditor : MonoBehaviour
+{
+    [NaughtyAttributes.Button]
+    void SetOffset()
+    {
+        ModelRenderer mr = GetComponent<ModelRenderer>();
+        Transform t = mr.tracker;
+        mr.offset = mr.transform.InverseTransformPoint(t.position);
+    }
+}

@@ -1,0 +1,38 @@
+using NaughtyAttributes;
+using UnityEngine;
+
+/// <summary>
+/// Forwards a hand entering this trigger to its TriggerAction.
+/// </summary>
+public class TriggerActionHelper : MonoBehaviour
+{
+	[ReadOnly]
+	[SerializeField]
+	private TriggerAction ta;
+
+	public void SetTAParent(TriggerAction ta)
+	{
+		this.ta = ta;
+	}
+
+	private void OnTriggerEnter(Collider other)
+	{
+		// Only hands trigger; other colliders are ignored.
+		HackedHand componentInParent = other.GetComponentInParent<HackedHand>();
+		if (!componentInParent)
+		{
+			return;
+		}
+
+		if ((bool)ta)
+		{
+			ta.TriggerNow();
+		}
+	}
+
+	[Button()]
+	private void DoTriggerNow()
+	{
+		ta.TriggerNow();
+	}
+}

@@ -1,0 +1,23 @@
+using NaughtyAttributes;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Hides all UI graphics under this object.
+/// </summary>
+public class TurnOffImages : MonoBehaviour
+{
+	private void Start()
+	{
+	}
+
+	[Button()]
+	public void TurnOff()
+	{
+		Graphic[] componentsInChildren = GetComponentsInChildren<Graphic>();
+		for (int i = 0; i < componentsInChildren.Length; i++)
+		{
+			(componentsInChildren[i]).enabled = false;
+		}
+	}
+}

@@ -1,0 +1,111 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Holds an object with both hands: a helper placed midway between the hands becomes the object's
+/// parent and tracks the hands.
+/// </summary>
+public class TwoHandGrab : MonoBehaviour
+{
+    private GameObject attachedGameObject;
+    private GameObject helperGO;
+    private GameObject leftHand;
+    private GameObject rightHand;
+    private Vector3 rightHandPos;
+    private Vector3 leftHandPos;
+    private OffsetHolder offsetHolder;
+    private Transform OriginalParent;
+    
+    internal bool isRunning;
+
+    internal bool stop = true;
+    internal HandCopySkelet[] hands;
+
+    
+ 
+    // Start is called before the first frame update
+    void Start()
+    {
+       hands = FindObjectsOfType<HandCopySkelet>();
+        
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        
+    }
+
+
+    /// <summary>
+    /// Restores the parent saved when the grab began and ends the tracking loop.
+    /// </summary>
+    public void detachGO()
+    {
+       attachedGameObject.transform.SetParent(OriginalParent);
+        Destroy(helperGO);
+        StopAllCoroutines();
+        isRunning = false;
+    }
+
+    IEnumerator GrabTheObject(OffsetHolder tcd)
+    {
+        if (helperGO != null)
+        {
+            Destroy(helperGO);
+        }
+        GameObject helper = new GameObject();
+        helperGO = helper;
+
+        attachedGameObject = tcd.gameObject;
+        OriginalParent = tcd.transform.parent;
+
+        helper.transform.SetParent(tcd.transform);
+        helper.transform.localPosition = Vector3.zero;
+        helper.transform.localEulerAngles = Vector3.zero;
+        
+        var alreadyInGO = false;
+       
+        Vector3 meshSize = tcd.GetComponentInChildren<MeshRenderer>().bounds.size;
+       
+        stop = true;
+        while (stop)
+        {
+            isRunning = true;
+            // The grab engages only when each hand is within 0.15 units of its offset point on the
+            // object.
+            if (Vector3.Distance(tcd.transform.TransformPoint(tcd.LeftOffset), leftHandPos) < 0.15 &&
+                Vector3.Distance(tcd.transform.TransformPoint(tcd.Offset), rightHandPos) < 0.15)
+            {
+                Vector3 middlePoint = (leftHandPos + rightHandPos) / 2;
+
+                if (!alreadyInGO)
+                {
+                    alreadyInGO = true;
+                    helper.transform.position = middlePoint;
+                    // The helper faces the right hand, and its up vector is the right hand's right
+                    // axis with its component along the helper's forward removed, which keeps the
+                    // roll tied to the hand.
+                    helper.transform.LookAt(rightHandPos, Vector3.ProjectOnPlane(rightHand.transform.right, -helper.transform.forward));
+                    helper.transform.SetParent(OriginalParent);
+                    // A frame passes between reparenting the helper and resetting its scale, and
+                    // another before the object is attached, so the object is not distorted by an
+                    // inherited scale.
+                    yield return null;
+                    helper.transform.localScale = Vector3.one;
+                    tcd.transform.SetParent(helper.transform);
+                    yield return null;
+                }
+
+                helper.transform.LookAt(rightHandPos, Vector3.ProjectOnPlane(rightHand.transform.right, -helper.transform.forward));
+                // The middle point is in world space but is written as a local position, so it
+                // matches only when OriginalParent sits at the origin without rotation or scale.
+                helper.transform.localPosition = middlePoint;
+            }
+
+            yield return null;
+        }
+    }
+
+  
+}

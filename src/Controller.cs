@@ -282,6 +282,11 @@ public class Controller : MonoBehaviour, ISerializable
                         actNewRealtoolAction.taktTime = ((RealToolAction)actionKv.Value).taktTime;
                         actNewRealtoolAction.RefreshTargetDisplay();
                     }
+                    if (actNew is BeltSetterAction actNewBeltAction) {
+                        actNewBeltAction.beltSpeed = ((BeltSetterAction)actionKv.Value).beltSpeed;
+                        actNewBeltAction.stopTime = ((BeltSetterAction)actionKv.Value).stopTime;
+                        actNewBeltAction.stopInterval = ((BeltSetterAction)actionKv.Value).stopInterval;
+                    }
                     if (actNew is FinishAction actNewFinishAction) {
                         actNewFinishAction.FailAfter = ((FinishAction)actionKv.Value).FailAfter;
                         actNewFinishAction.AlwaysFail = ((FinishAction)actionKv.Value).AlwaysFail;
@@ -415,7 +420,7 @@ public class Controller : MonoBehaviour, ISerializable
         if (startObj) {
             // Marks the start action as already shown, so clicking it right after loading does not
             // replay the procedure.
-            lastClickedOn = startObj.action;
+            lastClickedOn = startObj.name;
         }
 
         LineDrawer.Instance.UpdateLines();
@@ -1103,6 +1108,8 @@ public class Controller : MonoBehaviour, ISerializable
         }
 
         var toSearch = new Queue<ActionObject>();
+        // Each action is walked once, so a course with a loop ends the walk.
+        var walked = new HashSet<ActionObject> { action };
 
         do {
             if (toSearch.Count > 0) {
@@ -1141,7 +1148,9 @@ public class Controller : MonoBehaviour, ISerializable
                             retval.Add(newAction);
                         }
 
-                        toSearch.Enqueue(newAction);
+                        if (walked.Add(newAction)) {
+                            toSearch.Enqueue(newAction);
+                        }
 
                     }
                 }

@@ -63,7 +63,9 @@ public class GazePickupHelper : MonoBehaviour
 
     void FixedUpdate()
     {
-
+        // The gaze target is the first collider on the crosshair's forward ray.
+        if (Crosshair)
+            UpdateTargets(Physics.Raycast(Crosshair.position, Crosshair.forward, out RaycastHit hit) ? hit.collider.gameObject : null);
     }
 
 
@@ -73,6 +75,7 @@ public class GazePickupHelper : MonoBehaviour
     /// </summary>
     private void UpdateTargets(GameObject target)
     {
+        this.target = target;
         // Guards against calls made before Start has filled the renderer list.
         if (htRenderers != null)
         {

@@ -27,7 +27,7 @@ public class GroundItemResetter : MonoBehaviour
 			foreach (var t in tcds)
 			{
 				// An object still held when the batch runs is skipped and dropped from the batch.
-				if (t.interactable.attachedToHand == null && t)
+				if (t && t.interactable.attachedToHand == null)
 					t.ResetPosition(false);
 			}
 			tcds.Clear();

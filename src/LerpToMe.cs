@@ -40,8 +40,8 @@ public class LerpToMe : MonoBehaviour
             yield return new WaitForEndOfFrame();
         }
 
-        target.transform.rotation = target.transform.rotation;
-        target.transform.position = target.transform.position;
+        target.transform.rotation = this.transform.rotation;
+        target.transform.position = this.transform.position;
 
         // An object without a Collider throws here, and the error is ignored.
         try

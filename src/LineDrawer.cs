@@ -318,8 +318,8 @@ public class LineDrawer : MonoBehaviour
         // it.
         actualLine.lineRenderer.Points[1] = position - origin;
         actualLine.lineRenderer.SetAllDirty();
-        (actualLine.lineRenderer.gameObject.transform as RectTransform).SetWidth((Mathf.Abs(actualLine.startRect.position.x - actualLine.lineRenderer.Points[1].x) + LineWidth) * 2);
-        (actualLine.lineRenderer.gameObject.transform as RectTransform).SetHeight((Mathf.Abs(actualLine.startRect.position.y - actualLine.lineRenderer.Points[1].y) + LineWidth) * 2);
+        (actualLine.lineRenderer.gameObject.transform as RectTransform).SetWidth((Mathf.Abs(actualLine.lineRenderer.Points[1].x) + LineWidth) * 2);
+        (actualLine.lineRenderer.gameObject.transform as RectTransform).SetHeight((Mathf.Abs(actualLine.lineRenderer.Points[1].y) + LineWidth) * 2);
         // Scrolls the view when dragging near its edges.
         ScrollScaler.Instance.AutoScroll(position);
     }

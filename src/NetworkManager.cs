@@ -418,8 +418,7 @@ public class NetworkManager : pb_MonoBehaviourSingleton<NetworkManager>
         var form = new WWWForm();
         form.AddField("courseId", courseId);
 
-        var userIdsAsString = userIds.Aggregate("[", (current, userId) => current + (userId + ","));
-        userIdsAsString = userIdsAsString + "]";
+        var userIdsAsString = "[" + string.Join(",", userIds) + "]";
 
         form.AddField("userIds", userIdsAsString);
 
@@ -730,7 +729,7 @@ public class NetworkManager : pb_MonoBehaviourSingleton<NetworkManager>
                     if (HasFile(file.GetFileName(), out path) && !Path.GetExtension(file.GetFileName()).EndsWith("hlp") && !Path.GetExtension(file.GetFileName()).EndsWith("qiz"))
                     {
                         Debug.Log($"Has File \'{file.GetFileName()}\' on disk, loading it from there.");
-                        fileLoader.OnFileData(File.ReadAllBytes(path), file.fileName, file.modified, new WSFile { fileSavedURL = path });
+                        fileLoader.OnFileData(File.ReadAllBytes(path), file.GetFileName(), file.modified, new WSFile { fileSavedURL = path });
                     }
                     else
                     {
@@ -753,7 +752,7 @@ public class NetworkManager : pb_MonoBehaviourSingleton<NetworkManager>
     public IEnumerator LoadAllGlobalFiles(Action success, Action<string> failed)
     {
         var fileLoader = FindObjectOfType<FileDragAndDrop>();
-        WSFile[] list = null;
+        WSFile[] list = new WSFile[0];
         yield return GetGlobalFiles((retlist) =>
         {
             list = retlist.files;

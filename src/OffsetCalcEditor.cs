@@ -1,4 +1,5 @@
 using NaughtyAttributes;
+using GILES;
 using UnityEngine;
 
 public class OffsetCalcEditor : MonoBehaviour

@@ -143,7 +143,7 @@ public class ReplayLogic : pb_MonoBehaviourSingleton<ReplayLogic>
         GameObject.Find("EpilepsyFixer")?.SetActive(false);
 
         foreach (ThrowableCanDisable canDisable in pb_Scene.instance.transform.transform.GetComponentsInChildren<ThrowableCanDisable>())
-            canDisable.ResetPosition(false); // false  =  don't set state
+            canDisable.ResetPosition(true); // silent: the reset callbacks of the old run are not called
 
         pb_Scene.instance.ThisIsAReload();
     }

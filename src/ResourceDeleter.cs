@@ -13,7 +13,7 @@ public class ResourceDeleter : MonoBehaviour
     public void Delete()
     {
 
-        YesNoPopupManager.instance.ShowPopup(Macro.T("CONFIRM_DIALOG"), Macro.T("CONFIRM_DELETE"));
+        YesNoPopupManager.instance.ShowPopup("CONFIRM_DIALOG", "CONFIRM_DELETE");
         YesNoPopupManager.instance.InvokeOnYes(ActualDelete);
     }
 

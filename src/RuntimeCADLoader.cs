@@ -97,8 +97,7 @@ public class RuntimeCADLoader : MonoBehaviour
     }
 
     /// <summary>
-    /// Adds the stage components to this object and to every descendant, recursing into children
-    /// that have children of their own.
+    /// Adds the stage components to this object and, recursing, to every descendant.
     /// </summary>
     void SetupGameObject(GameObject go)
     {
@@ -108,13 +107,7 @@ public class RuntimeCADLoader : MonoBehaviour
         if (go.transform.childCount > 0)
             for (int i = 0; i < go.transform.childCount; i++)
             {
-                if (go.transform.GetChild(i).childCount > 0)
-                {
-                    SetupGameObject(go.transform.GetChild(i).gameObject);
-                }
-                go.transform.GetChild(i).gameObject.AddComponent<AutoStageItem>();
-                go.transform.GetChild(i).gameObject.AddComponent<Positioner>();
-                go.transform.GetChild(i).gameObject.AddComponent<JSONPositioner>();
+                SetupGameObject(go.transform.GetChild(i).gameObject);
             }
     }
 

@@ -8,7 +8,7 @@ public static class StFPS
     static int fps = 0;
 
     /// <summary>
-    /// Averages 1/Time.deltaTime over frameUpdate+1 calls and returns that value until the next
+    /// Averages 1/deltaTime over frameUpdate+1 calls and returns that value until the next
     /// batch. With frameUpdate 9, it updates every 10 calls and returns 0 before the first batch.
     /// </summary>
     public static int Counter(int frameUpdate, float deltaTime)
@@ -16,14 +16,14 @@ public static class StFPS
         int count = fpsBuffer.Count;
 
         if (count <= frameUpdate)
-            fpsBuffer.Add(1.0f / Time.deltaTime);
+            fpsBuffer.Add(1.0f / deltaTime);
         else
         {
             for (int i = 0; i < count; i++)
             {
                 fpsB += fpsBuffer[i];
             }
-            fpsBuffer = new List<float>() { 1.0f / Time.deltaTime };
+            fpsBuffer = new List<float>() { 1.0f / deltaTime };
             fpsB /= count;
             fps = Mathf.RoundToInt(fpsB);
             fpsB = 0;

@@ -13,7 +13,7 @@ using System.Collections.Generic;
 public class TanodaClient : MonoBehaviour
 {
     const ushort PORT_NO = 42069;
-    const string SERVER_IP = "192.168.10.165";
+    [SerializeField] string serverIp = "192.168.10.165";
 
     TcpClient client;
 
@@ -41,7 +41,7 @@ public class TanodaClient : MonoBehaviour
         s = new System.Net.Sockets.Socket(System.Net.Sockets.AddressFamily.InterNetwork, System.Net.Sockets.SocketType.Stream, System.Net.Sockets.ProtocolType.Tcp);
         try
         {
-            s.Connect(SERVER_IP, PORT_NO);
+            s.Connect(serverIp, PORT_NO);
             if (s.Connected)
             {
                 // Every message, this greeting included, ends with {EOS}, which the receiver uses
@@ -245,6 +245,10 @@ public class TanodaClient : MonoBehaviour
                         currentMessage.Add(byteBuffer[0]);
                     }
                 }
+                else
+                {
+                    break;
+                }
             }
             catch (Exception)
             {
@@ -261,6 +265,6 @@ public class TanodaClient : MonoBehaviour
 
     private void OnDisable()
     {
-        client?.Close();
+        s?.Close();
     }
 }

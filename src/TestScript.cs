@@ -156,10 +156,10 @@ public class TestScript : MonoBehaviour
             // 0.25 puts the item a quarter of the way; it is not clamped, so a far hand
             // overshoots.
             float percentage = currLenght / fromToLenght;
-            moveItem.transform.localPosition = Vector3.Lerp(from.transform.position, to.transform.position, percentage);
+            moveItem.transform.position = Vector3.Lerp(from.transform.position, to.transform.position, percentage);
             // Angles are normalised before lerping so 350° and 10° blend through 0° rather than
             // through 180°.
-            moveItem.transform.localEulerAngles = Vector3.Lerp(ClampAngle(from.transform.eulerAngles), ClampAngle(to.transform.eulerAngles), percentage);
+            moveItem.transform.eulerAngles = Vector3.Lerp(ClampAngle(from.transform.eulerAngles), ClampAngle(to.transform.eulerAngles), percentage);
             yield return null;
         }
         // Unparenting keeps the world pose, so the item stays where it arrived.

@@ -4,6 +4,7 @@ using Valve.VR.InteractionSystem;
 using System.Collections.Generic;
 using JetBrains.Annotations;
 using NaughtyAttributes;
+using GILES;
 using UnityEngine;
 using UnityEngine.Events;
 using Valve.VR;

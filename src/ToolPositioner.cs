@@ -85,7 +85,7 @@ public class ToolPositioner : MonoBehaviour
 
 	public GameObject GetToolBlue(GameObject tool)
 	{
-		CollisionEvents[] componentsInChildren = ToolParent.GetComponentsInChildren<CollisionEvents>();
+		CollisionEvents[] componentsInChildren = ToolParent.GetComponentsInChildren<CollisionEvents>(true);
 		foreach (CollisionEvents collisionEvents in componentsInChildren)
 		{
 			// Matches by substring, so a name that contains another tool's name can return the
@@ -95,8 +95,7 @@ public class ToolPositioner : MonoBehaviour
 				return collisionEvents.gameObject;
 			}
 		}
-		GameObject gameObject = GameObject.Find(tool.name + "_blue");
-		return null;
+		return GameObject.Find(tool.name + "_blue");
 	}
 
 	/// <summary>
@@ -118,18 +117,18 @@ public class ToolPositioner : MonoBehaviour
 		blue.SetActive(false);
 		
 		blue.name = original.name + "_blue";
+		blue.transform.SetParent(ToolParent, true);
 		blue.AddComponent<LerpToMe>();
 		blue.AddComponent<CollisionEvents>();
 		BoxCollider boxCollider = blue.AddComponent<BoxCollider>();
-		// Bounds are gathered from this positioner's own renderers, starting from a 1 m cube at
-		// its position.
-		Bounds bounds = new Bounds(transform.position, Vector3.one);
-		Renderer[] renderers = GetComponentsInChildren<Renderer>();
+		// Bounds are gathered from the ghost's renderers, starting from a 1 m cube at its position.
+		Bounds bounds = new Bounds(blue.transform.position, Vector3.one);
+		Renderer[] renderers = blue.GetComponentsInChildren<Renderer>(true);
 		foreach (Renderer renderer in renderers)
 		{
 			bounds.Encapsulate(renderer.bounds);
 		}
-		boxCollider.center = bounds.center;
+		boxCollider.center = blue.transform.InverseTransformPoint(bounds.center);
 		boxCollider.size = bounds.size;
 		
 		// The original is made grabbable: static marker removed, and a kinematic Rigidbody,

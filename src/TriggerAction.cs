@@ -58,6 +58,7 @@ public class TriggerAction : ActionObject, ISerializable
             // OverrideTriggerObject before Start is kept and no second listener is registered for
             // it.
             triggerGo = Instantiate(triggerPrefab, GameObject.Find("SpawnPoint").transform);
+            triggerGo.GetComponent<TriggerActionHelper>().SetTAParent(this);
             pb_Selection.AddOnRemovedFromSelectionListener(OnRemovedFromSelection);
         }
     }

@@ -452,7 +452,7 @@ public class TriggerEventGenerator : MonoBehaviour
     }
 
     /// <summary>
-    /// Removes the base-named holder, then numbered ones from _1 upward, stopping at the first
+    /// Removes the base-named holder, then numbered ones from _2 upward, stopping at the first
     /// suffix not found. Destroy takes effect at the end of the frame.
     /// </summary>
     private void RemoveOldColliders(string colliderObjectName)
@@ -463,7 +463,7 @@ public class TriggerEventGenerator : MonoBehaviour
             Destroy(transform.gameObject);
         }
 
-        var i = 1;
+        var i = 2;
         while (true)
         {
             transform = this.transform.Find(colliderObjectName + "_" + i++);

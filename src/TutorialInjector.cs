@@ -18,6 +18,7 @@ public class TutorialInjector : MonoBehaviour
         // Polls frames, since LoadSceneAsync is only started after the menu is active.
         while (SceneManager.GetActiveScene().buildIndex != menuscene)
             yield return null;
+        DontDestroyOnLoad(gameObject);
         SceneManager.LoadSceneAsync(loadScene);
         while (SceneManager.GetActiveScene().buildIndex != loadScene)
             yield return null;

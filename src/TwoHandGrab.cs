@@ -1,4 +1,5 @@
 using System.Collections;
+using GILES;
 using UnityEngine;
 
 /// <summary>

@@ -29,7 +29,7 @@ namespace GILES
 			}
 			//to avoid multiple instance the destruction is done here /!\
 			Destroy(Player.instance);
-			Destroy(FindObjectOfType<PreventDestroy>());
+			Destroy(FindObjectOfType<PreventDestroy>()?.gameObject);
 			Destroy(GameObject.Find("CurrentUser"));
 			Destroy(GameObject.Find("SavedUser Singleton"));
 			Destroy(GameObject.Find("NetworkManager"));

@@ -75,6 +75,7 @@ namespace GILES
 			if (!pb_FileUtility.IsValidPath(fileName, ".qiz"))
 			{
 				Debug.LogWarning(fileName + " is not a valid path.");
+				pb_MonoBehaviourSingleton<LoadingManager>.instance.HideWindow(false);
 				return;
 			}
 

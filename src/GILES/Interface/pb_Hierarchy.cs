@@ -48,7 +48,7 @@ namespace GILES.Interface
             // panel.
             foreach (var panel in inspectorScrollPanel.GetComponentsInChildren<Transform>(true).Where(x => x.name.Contains(text)))
             {
-                _openedObjects.Add(panel.gameObject);
+                _openedObjects.Add(panel.GetComponent<ReferenceSaver>() ? panel.GetComponent<ReferenceSaver>().Reference : panel.gameObject);
                 panel.gameObject.SetActive(true);
                 // Every ancestor is activated as well, so a match inside a collapsed branch
                 // becomes visible.
@@ -73,14 +73,14 @@ namespace GILES.Interface
                 pb_Selection.SetSelection(selectable);
             }
 
-            if (_openedObjects.Contains(panel))
+            if (_openedObjects.Contains(selectable))
             {
                 // An open entry collapses only when its object is already highlighted. A click on
                 // an open but unhighlighted entry just selects it.
                 if (!savedHighlights.Contains(selectable))
                     return;
 
-                _openedObjects.Remove(panel);
+                _openedObjects.Remove(selectable);
                 foreach (var child in panel.GetComponentsInChildren<Transform>(true))
                 {
                     // The "Label Field" child stays active, so a collapsed entry still shows its
@@ -91,7 +91,7 @@ namespace GILES.Interface
             }
             else
             {
-                _openedObjects.Add(panel);
+                _openedObjects.Add(selectable);
                 foreach (var child in panel.GetComponentsInChildren<Transform>(true))
                     child.gameObject.SetActive(true);
             }

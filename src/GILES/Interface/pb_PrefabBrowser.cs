@@ -59,13 +59,12 @@ namespace GILES.Interface
         private readonly Dictionary<GameObject, LoadPanel> uploadedModels = new Dictionary<GameObject, LoadPanel>();
         private readonly Dictionary<GameObject, LoadPanel> globalUploadedModels = new Dictionary<GameObject, LoadPanel>();
         /// <summary>
-        /// File paths for local uploads, in the order AddGameObject received them. The rebuild
-        /// loops read them by position, so the n-th path must belong to the n-th local entry they
-        /// enumerate.
+        /// File paths for local uploads, in the order AddGameObject received them: the n-th path
+        /// belongs to the n-th entry of uploadedModels. Entries without an upload have no path.
         /// </summary>
         private readonly List<string> filePaths = new List<string>();
         /// <summary>
-        /// Same positional rule as filePaths, but for globalPrefabs.
+        /// Same positional rule as filePaths, but for globalUploadedModels.
         /// </summary>
         private readonly List<string> globalFilePaths = new List<string>();
         private readonly List<AssetBundle> assetBundles = new List<AssetBundle>();
@@ -375,14 +374,18 @@ namespace GILES.Interface
         }
 
         /// <summary>
-        /// Removes the asset only from the local upload list. The button and the prefabs entry stay
-        /// until the next reload, which then drops it.
+        /// Removes the asset and its path only from the local upload list. The button and the
+        /// prefabs entry stay until the next reload, which then drops it.
         /// </summary>
         public void DeleteAsset(GameObject asset)
         {
             if (uploadedModels.ContainsKey(asset))
             {
-                uploadedModels.Remove(asset);
+                // The list is refilled, so later uploads stay in step with filePaths.
+                var kept = uploadedModels.Where(kv => kv.Key != asset).ToList();
+                filePaths.RemoveAt(uploadedModels.Keys.ToList().IndexOf(asset));
+                uploadedModels.Clear();
+                foreach (var kv in kept) uploadedModels.Add(kv.Key, kv.Value);
                 Debug.Log("Remove successful!");
             }
             else
@@ -423,8 +426,7 @@ namespace GILES.Interface
         public void Reload(bool global = false)
         {
             // Only the dictionary that matches the flag is cleared. Resource prefabs are always
-            // added to globalPrefabs, so calling this with global == false adds them again without
-            // clearing, and Add then throws on the repeated key.
+            // put in globalPrefabs, so with global == false they replace their own entries.
             if (global)
             {
                 globalPrefabs.Clear();
@@ -440,7 +442,7 @@ namespace GILES.Interface
 
             // Like Resources, bundle assets are tagged None and so go to Unknown.
             foreach (GameObject go in loaded)
-                globalPrefabs.Add(go, LoadPanel.None);
+                globalPrefabs[go] = LoadPanel.None;
 
             foreach (AssetBundle ab in assetBundles)
             {
@@ -462,9 +464,7 @@ namespace GILES.Interface
                     prefabs.Add(keyPair.Key, keyPair.Value);
             }
 
-            // iteration advances only for entries that produce a button. Null keys are skipped
-            // without advancing it, so the path index stays in step with the entries that are
-            // actually shown.
+            // iteration counts the entries that produce a button; null keys are skipped.
             int iteration = 0;
             /*  Add prefabs from filesystem  */
             foreach (KeyValuePair<GameObject, LoadPanel> keyPair in global ? globalPrefabs : prefabs)
@@ -511,11 +511,11 @@ namespace GILES.Interface
                 button.asset = keyPair.Key;
                 if (global)
                 {
-                    button.fullFilePath = globalFilePaths[iteration];
+                    button.fullFilePath = globalUploadedModels.Keys.ToList().IndexOf(keyPair.Key) is int g && g >= 0 ? globalFilePaths[g] : "";
                 }
                 else
                 {
-                    button.fullFilePath = filePaths[iteration];
+                    button.fullFilePath = uploadedModels.Keys.ToList().IndexOf(keyPair.Key) is int l && l >= 0 ? filePaths[l] : "";
                 }
 
                 button.Initialize(false);
@@ -668,9 +668,8 @@ namespace GILES.Interface
                     pb_PrefabBrowserItemButton button = b.AddComponent<pb_PrefabBrowserItemButton>();
                     button.asset = keyPair.Key;
 
-                    // globalFilePaths must hold at least one path per non-null global entry.
-                    // Otherwise the index throws.
-                    button.fullFilePath = globalFilePaths[iteration];
+                    // Only uploads have a path; resources get none.
+                    button.fullFilePath = globalUploadedModels.Keys.ToList().IndexOf(keyPair.Key) is int g && g >= 0 ? globalFilePaths[g] : "";
 
                     button.Initialize(false);
                     button.onClick.AddListener(pb_Hierarchy.instance.RebuildInspector);
@@ -692,7 +691,7 @@ namespace GILES.Interface
                 }
             }
 
-            // The local group starts its own index at 0 against filePaths.
+            // The local group starts its own count at 0.
             iteration = 0;
             global = false;
             if (showLocals)
@@ -741,7 +740,7 @@ namespace GILES.Interface
                     pb_PrefabBrowserItemButton button = b.AddComponent<pb_PrefabBrowserItemButton>();
                     button.asset = keyPair.Key;
 
-                    button.fullFilePath = filePaths[iteration];
+                    button.fullFilePath = uploadedModels.Keys.ToList().IndexOf(keyPair.Key) is int l && l >= 0 ? filePaths[l] : "";
 
                     button.Initialize(false);
                     button.onClick.AddListener(pb_Hierarchy.instance.RebuildInspector);

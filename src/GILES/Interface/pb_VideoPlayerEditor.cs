@@ -121,8 +121,7 @@ pb_GUIUtility.AddVerticalLayoutGroup(gameObject);
                     resetBtn3.onClick.AddListener(StopVideo);
                     #endregion
 
-        _toggleInspector.memberName = "Enabled";
-        _toggleInspector.InitializeGUI();
+        _toggleInspector.Initialize("Enabled", index => _vp.enabled, (index, value) => _vp.enabled = (bool)value);
         // The toggle is parented last, so it sits below the button row.
         _toggleInspector.transform.SetParent(transform);
         

@@ -160,6 +160,7 @@ namespace GILES.Serialization
 			
 			info.AddValue ("children", children, typeof(List<pb_SceneNode>));
 			info.AddValue ("components", components, typeof(List<pb_SerializableObject<Component>>));
+			info.AddValue ("metadata", metadata, typeof(pb_MetaData));
 		}
 
 		public pb_SceneNode(SerializationInfo info, StreamingContext context)
@@ -201,6 +202,11 @@ namespace GILES.Serialization
                     {
 						this.convex = Convert.ToBoolean(current.Value);
                     }
+
+					if(current.Name == "metadata")
+					{
+						this.metadata = (pb_MetaData)info.GetValue("metadata", typeof(pb_MetaData));
+					}
 
 					if (current.Name == "components")
                     {

@@ -1,0 +1,108 @@
+using System;
+using System.Linq;
+using System.Runtime.Serialization;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Ends the run when the flow reaches it, or, with FailAfter, as failed once failTime seconds
+/// have passed since the start. AlwaysFail makes every run fail. The end stops the belt and the
+/// hand statistics, records success and run time in the run's training, shows the result table
+/// and raises the level's end.
+/// </summary>
+[Serializable]
+public class FinishAction : ActionObject
+{
+    public bool FailAfter;
+    public bool AlwaysFail;
+    public float failTime;
+    public InputField inputTime;
+    public Toggle alwaysFailToggle;
+
+    float startTime;
+    bool running;
+
+    protected void Awake()
+    {
+        action = GetType().Name;
+    }
+
+    public void StartTimer()
+    {
+        startTime = Time.time;
+        running = true;
+    }
+
+    new void Update()
+    {
+        base.Update();
+        if (running && FailAfter && Time.time - startTime > failTime)
+        {
+            EndRun(false);
+        }
+    }
+
+    public override void Triggered(string id)
+    {
+        base.Triggered(id);
+        if (running)
+        {
+            EndRun(!AlwaysFail);
+        }
+    }
+
+    void EndRun(bool success)
+    {
+        foreach (FinishAction finish in FindObjectsOfType<FinishAction>())
+        {
+            finish.running = false;
+        }
+        ConveyorBeltManager.instance.started = false;
+        HandStatistics.instance.StopCollecting(false);
+        UserManager.Training training = CurrentTraining(out UserManager.User user);
+        if (training != null)
+        {
+            training.Success &= success;
+            training.Time = Time.time - startTime;
+            UserManager.instance.UpdateUser(user);
+            if (ResultCanvas.Instance)
+            {
+                ResultCanvas.Instance.ShowResultCanvas(training);
+            }
+        }
+        MiscLogicManager.instance.OnEnded?.Invoke();
+    }
+
+    /// <summary>
+    /// The signed-in user's latest training of the current level, or null.
+    /// </summary>
+    internal static UserManager.Training CurrentTraining(out UserManager.User user)
+    {
+        user = default;
+        if (SavedUser.instance.currentUser == null)
+        {
+            return null;
+        }
+        user = UserManager.instance.GetUserByName(SavedUser.instance.currentUser.Value.Username);
+        return user.trainings?.LastOrDefault(t => t.Name == SavedUser.instance.levelName);
+    }
+
+    public override void GetObjectData(SerializationInfo info, StreamingContext context)
+    {
+        base.GetObjectData(info, context);
+        info.AddValue("FailAfter", FailAfter);
+        info.AddValue("AlwaysFail", AlwaysFail);
+        info.AddValue("failTime", failTime);
+    }
+
+    public FinishAction()
+    {
+    }
+
+    public FinishAction(SerializationInfo info, StreamingContext context) : base(info, context)
+    {
+        FailAfter = info.GetBoolean("FailAfter");
+        AlwaysFail = info.GetBoolean("AlwaysFail");
+        failTime = info.GetSingle("failTime");
+    }
+}

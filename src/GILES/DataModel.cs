@@ -1,0 +1,4 @@
+// StartAction imports this namespace; it holds no types.
+namespace GILES.DataModel
+{
+}

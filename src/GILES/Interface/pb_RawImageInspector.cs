@@ -1,0 +1,25 @@
+using UnityEngine;
+
+namespace GILES.Interface
+{
+	/// <summary>
+	/// Texture row of the inspector: a picture dropped on it is put on the selected object and
+	/// recorded in its ChangedTextureHolder, so the level saves it.
+	/// </summary>
+	public class pb_RawImageInspector : MonoBehaviour
+	{
+		public void TextureChanged(string textureName)
+		{
+			GameObject go = pb_Selection.activeGameObject;
+			if (go == null)
+				return;
+
+			ChangedTextureHolder holder = go.GetComponent<ChangedTextureHolder>();
+			if (holder == null)
+				holder = go.AddComponent<ChangedTextureHolder>();
+
+			holder.textureName = textureName;
+			holder.Apply();
+		}
+	}
+}

@@ -1,0 +1,33 @@
+using GILES;
+using UnityEngine;
+
+/// <summary>
+/// The language the texts are shown in; the choice is kept in the player preferences.
+/// </summary>
+public class LanguageSelector : pb_MonoBehaviourSingleton<LanguageSelector>
+{
+    /// <summary>
+    /// Also the column order of the translation table.
+    /// </summary>
+    public enum Language { Hungarian = 0, English = 1 }
+
+    public static LanguageSelector Instance => instance;
+
+    public Language selectedLang;
+
+    protected override void Awake()
+    {
+        base.Awake();
+        selectedLang = (Language)PlayerPrefs.GetInt("Language", (int)selectedLang);
+    }
+
+    /// <summary>
+    /// Called by the language choice in the menu; saves it and re-translates the texts.
+    /// </summary>
+    public void SetLanguage(int language)
+    {
+        selectedLang = (Language)language;
+        PlayerPrefs.SetInt("Language", language);
+        Localization_SOURCE.Instance.ReloadLanguage(null);
+    }
+}

@@ -1,0 +1,234 @@
+using System;
+using System.Runtime.Serialization;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Step done when the object on the first input reaches the target pose: its position within
+/// tolerance and its up and forward axes within upoffset and fwdoffset (as distances of unit
+/// vectors). The target is targetPosition/targetRotation in the object's parent space or, with
+/// useObjectPositioning, localpos/localrot in the space of the object with selectedLocalHash.
+/// oneHanded is kept with the step for the hand setup.
+/// </summary>
+[Serializable]
+public class PositionAction : ActionObject
+{
+    public Vector3 targetPosition;
+    public Vector3 targetRotation;
+    public float tolerance = 0.05f;
+    public bool useObjectPositioning;
+    public Vector3 localpos;
+    public Vector3 localrot;
+    public float upoffset = 0.2f;
+    public float fwdoffset = 0.2f;
+    public bool oneHanded;
+    public string selectedLocalHash = "";
+    public Text targetText;
+
+    internal GameObject cachedGO;
+    GameObject referenceGO;
+    Vector3 startPosition;
+    Vector3 startRotation;
+    float inPoseTime;
+
+    protected void Awake()
+    {
+        action = GetType().Name;
+    }
+
+    /// <summary>
+    /// Seconds the object must stay in the target pose.
+    /// </summary>
+    protected virtual float RequiredHold
+    {
+        get { return 0; }
+    }
+
+    public override void Triggered(string id)
+    {
+        // The first input brings the object; only the flow input starts the step.
+        if (inPuts.Count > 1 && id == GetInput())
+        {
+            return;
+        }
+        base.Triggered(id);
+        inPoseTime = 0;
+        GetInputGO();
+    }
+
+    protected new void Update()
+    {
+        base.Update();
+        if (!actionStarted || (!cachedGO && !GetInputGO()))
+        {
+            return;
+        }
+
+        if (isInFieldOfView(cachedGO))
+        {
+            actionRecognized = true;
+        }
+
+        Transform frame = Frame(out Vector3 p, out Vector3 r);
+        Vector3 position = frame ? frame.TransformPoint(p) : p;
+        Quaternion rotation = frame ? frame.rotation * Quaternion.Euler(r) : Quaternion.Euler(r);
+        Transform t = cachedGO.transform;
+        if (Vector3.Distance(t.position, position) > tolerance
+            || Vector3.Distance(t.up, rotation * Vector3.up) > upoffset
+            || Vector3.Distance(t.forward, rotation * Vector3.forward) > fwdoffset)
+        {
+            inPoseTime = 0;
+            return;
+        }
+
+        inPoseTime += Time.deltaTime;
+        timeInUse += Time.deltaTime;
+        if (inPoseTime >= RequiredHold)
+        {
+            TriggerOutput(outPuts[0].name);
+        }
+    }
+
+    /// <summary>
+    /// The space the target is given in, with the target in it.
+    /// </summary>
+    Transform Frame(out Vector3 position, out Vector3 rotation)
+    {
+        if (useObjectPositioning && !referenceGO)
+        {
+            referenceGO = HashingManager.instance.GetGOFromHash(selectedLocalHash);
+        }
+        bool relative = useObjectPositioning && referenceGO;
+        position = relative ? localpos : targetPosition;
+        rotation = relative ? localrot : targetRotation;
+        return relative ? referenceGO.transform : cachedGO.transform.parent;
+    }
+
+    /// <summary>
+    /// The object linked to the first input. A newly bound object's pose is kept as its start pose.
+    /// </summary>
+    public GameObject GetInputGO()
+    {
+        GameObject go = InputObject(this);
+        if (go && go != cachedGO)
+        {
+            cachedGO = go;
+            startPosition = go.transform.localPosition;
+            startRotation = go.transform.localEulerAngles;
+        }
+        return cachedGO;
+    }
+
+    /// <summary>
+    /// The first object handed over by a GameObject, weld or tool node linked to the first input.
+    /// </summary>
+    internal static GameObject InputObject(ActionObject node)
+    {
+        string input = node.GetInput();
+        if (input == null || !Controller.Instance.HasConnectionByEndpoint(input))
+        {
+            return null;
+        }
+        foreach (Connection c in Controller.Instance.GetConnectionsByEndPointId(input))
+        {
+            ActionObject from = Controller.Instance.GetActionByInOut(c.fromId);
+            GameObject go = from is GameObjectAction g ? g.GetGameObject()
+                : from is WeldAction w ? w.GetGameObject()
+                : from is ToolAction t ? t.GetGameObject() : null;
+            if (go)
+            {
+                return go;
+            }
+        }
+        return null;
+    }
+
+    public void FinalPosition()
+    {
+        if (!GetInputGO())
+        {
+            return;
+        }
+        Transform frame = Frame(out Vector3 p, out Vector3 r);
+        cachedGO.transform.position = frame ? frame.TransformPoint(p) : p;
+        cachedGO.transform.rotation = frame ? frame.rotation * Quaternion.Euler(r) : Quaternion.Euler(r);
+    }
+
+    /// <summary>
+    /// Puts the object back at its start pose. An object bound only now is already there.
+    /// </summary>
+    public void StartPosition()
+    {
+        if (!cachedGO)
+        {
+            GetInputGO();
+            return;
+        }
+        cachedGO.transform.localPosition = startPosition;
+        cachedGO.transform.localEulerAngles = startRotation;
+    }
+
+    /// <summary>
+    /// Takes the object's current pose as the target.
+    /// </summary>
+    public void FillCurrentTransform()
+    {
+        if (!GetInputGO())
+        {
+            return;
+        }
+        targetPosition = cachedGO.transform.localPosition;
+        targetRotation = cachedGO.transform.localEulerAngles;
+        // Frame resolves the reference object.
+        Frame(out _, out _);
+        if (useObjectPositioning && referenceGO)
+        {
+            localpos = referenceGO.transform.InverseTransformPoint(cachedGO.transform.position);
+            localrot = (Quaternion.Inverse(referenceGO.transform.rotation) * cachedGO.transform.rotation).eulerAngles;
+        }
+        RefreshTargetDisplay();
+    }
+
+    public void RefreshTargetDisplay()
+    {
+        if (targetText)
+        {
+            targetText.text = targetPosition.ToString("F3") + "\n" + targetRotation.ToString("F1");
+        }
+    }
+
+    public override void GetObjectData(SerializationInfo info, StreamingContext context)
+    {
+        base.GetObjectData(info, context);
+        info.AddValue("targetPosition", targetPosition);
+        info.AddValue("targetRotation", targetRotation);
+        info.AddValue("tolerance", tolerance);
+        info.AddValue("taktTime", taktTime);
+        info.AddValue("useObjectPositioning", useObjectPositioning);
+        info.AddValue("localpos", localpos);
+        info.AddValue("localrot", localrot);
+        info.AddValue("upoffset", upoffset);
+        info.AddValue("fwdoffset", fwdoffset);
+        info.AddValue("oneHanded", oneHanded);
+        info.AddValue("selectedLocalHash", selectedLocalHash);
+    }
+
+    public PositionAction()
+    {
+    }
+
+    public PositionAction(SerializationInfo info, StreamingContext context) : base(info, context)
+    {
+        targetPosition = (Vector3)info.GetValue("targetPosition", typeof(Vector3));
+        targetRotation = (Vector3)info.GetValue("targetRotation", typeof(Vector3));
+        tolerance = info.GetSingle("tolerance");
+        taktTime = info.GetSingle("taktTime");
+        useObjectPositioning = info.GetBoolean("useObjectPositioning");
+        localpos = (Vector3)info.GetValue("localpos", typeof(Vector3));
+        localrot = (Vector3)info.GetValue("localrot", typeof(Vector3));
+        upoffset = info.GetSingle("upoffset");
+        fwdoffset = info.GetSingle("fwdoffset");
+        oneHanded = info.GetBoolean("oneHanded");
+        selectedLocalHash = info.GetString("selectedLocalHash");
+    }
+}

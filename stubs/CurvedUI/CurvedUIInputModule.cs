@@ -1,0 +1,21 @@
+// Stand-in for CurvedUI (outside package): how the pointer of curved canvases is controlled; the
+// custom controller ray and button are set by the scripts that drive it.
+using UnityEngine;
+
+namespace CurvedUI
+{
+    public static class CurvedUIInputModule
+    {
+        public enum CUIControlMethod
+        {
+            MOUSE,
+            GAZE
+        }
+
+        public static CUIControlMethod ControlMethod { get; set; }
+
+        public static Ray CustomControllerRay { get; set; }
+
+        public static bool CustomControllerButtonState { get; set; }
+    }
+}

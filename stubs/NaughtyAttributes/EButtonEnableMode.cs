@@ -1,0 +1,10 @@
+// Stand-in for NaughtyAttributes (outside package): when an inspector button can be pressed.
+namespace NaughtyAttributes
+{
+    public enum EButtonEnableMode
+    {
+        Always,
+        Editor,
+        Playmode
+    }
+}

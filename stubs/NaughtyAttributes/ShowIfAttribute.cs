@@ -1,0 +1,17 @@
+// Stand-in for NaughtyAttributes (outside package): shows a field in the editor's inspector only
+// while the named condition holds; only a mark here.
+using System;
+
+namespace NaughtyAttributes
+{
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = false, Inherited = true)]
+    public class ShowIfAttribute : Attribute
+    {
+        public string Condition { get; }
+
+        public ShowIfAttribute(string condition)
+        {
+            Condition = condition;
+        }
+    }
+}

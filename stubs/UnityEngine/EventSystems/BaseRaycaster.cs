@@ -1,0 +1,26 @@
+// Stand-in for the Unity engine: the base of the raycasters the event system asks for hits.
+using System.Collections.Generic;
+
+namespace UnityEngine.EventSystems
+{
+    public abstract class BaseRaycaster : UIBehaviour
+    {
+        internal static readonly List<BaseRaycaster> all = new List<BaseRaycaster>();
+
+        public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
+        public abstract Camera eventCamera { get; }
+        public virtual int sortOrderPriority => int.MinValue;
+
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            all.Add(this);
+        }
+
+        protected override void OnDisable()
+        {
+            all.Remove(this);
+            base.OnDisable();
+        }
+    }
+}

@@ -1,0 +1,193 @@
+// Stand-in for the Unity engine: Physics queries against collider bounds, and the contact step that the
+// stand-in's frame loop (the host's part) runs after FixedUpdate to raise the trigger and collision messages.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
+
+    public struct RaycastHit
+    {
+        internal Collider m_Collider;
+        public Vector3 point { get; set; }
+        public Vector3 normal { get; set; }
+        public float distance { get; set; }
+        public Collider collider => m_Collider;
+        public Transform transform => m_Collider != null ? m_Collider.transform : null;
+        public Rigidbody rigidbody => m_Collider != null ? m_Collider.attachedRigidbody : null;
+    }
+
+    public struct ContactPoint
+    {
+        public Vector3 point { get; internal set; }
+        public Vector3 normal { get; internal set; }
+        public Collider thisCollider { get; internal set; }
+        public Collider otherCollider { get; internal set; }
+    }
+
+    /// <summary>What one side of a contact is told about the other.</summary>
+    public class Collision
+    {
+        internal ContactPoint[] m_Contacts;
+        public Collider collider { get; internal set; }
+        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
+        public GameObject gameObject => collider != null ? collider.gameObject : null;
+        public Transform transform => collider != null ? collider.transform : null;
+        public Vector3 relativeVelocity { get; internal set; }
+        public ContactPoint[] contacts => m_Contacts;
+    }
+
+    public struct LayerMask
+    {
+        int m_Mask;
+
+        public int value { get => m_Mask; set => m_Mask = value; }
+        public static implicit operator int(LayerMask m) => m.m_Mask;
+        public static implicit operator LayerMask(int i) => new LayerMask { m_Mask = i };
+    }
+
+    public static class Physics
+    {
+        public const int IgnoreRaycastLayer = 4;
+        public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
+        public const int AllLayers = -1;
+
+        static IEnumerable<Collider> Colliders(int mask, QueryTriggerInteraction q)
+        {
+            bool triggers = q != QueryTriggerInteraction.Ignore;
+            return Object.FindObjectsOfType<Collider>().Where(c => c.enabled && (mask & 1 << c.gameObject.layer) != 0 && (triggers || !c.isTrigger));
+        }
+
+        /// <summary>Ray against the collider's box; a ray that starts inside it does not hit it, as in the engine.</summary>
+        static bool Hit(Collider c, Ray ray, float maxDistance, out RaycastHit hit)
+        {
+            hit = default;
+            Bounds b = c.bounds;
+            Vector3 o = ray.origin, d = ray.direction, min = b.min, max = b.max;
+            float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
+            int axis = 0;
+            for (int i = 0; i < 3; i++)
+            {
+                if (Math.Abs(d[i]) < 1e-8f) { if (o[i] < min[i] || o[i] > max[i]) return false; continue; }
+                float t1 = (min[i] - o[i]) / d[i], t2 = (max[i] - o[i]) / d[i];
+                if (t1 > t2) (t1, t2) = (t2, t1);
+                if (t1 > tmin) { tmin = t1; axis = i; }
+                tmax = Math.Min(tmax, t2);
+            }
+            if (tmin > tmax || tmin < 0f || tmin > maxDistance) return false;
+            Vector3 n = Vector3.zero;
+            n[axis] = d[axis] > 0 ? -1f : 1f;
+            hit = new RaycastHit { m_Collider = c, point = ray.GetPoint(tmin), normal = n, distance = tmin };
+            return true;
+        }
+
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers,
+            QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
+        {
+            var hits = new List<RaycastHit>();
+            foreach (Collider c in Colliders(layerMask, q))
+                if (Hit(c, ray, maxDistance, out RaycastHit h)) hits.Add(h);
+            return hits.ToArray();
+        }
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers,
+            QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
+        {
+            RaycastHit[] hits = RaycastAll(ray, maxDistance, layerMask, q);
+            hitInfo = hits.OrderBy(h => h.distance).FirstOrDefault();
+            return hits.Length > 0;
+        }
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity,
+            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) =>
+            Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask, q);
+
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers,
+            QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) =>
+            Colliders(layerMask, q).Where(c => c.bounds.SqrDistance(position) <= radius * radius).ToArray();
+        public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask = AllLayers,
+            QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) => Fill(OverlapSphere(position, radius, layerMask, q), results);
+        public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers,
+            QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) => OverlapSphere(position, radius, layerMask, q).Length > 0;
+
+        /// <summary>Colliders whose box meets the world box around the oriented box.</summary>
+        public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layerMask = AllLayers,
+            QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
+        {
+            Bounds box = Renderer.WorldBounds(Matrix4x4.TRS(center, orientation, Vector3.one), new Bounds(Vector3.zero, halfExtents * 2f));
+            return Colliders(layerMask, q).Where(c => c.bounds.Intersects(box)).ToArray();
+        }
+
+        static int Fill(Collider[] found, Collider[] results)
+        {
+            int n = Math.Min(found.Length, results.Length);
+            Array.Copy(found, results, n);
+            return n;
+        }
+
+        // Contacts of the last step: (a, b, isTrigger), a having the lower instance id.
+        static HashSet<(Collider, Collider, bool)> contacts = new HashSet<(Collider, Collider, bool)>();
+
+        static Physics() => EngineLoop.OnReset += () => contacts.Clear();
+
+        /// <summary>One contact step (host's part): finds overlapping collider boxes and raises
+        /// OnTrigger/OnCollision Enter, Stay and Exit on both sides by the engine's rules.</summary>
+        public static void Simulate(float step)
+        {
+            Collider[] all = Object.FindObjectsOfType<Collider>().Where(c => c.enabled).OrderBy(c => c.GetInstanceID()).ToArray();
+            var boxes = all.Select(c => c.bounds).ToArray();
+            var bodies = all.Select(c => c.attachedRigidbody).ToArray();
+            var now = new HashSet<(Collider, Collider, bool)>();
+            for (int i = 0; i < all.Length; i++)
+                for (int j = i + 1; j < all.Length; j++)
+                {
+                    Rigidbody ra = bodies[i], rb = bodies[j];
+                    if (ra != null && ra == rb || !boxes[i].Intersects(boxes[j])) continue;
+                    bool trigger = all[i].isTrigger || all[j].isTrigger;
+                    bool contact = trigger ? ra != null || rb != null : ra != null && !ra.isKinematic || rb != null && !rb.isKinematic;
+                    if (contact) now.Add((all[i], all[j], trigger));
+                }
+            foreach (var p in contacts)
+                if (!now.Contains(p)) Raise(p, "Exit");
+            foreach (var p in now)
+                Raise(p, contacts.Contains(p) ? "Stay" : "Enter");
+            contacts = now;
+        }
+
+        static void Raise((Collider a, Collider b, bool trigger) p, string phase)
+        {
+            if (p.trigger)
+            {
+                Send(p.a, "OnTrigger" + phase, p.b);
+                Send(p.b, "OnTrigger" + phase, p.a);
+            }
+            else
+            {
+                Send(p.a, "OnCollision" + phase, MakeCollision(p.a, p.b));
+                Send(p.b, "OnCollision" + phase, MakeCollision(p.b, p.a));
+            }
+        }
+
+        static Collision MakeCollision(Collider self, Collider other)
+        {
+            Vector3 point = other ? other.bounds.ClosestPoint(self ? self.bounds.center : other.bounds.center) : Vector3.zero;
+            Vector3 v1 = self ? self.attachedRigidbody?.velocity ?? Vector3.zero : Vector3.zero;
+            Vector3 v2 = other ? other.attachedRigidbody?.velocity ?? Vector3.zero : Vector3.zero;
+            var cp = new ContactPoint { point = point, normal = self ? (self.bounds.center - point).normalized : Vector3.up, thisCollider = self, otherCollider = other };
+            return new Collision { collider = other, relativeVelocity = v2 - v1, m_Contacts = new[] { cp } };
+        }
+
+        /// <summary>The message goes to the scripts on the collider's object and on its rigidbody's object.</summary>
+        static void Send(Collider target, string message, object arg)
+        {
+            if (!target) return;
+            GameObject go = target.gameObject;
+            Rigidbody body = target.attachedRigidbody;
+            foreach (GameObject g in body != null && body.gameObject != go ? new[] { go, body.gameObject } : new[] { go })
+                if (g.activeInHierarchy)
+                    foreach (MonoBehaviour mb in g.GetComponents<MonoBehaviour>())
+                        if (mb) mb.Message(message, arg);
+        }
+    }
+}

@@ -1,0 +1,39 @@
+// Stand-in for the Unity engine: data objects that live outside the scene.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class ScriptableObject : Object
+    {
+        internal static readonly List<ScriptableObject> all = new List<ScriptableObject>();
+
+        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
+        public static ScriptableObject CreateInstance(string className) => CreateInstance(Type.GetType(className) ?? typeof(ScriptableObject));
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            so.Init();
+            return so;
+        }
+
+        internal void Init()
+        {
+            all.Add(this);
+            foreach (string m in new[] { "Awake", "OnEnable" })
+            {
+                var method = Component.FindMethod(GetType(), m);
+                try { method?.Invoke(this, null); }
+                catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException); }
+            }
+        }
+
+        internal override void DestroyNow()
+        {
+            if (destroyed) return;
+            destroyed = true;
+            all.Remove(this);
+            Component.FindMethod(GetType(), "OnDestroy")?.Invoke(this, null);
+        }
+    }
+}

@@ -1,0 +1,22 @@
+// Stand-in for the Unity engine: frame time, advanced by EngineLoop by the step it is given.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float time { get; internal set; }
+        public static float deltaTime { get; internal set; }
+        public static float unscaledTime { get; internal set; }
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float timeScale { get; set; } = 1f;
+        public static int frameCount { get; internal set; }
+        public static float realtimeSinceStartup { get; internal set; }
+
+        internal static void Reset()
+        {
+            time = deltaTime = unscaledTime = realtimeSinceStartup = 0f;
+            fixedDeltaTime = 0.02f;
+            timeScale = 1f;
+            frameCount = 0;
+        }
+    }
+}

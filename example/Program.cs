@@ -13,6 +13,8 @@ using Object = UnityEngine.Object;
 ///   &lt;course file&gt; [--trainee]   open a course (in the editor, or as a trainee)
 ///   --backend [port]           run the backend stand-in until stopped
 ///   --relay                    run the LAN pose relay until stopped
+/// The engine's folders are Data/ and PersistentData/ under the working directory, unless
+/// UNITY_DATA_PATH and UNITY_PERSISTENT_DATA_PATH name others.
 /// </summary>
 public static class Program
 {
@@ -49,7 +51,10 @@ public static class Program
         return Loaded() ? 0 : 1;
     }
 
-    static bool Loaded()
+    /// <summary>
+    /// True once the course handed over from the menu is built in the course scene with its graph.
+    /// </summary>
+    public static bool Loaded()
     {
         return LevelEditorOnLoaded.instance && LevelEditorOnLoaded.instance.lastLoadedJson != null
             && !Controller.Instance.isLoading && !LoadingManager.instance.isLoading;

@@ -34,7 +34,7 @@ public static class Scenes
     /// <summary>
     /// The course scene: the level root, the managers, the asset import, the loader of the course
     /// handed over from the menu, the node graph with one node prefab per step type, and the
-    /// trainee's start canvas.
+    /// trainee's start canvas and replay by gaze.
     /// </summary>
     public static void BuildCourse()
     {
@@ -81,12 +81,13 @@ public static class Scenes
         controller.actionPrefabs = NodePrefabs();
         graph.SetActive(true);
 
-        GameObject start = Ui("Start Canvas", canvas);
-        start.SetActive(false);
-        StartCanvas startCanvas = start.AddComponent<StartCanvas>();
-        startCanvas.canvas = start;
-        startCanvas.text = Ui("Welcome", start, typeof(Text)).GetComponent<Text>();
-        start.SetActive(true);
+        StartCanvas start = Ui("Start Canvas", canvas).AddComponent<StartCanvas>();
+        start.canvas = Ui("Welcome Window", start.gameObject, typeof(Image));
+        start.text = Ui("Welcome", start.canvas, typeof(Text)).GetComponent<Text>();
+
+        GameObject restart = new GameObject("Restart Target");
+        restart.SetActive(false);
+        new GameObject("Gaze Restarter").AddComponent<GazeRestarter>().restartTarget = restart;
 
         new GameObject("LevelEditorOnLoaded").AddComponent<LevelEditorOnLoaded>();
     }
@@ -154,6 +155,7 @@ public static class Scenes
         nodeComment.inputField = Ui("Input", comment, typeof(InputField)).GetComponent<InputField>();
 
         T action = node.AddComponent<T>();
+        action.action = typeof(T).Name;
         action.statusImg = Ui("Status", node, typeof(Image)).GetComponent<Image>();
         action.inPuts = Enumerable.Range(0, inputs).Select(i => Ui("In " + i, node, typeof(Image))).ToList();
         action.outPuts = Enumerable.Range(0, outputs).Select(i => Ui("Out " + i, node, typeof(Image))).ToList();

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class SampleMessageListener : MonoBehaviour {
 
-private void OnMessageArrived(string msg) {}
+private void OnMessageArrived(byte[] msg) {}
 
 /// <summary>
 /// False covers both a failed attempt and a dropped connection.

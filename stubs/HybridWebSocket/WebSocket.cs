@@ -29,16 +29,17 @@ namespace HybridWebSocket
         }
 
         /// <summary>
-        /// Connects in the background; OnOpen or OnError/OnClose tell the outcome.
+        /// Connects in the background (the package's own async calls need delegate BeginInvoke,
+        /// which this runtime lacks); OnOpen or OnError/OnClose tell the outcome.
         /// </summary>
         public void Connect()
         {
-            socket.ConnectAsync();
+            System.Threading.Tasks.Task.Run(socket.Connect);
         }
 
         public void Close(WebSocketCloseCode code = WebSocketCloseCode.Normal, string reason = null)
         {
-            socket.CloseAsync((ushort)code, reason);
+            System.Threading.Tasks.Task.Run(() => socket.Close((ushort)code, reason));
         }
 
         public void Send(byte[] data)

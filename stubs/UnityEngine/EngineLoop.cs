@@ -77,7 +77,7 @@ namespace UnityEngine
             foreach (GameObject g in GameObject.all.ToArray())
                 if (g.transform.parent == null) g.DestroyNow();
             GameObject.all.Clear();
-            ScriptableObject.all.Clear();
+            foreach (ScriptableObject so in ScriptableObject.all.ToArray()) so.DestroyNow();
             Coroutine.running.Clear();
             MonoBehaviour.invokes.Clear();
             destroys.Clear();

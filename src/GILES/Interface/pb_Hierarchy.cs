@@ -258,6 +258,9 @@ namespace GILES.Interface
 
             yield return new WaitForEndOfFrame();
 
+            // A rebuild soon after Start stops DelayedStart before it has found the root.
+            if (hierarchyRoot == null)
+                hierarchyRoot = GameObject.Find("Level Editor SceneGraph Root");
             int currentCount = 0;
             // If the root has no children yet, the build is tried once more after half a second.
             if (!DisplayObjectTreeHelper(hierarchyRoot, 0, ref currentCount))

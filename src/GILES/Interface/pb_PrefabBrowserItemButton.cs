@@ -4,9 +4,11 @@ using UnityEngine.UI;
 namespace GILES.Interface
 {
     /// <summary>
-    /// An asset browser entry: shows the asset's picture when it carries one, and a click puts a
-    /// copy of the asset into the level at the spawn point and selects it.
+    /// An asset browser entry: shows the asset's picture when it carries one, can be dragged onto
+    /// the drop targets, and a click puts a copy of the asset into the level at the spawn point
+    /// and selects it.
     /// </summary>
+    [RequireComponent(typeof(DragAndDropItem))]
     public class pb_PrefabBrowserItemButton : Button
     {
         public GameObject asset;

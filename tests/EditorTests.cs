@@ -1,0 +1,610 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using GILES;
+using GILES.Interface;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// J3-J8, J11-J16: the course editor. Each test starts in the course scene with the shipped course
+/// opened from the menu as a trainer (a table with a box, a lamp; start, hide the box, finish).
+/// </summary>
+[Collection("Engine")]
+public class EditorTests : IDisposable
+{
+    static readonly string ShippedCourse = Path.Combine(AppContext.BaseDirectory, "course.json");
+    readonly string dir = Directory.CreateTempSubdirectory("editor").FullName;
+
+    public EditorTests()
+    {
+        EngineLoop.Reset();
+        Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Path.Combine(dir, "Data"));
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(dir, "Persistent"));
+        Directory.CreateDirectory(Application.streamingAssetsPath);
+        Scenes.Register();
+        // A chair the build ships for the asset browser.
+        GameObject chair = new GameObject("Chair", typeof(MeshRenderer));
+        chair.AddComponent<TagCloud>().tags.Add("seat");
+        Resources.Register("Prefabs/Chair", chair);
+        SceneManager.LoadScene(0);
+        OpenFromMenu(ShippedCourse);
+    }
+
+    public void Dispose()
+    {
+        EngineLoop.Reset();
+        Directory.Delete(dir, true);
+    }
+
+    // J3: save the course through the save dialog, leave the editor, open the file again from the menu.
+    [Fact]
+    public void SavedCourseOpensAgainWithItsEditorData()
+    {
+        GameObject box = Level("Table/Box");
+        string hash = box.GetComponent<HashHolder>().Hash;
+        box.AddComponent<RenameObject>().NewName = "Red box";
+        box.AddComponent<StaticGO>();
+        OffsetHolder grip = box.AddComponent<OffsetHolder>();
+        grip.Offset = new Vector3(0.1f, 0, 0);
+        grip.LeftRotation = new Vector3(0, 90, 0);
+        box.transform.localPosition = new Vector3(0.5f, 1, 0);
+        string path = Path.Combine(dir, "saved.json");
+
+        pb_SaveSceneButton save = new GameObject("Save").AddComponent<pb_SaveSceneButton>();
+        save.dialogPrefab = DialogPrefab();
+        save.OpenSavePanel();
+        SaveInDialog(path);
+        Frames(() => File.Exists(path) && !LoadingManager.instance.isLoading);
+
+        Exit();
+        OpenFromMenu(path);
+
+        box = Level("Table/Box");
+        Assert.Equal(hash, box.GetComponent<HashHolder>().Hash);
+        Assert.Equal("Red box", box.GetComponent<RenameObject>().NewName);
+        Assert.NotNull(box.GetComponent<StaticGO>());
+        Assert.Equal(new Vector3(0.1f, 0, 0), box.GetComponent<OffsetHolder>().Offset);
+        Assert.Equal(new Vector3(0, 90, 0), box.GetComponent<OffsetHolder>().LeftRotation);
+        Assert.Equal(new Vector3(0.5f, 1, 0), box.transform.localPosition);
+        Assert.Equal(hash, Object.FindObjectOfType<ShowHideAction>().selectedHash);
+        Assert.Equal(3, Object.FindObjectsOfType<ActionObject>().Length);
+    }
+
+    // J3: a new scene empties the level, the graph and the ids.
+    [Fact]
+    public void NewSceneLeavesNothingOfTheOldCourse()
+    {
+        string hash = Level("Table/Box").GetComponent<HashHolder>().Hash;
+
+        new GameObject("New").AddComponent<pb_NewSceneButton>().OpenNewScene();
+        EngineLoop.Frames(60);
+
+        Assert.Equal(0, pb_Scene.instance.transform.childCount);
+        Assert.Empty(Object.FindObjectsOfType<ActionObject>());
+        Assert.Null(HashingManager.instance.GetGOFromHash(hash));
+        Assert.Empty(Object.FindObjectOfType<pb_Hierarchy>().inspectorScrollPanel.GetComponentsInChildren<ReferenceSaver>());
+    }
+
+    // J3 rule: while the environment is edited, saving writes only the environment; opening the
+    // course of that name puts it back under "Environment" beside the course's own objects.
+    [Fact]
+    public void EnvironmentIsSavedApartAndLoadedWithItsCourse()
+    {
+        GameObject environment = new GameObject("Environment");
+        environment.transform.SetParent(pb_Scene.instance.transform, false);
+        new GameObject("Wall").transform.SetParent(environment.transform, false);
+        new GameObject("Toggle").AddComponent<EnviromentEditorToggle>().ToggleEdit();
+        Assert.False(Level("Table").activeSelf);
+
+        string env = Path.Combine(Application.streamingAssetsPath, "course.env");
+        pb_SaveSceneButton save = new GameObject("Save").AddComponent<pb_SaveSceneButton>();
+        save.Save(env);
+        Frames(() => File.Exists(env) && !LoadingManager.instance.isLoading);
+        Assert.DoesNotContain("\"Table\"", File.ReadAllText(env));
+
+        Exit();
+        OpenFromMenu(ShippedCourse);
+        Assert.NotNull(Level("Environment/Wall"));
+        Assert.True(Level("Table").activeSelf);
+    }
+
+    // J7: delete the selection with the delete button, undo puts it back, the redo button deletes it again.
+    [Fact]
+    public void DeleteUndoAndRedo()
+    {
+        GameObject box = Level("Table/Box");
+        Button delete = new GameObject("Delete", typeof(Button)).GetComponent<Button>();
+        delete.onClick.AddListener(delete.gameObject.AddComponent<pb_DeleteButton>().DoDelete);
+        Button redo = new GameObject("Redo", typeof(Button)).GetComponent<Button>();
+        pb_RedoButton redoButton = redo.gameObject.AddComponent<pb_RedoButton>();
+        redo.onClick.AddListener(redoButton.DoRedo);
+        EngineLoop.Frame();
+        Assert.False(delete.interactable);
+
+        pb_Selection.SetSelection(box);
+        Assert.True(delete.interactable);
+        delete.onClick.Invoke();
+        Assert.Null(Level("Table/Box"));
+        Assert.Null(pb_Selection.activeGameObject);
+        Assert.False(redo.interactable);
+
+        Undo.PerformUndo();
+        Assert.Same(box, Level("Table/Box"));
+        Assert.Same(box, pb_Selection.activeGameObject);
+        Assert.True(redo.interactable);
+        Assert.Equal(": UndoDelete", redoButton.tooltip);
+
+        redo.onClick.Invoke();
+        Assert.Null(Level("Table/Box"));
+        Assert.Null(pb_Selection.activeGameObject);
+        Assert.False(redo.interactable);
+    }
+
+    // J4: the browser lists the shipped chair, imports a picture with its shared tags, finds it by
+    // tag, hides it with the local filter, spawns the chair and deletes the picture file.
+    [Fact]
+    public void AssetBrowserListsImportsSearchesSpawnsAndDeletes()
+    {
+        pb_PrefabBrowser browser = pb_PrefabBrowser.instance;
+        browser.PrefabBrowserDeleteButton.AddComponent<ResourceDeleter>();
+        pb_PrefabBrowserItemButton chair = Buttons(browser.Unknown).Single(b => b.asset.name == "Chair");
+
+        GlobalTagManager.instance.Save("crate.png", new List<string> { "Wooden" });
+        string tags = Path.Combine(dir, "globalTags.gtag");
+        File.WriteAllBytes(tags, GlobalTagManager.instance.GetData());
+        Object.DestroyImmediate(GlobalTagManager.instance.gameObject);
+        Import(Path.Combine(dir, "crate.png"), Png(), tags);
+
+        chair = Buttons(browser.Unknown).Single(b => b.asset.name == "Chair");
+        pb_PrefabBrowserItemButton crate = Buttons(browser.Pictures).Single();
+        Assert.Equal("crate.png", crate.asset.name);
+        string copy = Path.Combine(Application.streamingAssetsPath, "crate.png");
+        Assert.Equal(copy, crate.fullFilePath);
+
+        browser.SearchFilter("wood");
+        Assert.True(crate.gameObject.activeSelf);
+        Assert.False(chair.gameObject.activeSelf);
+        browser.ToggleLocals();
+        Assert.False(crate.gameObject.activeSelf);
+        browser.ToggleLocals();
+        browser.SearchFilter("");
+        Assert.True(chair.gameObject.activeSelf);
+
+        chair.onClick.Invoke();
+        GameObject spawned = pb_Selection.activeGameObject;
+        Assert.Equal("Chair", spawned.name);
+        Assert.Same(pb_Scene.instance.transform, spawned.transform.parent);
+        Assert.Equal(GameObject.Find("SpawnPoint").transform.position, spawned.transform.position);
+
+        Button yes = YesNo().yes;
+        crate.GetComponentInChildren<ResourceDeleter>().Delete();
+        yes.onClick.Invoke();
+        EngineLoop.Frames(5);
+        Assert.False(File.Exists(copy));
+        Assert.Empty(Buttons(browser.Pictures));
+        Assert.Null(browser.GetPrefabFromName("crate.png"));
+        Assert.Contains(Buttons(browser.Unknown), b => b.asset.name == "Chair");
+    }
+
+    // J5: the hierarchy lists the level, finds an entry by name, selects by click, shows a new
+    // name and reparents by dropping one entry on another.
+    [Fact]
+    public void HierarchyListsSearchesSelectsRenamesAndReparents()
+    {
+        pb_Hierarchy hierarchy = pb_Hierarchy.instance;
+        GameObject table = Level("Table"), box = Level("Table/Box"), lamp = Level("Lamp");
+        Assert.Equal(new[] { "TABLE", "LAMP" }, hierarchy.inspectorScrollPanel.transform.Cast<Transform>().Select(t => t.name));
+        Assert.False(Entry(box).activeSelf);
+
+        hierarchy.Search("BOX");
+        EngineLoop.Frame();
+        Assert.True(Entry(box).activeInHierarchy);
+
+        Entry(box).GetComponent<ClickAction>().OnPointerClick(new PointerEventData(null) { clickCount = 1 });
+        EngineLoop.Frame();
+        Assert.Same(box, pb_Selection.activeGameObject);
+        Assert.NotNull(Entry(box).GetComponent<Outline>());
+
+        box.AddComponent<RenameObject>().NewName = "Red box";
+        hierarchy.RebuildInspector();
+        EngineLoop.Frames(30);
+        Assert.Equal("RED BOX", Entry(box).GetComponentInChildren<Text>(true).text);
+
+        Drop(Entry(table), Entry(lamp));
+        EngineLoop.Frames(30);
+        Assert.Same(table.transform, lamp.transform.parent);
+        Assert.Equal(new[] { "TABLE" }, hierarchy.inspectorScrollPanel.transform.Cast<Transform>().Select(t => t.name));
+
+        HierarchySorter sorter = hierarchy.inspectorScrollPanel.AddComponent<HierarchySorter>();
+        sorter.SendToBottom();
+        Assert.Equal(0, sorter.transform.GetSiblingIndex());
+        sorter.SendToTop();
+        Assert.Equal(sorter.transform.parent.childCount - 1, sorter.transform.GetSiblingIndex());
+    }
+
+    // J6: the inspector panels of the selected box: rename, video, positioner, grip offset (with
+    // undo) and a picture dropped on the texture row.
+    [Fact]
+    public void InspectorPanelsEditTheSelectedObject()
+    {
+        GameObject box = Level("Table/Box");
+        box.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Standard"));
+        pb_Selection.SetSelection(box);
+
+        pb_RenameObjectEditor rename = Panel<pb_RenameObjectEditor>(box.AddComponent<RenameObject>());
+        rename.GetComponentInChildren<InputField>().text = "Red box";
+        Press(rename, "Apply");
+        Assert.Equal("Red box", box.GetComponent<RenameObject>().NewName);
+
+        UnityEngine.Video.VideoPlayer video = box.AddComponent<UnityEngine.Video.VideoPlayer>();
+        pb_VideoPlayerEditor player = Panel<pb_VideoPlayerEditor>(video);
+        Press(player, "Play");
+        Assert.True(video.isPlaying);
+        Press(player, "Stop");
+        Assert.False(video.isPlaying);
+        player.GetComponentInChildren<Toggle>().isOn = false;
+        Assert.False(video.enabled);
+
+        Positioner positioner = box.AddComponent<Positioner>();
+        pb_PositionerEditor positions = Panel<pb_PositionerEditor>(positioner);
+        box.transform.localPosition = new Vector3(1, 2, 3);
+        Press(positions, "Save Final Position");
+        Assert.Equal(new Vector3(1, 2, 3), positioner.FinalPosition);
+        Assert.Equal("2", Row<pb_Vector3Inspector>(positions, "FinalPosition").y.text);
+        Edit(Row<pb_StringInspector>(positions, "TolerancePos").input, "0.2");
+        Assert.Equal(0.2f, positioner.TolerancePos);
+
+        OffsetHolder grip = box.AddComponent<OffsetHolder>();
+        pb_Vector3Inspector offset = Row<pb_Vector3Inspector>(Panel<pb_OffsetHolderEditor>(grip), "Offset");
+        Edit(offset.x, "0.1");
+        Assert.Equal(new Vector3(0.1f, 0, 0), grip.Offset);
+        Undo.PerformUndo();
+        Assert.Equal(Vector3.zero, grip.Offset);
+
+        Import(Path.Combine(dir, "crate.png"), Png());
+        GameObject row = Ui("Texture Row", null, typeof(pb_RawImageInspector));
+        GameObject cell = Ui("Texture", row, typeof(DragAndDropCell), typeof(OnDraggedEventTexture));
+        GameObject crate = Buttons(pb_PrefabBrowser.instance.Pictures).Single().gameObject;
+        Drop(cell, crate);
+        Texture texture = GlobalTextureHolder.instance.GetFullRes("crate.png");
+        Assert.Same(texture, cell.GetComponent<RawImage>().texture);
+        Assert.Equal("crate.png", box.GetComponent<ChangedTextureHolder>().textureName);
+        Assert.Same(texture, box.GetComponent<MeshRenderer>().material.mainTexture);
+        Assert.Same(pb_PrefabBrowser.instance.Pictures.transform, crate.transform.parent);
+    }
+
+    // J6: the visual offset panel puts the glove on the selected object at its grip; the pose the
+    // trainer moves it to is saved as the grip offset when the offset editor is left.
+    [Fact]
+    public void VisualOffsetEditorSavesTheGlovePose()
+    {
+        GameObject hand = new GameObject("Glove");
+        new GameObject("AttachPoint").transform.SetParent(hand.transform, false);
+        Resources.Register("OffsetEditorHand_WebGL", hand);
+        Canvas offsetCanvas = Ui("Canvas_OffsetEditor", null, typeof(Canvas)).GetComponent<Canvas>();
+        offsetCanvas.enabled = false;
+        Button done = Ui("Done", offsetCanvas.gameObject, typeof(Button)).GetComponent<Button>();
+        GameObject box = Level("Table/Box");
+        OffsetHolder grip = box.AddComponent<OffsetHolder>();
+        grip.Offset = new Vector3(0, 0.1f, 0);
+        pb_Selection.SetSelection(box);
+
+        Press(Panel<pb_VisualOffsetEditor>(box.AddComponent<VisualOffset>()), "Edit Right offset");
+        EngineLoop.Frames(10);
+        Transform attach = pb_Selection.activeGameObject.transform;
+        Assert.Equal("AttachPoint", attach.name);
+        Assert.Same(box.transform, attach.parent);
+        Assert.Equal(new Vector3(0, 0.1f, 0), attach.localPosition);
+        Assert.False(GameObject.Find("Canvas").GetComponent<Canvas>().enabled);
+        Assert.True(offsetCanvas.enabled);
+
+        attach.localPosition = new Vector3(0.05f, 0.2f, 0);
+        attach.localRotation = Quaternion.Euler(0, 30, 0);
+        done.onClick.Invoke();
+        EngineLoop.Frames(3);
+        Assert.Equal(new Vector3(0.05f, 0.2f, 0), grip.Offset);
+        Assert.Equal(30f, grip.Rotation.y, 3);
+        Assert.Null(Object.FindObjectsOfType<Transform>(true).FirstOrDefault(t => t.name == "AttachPoint"));
+        Assert.True(GameObject.Find("Canvas").GetComponent<Canvas>().enabled);
+        Assert.False(offsetCanvas.enabled);
+    }
+
+    // J8: a level object registered as a tool is picked in the tool dialog, a tool step makes its
+    // ghost target, and a pose is copied from it onto another object.
+    [Fact]
+    public void ToolIsPickedGhostedAndItsPoseCopied()
+    {
+        GameObject lamp = Level("Lamp"), box = Level("Table/Box");
+        lamp.AddComponent<MeshFilter>().mesh = new Mesh { vertices = new[] { new Vector3(-1, 0, -1), new Vector3(1, 3, 1) } };
+        lamp.AddComponent<MeshRenderer>();
+        lamp.AddComponent<ToolGO>();
+        GameObject shelf = new GameObject("Tool Positioner");
+        shelf.SetActive(false);
+        ToolPositioner tools = shelf.AddComponent<ToolPositioner>();
+        tools.tools = new GameObject[0];
+        tools.ToolParent = new GameObject("ToolParent").transform;
+        shelf.SetActive(true);
+
+        pb_ToolSelectorButton selector = new GameObject("Select Tool").AddComponent<pb_ToolSelectorButton>();
+        selector.dialogPrefab = ToolDialogPrefab();
+        GameObject picked = null;
+        selector.OnSelected.AddListener(go => picked = go);
+        selector.SelectToolWindow("Lamp");
+        EngineLoop.Frame();
+        pb_ToolDialog dialog = pb_ModalWindow.instance.contents.GetComponentInChildren<pb_ToolDialog>();
+        Assert.Same(dialog.selectedLine, EventSystem.current.currentSelectedGameObject);
+        dialog.selectedLine.GetComponent<Button>().onClick.Invoke();
+        dialog.saveButton.onClick.Invoke();
+        Assert.Same(lamp, picked);
+        Assert.False(pb_ModalWindow.IsVisible());
+
+        ToolAction step = Controller.Instance.AddAction(Controller.Instance.actionPrefabs.Single(p => p.GetComponent<ToolAction>() && p.GetComponent<ToolAction>().GetType() == typeof(ToolAction))).GetComponent<ToolAction>();
+        step.customToolHash = lamp.GetComponent<HashHolder>().Hash;
+        Assert.Same(lamp, step.GetToolObject());
+        GameObject ghost = tools.GetToolBlue(lamp);
+        Assert.Equal("Lamp_blue", ghost.name);
+        Assert.Same(tools.ToolParent, ghost.transform.parent);
+        Assert.Equal(new Vector3(2, 3, 2), ghost.GetComponent<BoxCollider>().size);
+        Assert.True(lamp.GetComponent<Rigidbody>().isKinematic);
+        Assert.True(tools.IsTool(lamp));
+
+        TransformCopy clipboard = new GameObject("Clipboard").AddComponent<TransformCopy>();
+        EngineLoop.Frame();
+        lamp.transform.localScale = new Vector3(2, 2, 2);
+        TransformCopy.instance.Copy(lamp.transform);
+        TransformCopy.instance.Paste(box.transform);
+        Assert.Equal(lamp.transform.position, box.transform.position);
+        Assert.Equal(new Vector3(2, 2, 2), box.transform.localScale);
+        Vector3 copied = lamp.transform.position;
+        Object.DestroyImmediate(lamp);
+        box.transform.position = Vector3.zero;
+        TransformCopy.instance.Paste(box.transform);
+        Assert.Equal(copied, box.transform.position);
+    }
+
+    // J11: a quiz saved from the quiz panel is listed by the quiz steps and shown when one runs.
+    [Fact]
+    public void QuizIsSavedAndShownAgain()
+    {
+        Directory.CreateDirectory(Path.Combine(Application.streamingAssetsPath, "quizes"));
+        GameObject panel = Ui("Quiz Panel", null);
+        pb_SaveQuizButton save = panel.AddComponent<pb_SaveQuizButton>();
+        save.dialogPrefab = DialogPrefab();
+        save.type = Ui("Type", panel).AddComponent<Dropdown>();
+        InputField[] texts = new[] { "Q", "A", "B", "C", "D" }.Select(n => Ui(n, panel).AddComponent<InputField>()).ToArray();
+        (save.Q, save.A, save.B, save.C, save.D) = (texts[0], texts[1], texts[2], texts[3], texts[4]);
+        Toggle[] right = new[] { "Ta", "Tb", "Tc", "Td" }.Select(n => Ui(n, panel).AddComponent<Toggle>()).ToArray();
+        (save.Ta, save.Tb, save.Tc, save.Td) = (right[0], right[1], right[2], right[3]);
+        save.timeout = Ui("Timeout", panel).AddComponent<Text>();
+        save.Q.text = "Which is heavier?\nThink twice";
+        save.B.text = "Lead";
+        save.Tb.isOn = true;
+        QuizAction step = Controller.Instance.AddAction(Controller.Instance.actionPrefabs.Single(p => p.GetComponent<QuizAction>())).GetComponent<QuizAction>();
+
+        save.OpenSavePanel();
+        SaveInDialog("weights");
+        Assert.False(LoadingManager.instance.isLoading);
+        Assert.Equal("weights", step.drop.options.Single().text);
+        Assert.NotNull(FileDragAndDrop.instance.paretnObject.transform.Find("weights.qiz"));
+
+        step.quizName = "weights";
+        step.Triggered(step.inPuts[0].name);
+        Assert.True(step.quizPanel.activeSelf);
+        Assert.Equal("Which is heavier?\nThink twice", step.question.text);
+        Assert.Equal("Lead", step.answers[1].text);
+        step.answerToggles[1].isOn = true;
+        step.Answer();
+        Assert.False(step.quizPanel.activeSelf);
+    }
+
+    /// <summary>
+    /// Opens the course file from the menu scene as a trainer and runs the frames until it is built.
+    /// </summary>
+    void OpenFromMenu(string path)
+    {
+        SavedUser.instance.isEditor = true;
+        Object.FindObjectOfType<MenuLoadScene>().Open(path);
+        Frames(Program.Loaded);
+        EngineLoop.Frames(60);
+    }
+
+    /// <summary>
+    /// Leaves the editor for the menu with the exit button.
+    /// </summary>
+    static void Exit()
+    {
+        pb_OpenSceneButton exit = new GameObject("Exit").AddComponent<pb_OpenSceneButton>();
+        exit.scene = "Menu";
+        exit.OpenScene();
+        EngineLoop.Frame();
+        Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
+    }
+
+    /// <summary>
+    /// The level object at the path under the level root, or null.
+    /// </summary>
+    static GameObject Level(string path)
+    {
+        Transform t = pb_Scene.instance.transform.Find(path);
+        return t ? t.gameObject : null;
+    }
+
+    /// <summary>
+    /// The modal window and a file dialog prefab as the editor's canvas holds them.
+    /// </summary>
+    static pb_FileDialog DialogPrefab()
+    {
+        pb_ModalWindow window = new GameObject("Modal Window", typeof(RectTransform)).AddComponent<pb_ModalWindow>();
+        window.windowTitle = Ui("Title", window.gameObject).AddComponent<Text>();
+        window.contents = Ui("Contents", window.gameObject);
+        window.gameObject.SetActive(true);
+
+        GameObject go = Ui("File Dialog", null);
+        pb_FileDialog dialog = go.AddComponent<pb_FileDialog>();
+        dialog.scrollContent = Ui("Scroll Content", go);
+        dialog.saveButton = Ui("Save", go).AddComponent<Button>();
+        dialog.cancelButton = Ui("Cancel", go).AddComponent<Button>();
+        dialog.fileInputField = Ui("File Name", go).AddComponent<InputField>();
+        dialog.directoryCrumbsField = Ui("Directory", go).AddComponent<InputField>();
+        dialog.rowButtonPrefab = Ui("Row", null, typeof(Button)).AddComponent<pb_SaveDialogButton>();
+        return dialog;
+    }
+
+    /// <summary>
+    /// The tool dialog prefab, its rows styled by turns.
+    /// </summary>
+    static pb_ToolDialog ToolDialogPrefab()
+    {
+        DialogPrefab();
+        GameObject go = Ui("Tool Dialog", null);
+        go.SetActive(false);
+        pb_ToolDialog dialog = go.AddComponent<pb_ToolDialog>();
+        dialog.scrollContent = Ui("Scroll Content", go);
+        dialog.saveButton = Ui("Save", go).AddComponent<Button>();
+        dialog.cancelButton = Ui("Cancel", go).AddComponent<Button>();
+        dialog.fileInputField = Ui("File Name", go).AddComponent<InputField>();
+        dialog.rowButtonPrefab = Ui("Row", null, typeof(Button), typeof(pb_GUIStyleApplier)).AddComponent<pb_SaveDialogButton>();
+        dialog.evenRowStyle = new pb_GUIStyle();
+        dialog.oddRowStyle = new pb_GUIStyle();
+        go.SetActive(true);
+        return dialog;
+    }
+
+    /// <summary>
+    /// Types the name into the open dialog and presses its Save button.
+    /// </summary>
+    static void SaveInDialog(string name)
+    {
+        pb_FileDialog dialog = pb_ModalWindow.instance.contents.GetComponentInChildren<pb_FileDialog>(true);
+        Assert.True(pb_ModalWindow.IsVisible());
+        EngineLoop.Frame();
+        dialog.fileInputField.text = name;
+        dialog.saveButton.onClick.Invoke();
+        Assert.False(pb_ModalWindow.IsVisible());
+    }
+
+    /// <summary>
+    /// An inspector panel for the component, with the save button whose look the panels copy.
+    /// </summary>
+    static T Panel<T>(Component target) where T : pb_ComponentEditor
+    {
+        if (!GameObject.Find("DoNOTDelete"))
+            Ui("SaveButton", new GameObject("DoNOTDelete"), typeof(Image));
+        T panel = Ui(typeof(T).Name, null).AddComponent<T>();
+        panel.SetComponent(target);
+        return panel;
+    }
+
+    static T Row<T>(pb_ComponentEditor panel, string member) where T : pb_TypeInspector
+    {
+        return panel.GetComponentsInChildren<T>(true).Single(r => r.memberName == member);
+    }
+
+    static void Press(Component panel, string label)
+    {
+        panel.GetComponentsInChildren<Button>(true).Single(b => b.GetComponentInChildren<Text>(true)?.text == label).onClick.Invoke();
+    }
+
+    /// <summary>
+    /// Types into the field and leaves it.
+    /// </summary>
+    static void Edit(InputField field, string text)
+    {
+        field.text = text;
+        field.onEndEdit.Invoke(text);
+    }
+
+    /// <summary>
+    /// Drops the dragged item's object on the cell, as the pointer does.
+    /// </summary>
+    static void Drop(GameObject cell, GameObject item)
+    {
+        ExecuteEvents.Execute(cell, new PointerEventData(EventSystem.current) { pointerDrag = item }, ExecuteEvents.dropHandler);
+    }
+
+    /// <summary>
+    /// The hierarchy entry of a level object.
+    /// </summary>
+    static GameObject Entry(GameObject go)
+    {
+        return pb_Hierarchy.instance.inspectorScrollPanel.GetComponentsInChildren<ReferenceSaver>(true).Single(r => r.Reference == go).gameObject;
+    }
+
+    static List<pb_PrefabBrowserItemButton> Buttons(GameObject panel)
+    {
+        return panel.transform.Cast<Transform>().Select(t => t.GetComponent<pb_PrefabBrowserItemButton>()).Where(b => b).ToList();
+    }
+
+    /// <summary>
+    /// Drops files from outside the editor on it and waits for the browser to list them.
+    /// </summary>
+    static void Import(string path, byte[] data, params string[] more)
+    {
+        File.WriteAllBytes(path, data);
+        FileDragAndDrop.instance.OnFiles(more.Append(path).ToList(), new B83.Win32.POINT { x = -1, y = -1 });
+        EngineLoop.Frames(30);
+    }
+
+    /// <summary>
+    /// The start of a 4x2 PNG file.
+    /// </summary>
+    static byte[] Png()
+    {
+        return new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R', 0, 0, 0, 4, 0, 0, 0, 2, 8, 6, 0, 0, 0 };
+    }
+
+    /// <summary>
+    /// The yes/no popup of the editor's canvas.
+    /// </summary>
+    static (Button yes, Button no) YesNo()
+    {
+        YesNoPopupManager popup = Object.FindObjectOfType<YesNoPopupManager>();
+        if (popup)
+            return (Field<Button>(popup, "yesButton"), Field<Button>(popup, "noButton"));
+        GameObject window = Ui("Yes No Popup", null);
+        popup = new GameObject("Yes No").AddComponent<YesNoPopupManager>();
+        Set(popup, "popupWindow", window);
+        Set(popup, "titleUi", Ui("Title", window).AddComponent<Text>());
+        Set(popup, "textUi", Ui("Text", window).AddComponent<Text>());
+        foreach (string name in new[] { "yesButton", "noButton" })
+        {
+            GameObject button = Ui(name, window, typeof(Button));
+            Ui("Label", button, typeof(Text));
+            Set(popup, name, button.GetComponent<Button>());
+        }
+        return YesNo();
+    }
+
+    static T Field<T>(object target, string name)
+    {
+        return (T)target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(target);
+    }
+
+    static void Set(object target, string name, object value)
+    {
+        target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(target, value);
+    }
+
+    static GameObject Ui(string name, GameObject parent, params Type[] components)
+    {
+        GameObject go = new GameObject(name, typeof(RectTransform));
+        if (parent)
+            go.transform.SetParent(parent.transform, false);
+        foreach (Type type in components)
+            go.AddComponent(type);
+        return go;
+    }
+
+    static void Frames(Func<bool> done, int max = 600)
+    {
+        for (int i = 0; i < max && !done(); i++)
+            EngineLoop.Frame();
+        Assert.True(done());
+    }
+}

@@ -1,0 +1,148 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using GILES;
+using GILES.Interface;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// J1: the menu opens a course file into the course scene (editor and trainee), the web build opens
+/// a course from the server, and the tutorial opens through its injector.
+/// </summary>
+[Collection("Engine")]
+public class StartTests : IDisposable
+{
+    static readonly string ShippedCourse = Path.Combine(AppContext.BaseDirectory, "course.json");
+    readonly string dir = Directory.CreateTempSubdirectory("start").FullName;
+
+    public StartTests()
+    {
+        EngineLoop.Reset();
+        Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Path.Combine(dir, "Data"));
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(dir, "Persistent"));
+        Directory.CreateDirectory(Application.streamingAssetsPath);
+        Scenes.Register();
+        SceneManager.LoadScene(0);
+    }
+
+    public void Dispose()
+    {
+        EngineLoop.Reset();
+        Directory.Delete(dir, true);
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void MenuOpensTheCourseIntoTheCourseScene(bool trainee)
+    {
+        SavedUser.instance.isEditor = !trainee;
+        Object.FindObjectOfType<MenuLoadScene>().Open(ShippedCourse);
+        Frames(Program.Loaded);
+
+        Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
+        Assert.Equal("course", LevelEditorOnLoaded.instance.lastLoadedName);
+        Assert.Null(Object.FindObjectOfType<StartStageOnLoad>());
+        AssertShippedCourse();
+        Assert.Equal(trainee, Object.FindObjectOfType<StartCanvas>().canvas.activeSelf);
+    }
+
+    [Fact]
+    public void OnlyTheFilesTheCourseUsesAreImported()
+    {
+        File.WriteAllText(Path.Combine(dir, "course.json"), File.ReadAllText(ShippedCourse).Replace("\"Box\"", "\"Box.obj\""));
+        File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "Box.obj"), "o Box");
+        File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "Other.obj"), "o Other");
+
+        Object.FindObjectOfType<MenuLoadScene>().Open(Path.Combine(dir, "course.json"));
+        Frames(Program.Loaded);
+
+        Assert.NotNull(pb_PrefabBrowser.instance.GetPrefabFromName("Box.obj"));
+        Assert.Null(pb_PrefabBrowser.instance.GetPrefabFromName("Other.obj"));
+        Assert.Equal("Box.obj", pb_Scene.instance.transform.Find("Table/Box.obj").GetComponent<UploadedFile>().fileName);
+    }
+
+    [Fact]
+    public void WebBuildOpensTheCourseFromTheServer()
+    {
+        using var backend = new Backend.BackendServer();
+        backend.AddUser("trainer@test.example", "secret", "Trainer", "admin");
+        NetworkManager network = NetworkManager.instance;
+        network.url = backend.Url;
+        bool done = false;
+        Wait(network.Login("trainer@test.example", "secret", _ => done = true, _ => { }), () => done);
+        int id = 0;
+        Wait(network.CreateCurse("course", "", course => id = course.id), () => id != 0);
+        done = false;
+        Wait(network.SaveCourse(id, File.ReadAllText(ShippedCourse), _ => done = true), () => done);
+        done = false;
+        Wait(network.GetMyCurses(_ => done = true), () => done);
+
+        Object.FindObjectOfType<MenuLoadSceneWebGL>().Open("courses/course");
+        Frames(Program.Loaded);
+
+        Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
+        AssertShippedCourse();
+    }
+
+    [Fact]
+    public void TutorialOpensThroughItsInjector()
+    {
+        File.Copy(ShippedCourse, Path.Combine(Application.streamingAssetsPath, "tutorial.json"));
+
+        Object.FindObjectOfType<TutorialLoader>().LoadTutorial();
+        Frames(() => !Object.FindObjectOfType<TutorialInjector>(), 1200);
+
+        Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
+        AssertShippedCourse();
+        MiscLogicManager.instance.OnEnded.Invoke();
+        Assert.True(Object.FindObjectOfType<GazeRestarter>().restartTarget.activeSelf);
+    }
+
+    /// <summary>
+    /// The shipped course: a table with a box and a lamp; start, hiding the box, finish.
+    /// </summary>
+    static void AssertShippedCourse()
+    {
+        Transform root = pb_Scene.instance.transform;
+        Assert.Equal(new[] { "Table", "Lamp" }, root.Cast<Transform>().Select(t => t.name));
+        GameObject box = root.GetChild(0).GetChild(0).gameObject;
+        ShowHideAction step = Object.FindObjectOfType<ShowHideAction>();
+        Assert.Equal(box.GetComponent<HashHolder>().Hash, step.selectedHash);
+        Assert.False(step.Show);
+        Assert.Equal(3, Object.FindObjectsOfType<ActionObject>().Length);
+        Assert.Same(step, Next(Object.FindObjectOfType<StartAction>()));
+        Assert.IsType<FinishAction>(Next(step));
+    }
+
+    static ActionObject Next(ActionObject node)
+    {
+        Controller graph = Controller.Instance;
+        return graph.GetActionByIn(graph.GetConnectionById(graph.GetOutputConnectionsToObject(node.name).Single()).toId);
+    }
+
+    static void Frames(Func<bool> done, int max = 600)
+    {
+        for (int i = 0; i < max && !done(); i++)
+            EngineLoop.Frame();
+        Assert.True(done());
+    }
+
+    /// <summary>
+    /// Runs a web request's coroutine until it has answered.
+    /// </summary>
+    static void Wait(System.Collections.IEnumerator request, Func<bool> done)
+    {
+        NetworkManager.instance.StartCoroutine(request);
+        for (int i = 0; i < 1000 && !done(); i++)
+        {
+            Thread.Sleep(5);
+            EngineLoop.Frame();
+        }
+        Assert.True(done());
+    }
+}

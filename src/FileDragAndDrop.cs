@@ -275,12 +275,13 @@ public class FileDragAndDrop : MonoBehaviour
     }
 
     /// <summary>
-    /// Model-editor edits ("index;x;y;z;" per line) put onto the mesh of the named model asset.
+    /// Model-editor edits ("index;x;y;z;" per line) put onto the mesh of the named model asset
+    /// (kept, like every asset, under the inactive holder).
     /// </summary>
     private static void ApplyModelEdits(string modelName, string edits)
     {
         GameObject model = pb_PrefabBrowser.instance.GetPrefabFromName(modelName);
-        MeshFilter filter = model ? model.GetComponentInChildren<MeshFilter>() : null;
+        MeshFilter filter = model ? model.GetComponentInChildren<MeshFilter>(true) : null;
         if (filter == null)
             return;
 

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Shows a 3D preview of asset: copies of its meshes (no colliders or scripts) under previewRoot,
-/// framed by previewCamera; with spin the copy turns slowly.
+/// framed by previewCamera when there is one; with spin the copy turns slowly.
 /// </summary>
 public class GameObjectPreview : MonoBehaviour
 {
@@ -41,6 +41,10 @@ public class GameObjectPreview : MonoBehaviour
             part.AddComponent<MeshRenderer>().sharedMaterials = source.sharedMaterials;
         }
 
+        if (!previewCamera)
+        {
+            return;
+        }
         Bounds bounds = new Bounds(preview.transform.position, Vector3.zero);
         foreach (Renderer r in preview.GetComponentsInChildren<Renderer>())
         {

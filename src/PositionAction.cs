@@ -69,9 +69,7 @@ public class PositionAction : ActionObject
             actionRecognized = true;
         }
 
-        Transform frame = Frame(out Vector3 p, out Vector3 r);
-        Vector3 position = frame ? frame.TransformPoint(p) : p;
-        Quaternion rotation = frame ? frame.rotation * Quaternion.Euler(r) : Quaternion.Euler(r);
+        TargetPose(out Vector3 position, out Quaternion rotation);
         Transform t = cachedGO.transform;
         if (Vector3.Distance(t.position, position) > tolerance
             || Vector3.Distance(t.up, rotation * Vector3.up) > upoffset
@@ -90,18 +88,20 @@ public class PositionAction : ActionObject
     }
 
     /// <summary>
-    /// The space the target is given in, with the target in it.
+    /// The target pose in world space.
     /// </summary>
-    Transform Frame(out Vector3 position, out Vector3 rotation)
+    void TargetPose(out Vector3 position, out Quaternion rotation)
     {
         if (useObjectPositioning && !referenceGO)
         {
             referenceGO = HashingManager.instance.GetGOFromHash(selectedLocalHash);
         }
         bool relative = useObjectPositioning && referenceGO;
-        position = relative ? localpos : targetPosition;
-        rotation = relative ? localrot : targetRotation;
-        return relative ? referenceGO.transform : cachedGO.transform.parent;
+        Transform frame = relative ? referenceGO.transform : cachedGO.transform.parent;
+        Vector3 p = relative ? localpos : targetPosition;
+        Quaternion r = Quaternion.Euler(relative ? localrot : targetRotation);
+        position = frame ? frame.TransformPoint(p) : p;
+        rotation = frame ? frame.rotation * r : r;
     }
 
     /// <summary>
@@ -149,9 +149,9 @@ public class PositionAction : ActionObject
         {
             return;
         }
-        Transform frame = Frame(out Vector3 p, out Vector3 r);
-        cachedGO.transform.position = frame ? frame.TransformPoint(p) : p;
-        cachedGO.transform.rotation = frame ? frame.rotation * Quaternion.Euler(r) : Quaternion.Euler(r);
+        TargetPose(out Vector3 position, out Quaternion rotation);
+        cachedGO.transform.position = position;
+        cachedGO.transform.rotation = rotation;
     }
 
     /// <summary>
@@ -179,8 +179,8 @@ public class PositionAction : ActionObject
         }
         targetPosition = cachedGO.transform.localPosition;
         targetRotation = cachedGO.transform.localEulerAngles;
-        // Frame resolves the reference object.
-        Frame(out _, out _);
+        // TargetPose resolves the reference object.
+        TargetPose(out _, out _);
         if (useObjectPositioning && referenceGO)
         {
             localpos = referenceGO.transform.InverseTransformPoint(cachedGO.transform.position);

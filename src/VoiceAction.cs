@@ -9,4 +9,6 @@ public class VoiceAction : ActionObject, ISerializable
 {
     public Dropdown selector;
     public InputField inputField;
+
+    public VoiceAction(SerializationInfo info, StreamingContext context) : base(info, context) { }
 }

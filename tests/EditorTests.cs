@@ -2,8 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
 using GILES;
 using GILES.Interface;
+using GILES.Serialization;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -321,7 +326,7 @@ public class EditorTests : IDisposable
     public void ToolIsPickedGhostedAndItsPoseCopied()
     {
         GameObject lamp = Level("Lamp"), box = Level("Table/Box");
-        lamp.AddComponent<MeshFilter>().mesh = new Mesh { vertices = new[] { new Vector3(-1, 0, -1), new Vector3(1, 3, 1) } };
+        lamp.AddComponent<MeshFilter>().mesh = new Mesh { vertices = new[] { new Vector3(-1, -1, -1), new Vector3(1, 3, 1) } };
         lamp.AddComponent<MeshRenderer>();
         lamp.AddComponent<ToolGO>();
         GameObject shelf = new GameObject("Tool Positioner");
@@ -331,6 +336,7 @@ public class EditorTests : IDisposable
         tools.ToolParent = new GameObject("ToolParent").transform;
         shelf.SetActive(true);
 
+        new GameObject("EventSystem").AddComponent<EventSystem>();
         pb_ToolSelectorButton selector = new GameObject("Select Tool").AddComponent<pb_ToolSelectorButton>();
         selector.dialogPrefab = ToolDialogPrefab();
         GameObject picked = null;
@@ -344,13 +350,14 @@ public class EditorTests : IDisposable
         Assert.Same(lamp, picked);
         Assert.False(pb_ModalWindow.IsVisible());
 
-        ToolAction step = Controller.Instance.AddAction(Controller.Instance.actionPrefabs.Single(p => p.GetComponent<ToolAction>() && p.GetComponent<ToolAction>().GetType() == typeof(ToolAction))).GetComponent<ToolAction>();
+        ToolAction step = Controller.Instance.AddAction(Controller.Instance.actionPrefabs.Single(p => p.GetComponent<ToolAction>() && p.GetComponent<ToolAction>().GetType() == typeof(ToolAction)), "").GetComponent<ToolAction>();
         step.customToolHash = lamp.GetComponent<HashHolder>().Hash;
         Assert.Same(lamp, step.GetToolObject());
         GameObject ghost = tools.GetToolBlue(lamp);
         Assert.Equal("Lamp_blue", ghost.name);
         Assert.Same(tools.ToolParent, ghost.transform.parent);
-        Assert.Equal(new Vector3(2, 3, 2), ghost.GetComponent<BoxCollider>().size);
+        Assert.Equal(new Vector3(2, 4, 2), ghost.GetComponent<BoxCollider>().size);
+        Assert.Equal(new Vector3(0, 1, 0), ghost.GetComponent<BoxCollider>().center);
         Assert.True(lamp.GetComponent<Rigidbody>().isKinematic);
         Assert.True(tools.IsTool(lamp));
 
@@ -385,7 +392,7 @@ public class EditorTests : IDisposable
         save.Q.text = "Which is heavier?\nThink twice";
         save.B.text = "Lead";
         save.Tb.isOn = true;
-        QuizAction step = Controller.Instance.AddAction(Controller.Instance.actionPrefabs.Single(p => p.GetComponent<QuizAction>())).GetComponent<QuizAction>();
+        QuizAction step = Controller.Instance.AddAction(Controller.Instance.actionPrefabs.Single(p => p.GetComponent<QuizAction>()), "").GetComponent<QuizAction>();
 
         save.OpenSavePanel();
         SaveInDialog("weights");
@@ -401,6 +408,126 @@ public class EditorTests : IDisposable
         step.answerToggles[1].isOn = true;
         step.Answer();
         Assert.False(step.quizPanel.activeSelf);
+    }
+
+    // J12: the help editor toggles bold on the selection, takes the picked colours and saves the
+    // note as a help asset of the browser.
+    [Fact]
+    public void HelpTextIsFormattedColouredAndSaved()
+    {
+        GameObject editor = Ui("Help Editor", null);
+        TMP_InputField field = Ui("Text", editor, typeof(Image)).AddComponent<TMP_InputField>();
+        field.textComponent = Ui("Shown", field.gameObject).AddComponent<TextMeshPro>();
+        TextEditorHelper helper = editor.AddComponent<TextEditorHelper>();
+        helper.inField = field;
+        helper.TextColor = Ui("Text Swatch", editor).AddComponent<Image>();
+        helper.TextColorBGHelper = Ui("Text Swatch Background", editor).AddComponent<Image>();
+        helper.BackgroundColor = Ui("Background Swatch", editor).AddComponent<Image>();
+        helper.colorPicker = Ui("Text Colour", editor).AddComponent<ColorPicker>();
+        helper.colorPicker.onValueChanged.AddListener(_ => helper.SetTextColor());
+        helper.colorPickerBG = Ui("Background Colour", editor).AddComponent<ColorPicker>();
+        helper.colorPickerBG.onValueChanged.AddListener(_ => helper.SetBGColor());
+
+        field.text = "Press the red button";
+        Select(field, 10, 20);
+        helper.BUTTON_Bold();
+        Assert.Equal("Press the <b>red button</b>", field.text);
+        Select(field, 13, 23);
+        helper.BUTTON_Bold();
+        Assert.Equal("Press the red button", field.text);
+        Select(field, 5, 0);
+        helper.BUTTON_Italic();
+        Assert.Equal("<i>Press</i> the red button", field.text);
+        helper.colorPicker.CurrentColor = Color.red;
+        helper.colorPickerBG.CurrentColor = Color.blue;
+        Assert.Equal(Color.red, field.textComponent.color);
+        Assert.Equal(Color.blue, field.GetComponent<Image>().color);
+
+        SaveHelpButton save = new GameObject("Save Help").AddComponent<SaveHelpButton>();
+        save.dialogPrefab = DialogPrefab();
+        save.inField = field;
+        save.OpenSavePanel();
+        SaveInDialog("note");
+        EngineLoop.Frames(30);
+        Assert.True(File.Exists(Path.Combine(Application.streamingAssetsPath, "note.hlp")));
+        GameObject note = Buttons(pb_PrefabBrowser.instance.Helps).Single().asset;
+        Assert.Equal("note.hlp", note.name);
+        Assert.Equal("<i>Press</i> the red button", note.GetComponent<TextMeshPro>().text);
+        Assert.Equal(Color.red, note.GetComponent<TextMeshPro>().color);
+        Assert.Equal(Color.blue, note.GetComponentInChildren<Image>(true).color);
+    }
+
+    // J13: twin objects get distinct ids; a loaded level finds each by its saved id even when its
+    // pose changed, and a positioned part takes its saved pose from the node of that id.
+    [Fact]
+    public void TwinsKeepTheirOwnIdsThroughSaveAndLoad()
+    {
+        Transform table = Level("Table").transform;
+        GameObject first = new GameObject("Bolt"), second = new GameObject("Bolt");
+        first.transform.SetParent(table, false);
+        second.transform.SetParent(table, false);
+        first.AddComponent<Positioner>().FinalPosition = new Vector3(0, 0, 1);
+        string firstId = first.AddComponent<HashHolder>().Hash, secondId = second.AddComponent<HashHolder>().Hash;
+        Assert.NotEqual(firstId, secondId);
+        Assert.Same(second, HashingManager.instance.GetGOFromHash(secondId));
+
+        first.transform.localPosition = new Vector3(0.3f, 0, 0);
+        string json = pb_Scene.SaveLevel();
+        pb_Scene.LoadLevel(json, false);
+        GameObject[] bolts = Level("Table").transform.Cast<Transform>().Where(t => t.name == "Bolt").Select(t => t.gameObject).ToArray();
+        Assert.Same(bolts[0], HashingManager.instance.GetGOFromHash(firstId));
+        Assert.Same(bolts[1], HashingManager.instance.GetGOFromHash(secondId));
+        Assert.Equal(new Vector3(0.3f, 0, 0), bolts[0].transform.localPosition);
+
+        GameObject part = new GameObject("Bolt", typeof(Positioner));
+        JSONPositioner positioner = part.AddComponent<JSONPositioner>();
+        Assert.False(string.IsNullOrEmpty(positioner.Hash));
+        JToken node = JToken.Parse(json).SelectTokens("$..children[*]").Single(n => (string)n["hash"] == firstId);
+        positioner.PassData(node.ToObject<SceneNode>(new JsonSerializer()));
+        Assert.Equal(new Vector3(0.3f, 0, 0), part.transform.localPosition);
+        Assert.Equal(new Vector3(0, 0, 1), part.GetComponent<Positioner>().FinalPosition);
+    }
+
+    // J14: an STL part is read into a positionable level object, an unreadable STEP file only
+    // warns, and a model edit is saved and put onto the browser's model.
+    [Fact]
+    public void CadModelIsImportedAndModelEditsAreSaved()
+    {
+        new GameObject("CAD Loader").AddComponent<RuntimeCADLoader>();
+        EngineLoop.Frame();
+        string stl = "solid part\n facet normal 0 0 1\n  outer loop\n   vertex 0 0 0\n   vertex 1 0 0\n   vertex 0 1 0\n  endloop\n endfacet\nendsolid part\n";
+        Object.FindObjectOfType<RuntimeCADLoader>().LoadUploadedModel(Encoding.ASCII.GetBytes(stl), "part.stl");
+        GameObject part = Level("UploadedModel");
+        Assert.Equal(new[] { Vector3.zero, new Vector3(1, 0, 0), new Vector3(0, 0, 1) }, part.GetComponent<MeshFilter>().mesh.vertices);
+        Assert.NotNull(part.GetComponent<Positioner>());
+        Assert.NotNull(part.GetComponent<JSONPositioner>());
+
+        Import(Path.Combine(dir, "part.stp"), Encoding.ASCII.GetBytes("ISO-10303-21;"));
+        Assert.Equal("Invalid model", GameObject.Find("Canvas/Popup/Title").GetComponent<Text>().text);
+
+        Import(Path.Combine(dir, "gear.obj"), Encoding.ASCII.GetBytes("o gear"));
+        GameObject gear = pb_PrefabBrowser.instance.GetPrefabFromName("gear.obj");
+        // The mesh the model package reads from the file.
+        gear.AddComponent<MeshFilter>().mesh = new Mesh { vertices = new[] { Vector3.zero, Vector3.right, Vector3.up } };
+        GameObject main = new GameObject("Main Canvas"), editing = new GameObject("Model Editor Canvas");
+        CanvasManager canvases = new GameObject("Canvases").AddComponent<CanvasManager>();
+        Set(canvases, "mainCanvas", main);
+        Set(canvases, "otherCanvases", new[] { editing });
+        main.SetActive(false);
+        ModelEditorLogicManager modelEditor = editing.AddComponent<ModelEditorLogicManager>();
+        Object.FindObjectOfType<RuntimeTriLibLoader>().LoadFromMemory(Encoding.ASCII.GetBytes("o gear"), "gear.obj", null, false, true);
+        GameObject copy = modelEditor.currentModel;
+        Assert.NotSame(gear, copy);
+
+        modelEditor.SetVertex(new List<int> { 1 }, new Vector3(0, 2, 0));
+        modelEditor.Save();
+        File.Delete("gear.obj.mod");
+        EngineLoop.Frames(30);
+        Assert.Equal(new Vector3(0, 2, 0), gear.GetComponent<MeshFilter>().mesh.vertices[1]);
+        Assert.True(File.Exists(Path.Combine(Application.streamingAssetsPath, "gear.obj.mod")));
+        Assert.True(main.activeSelf);
+        Assert.False(editing.activeSelf);
+        Assert.True(copy == null);
     }
 
     /// <summary>
@@ -518,6 +645,15 @@ public class EditorTests : IDisposable
     {
         field.text = text;
         field.onEndEdit.Invoke(text);
+    }
+
+    /// <summary>
+    /// Selects text from the anchor to the caret.
+    /// </summary>
+    static void Select(TMP_InputField field, int anchor, int caret)
+    {
+        field.selectionStringAnchorPosition = anchor;
+        field.selectionStringFocusPosition = caret;
     }
 
     /// <summary>

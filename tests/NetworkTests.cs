@@ -237,9 +237,9 @@ public class NetworkTests : IDisposable
 
         // The open sends the first packet; each server answer is answered with a new packet, so
         // the last message time keeps up with the game clock. Unanswered, it stays at the open.
-        Until(() => (float)last.GetValue(demo) > 0);
+        Until(() => (float)last.GetValue(demo) > 0, RealFrame);
         float opened = (float)last.GetValue(demo);
-        Until(() => (float)last.GetValue(demo) > opened + 1f);
+        Until(() => (float)last.GetValue(demo) > opened + 1f, RealFrame);
     }
 
     [Fact]
@@ -252,7 +252,7 @@ public class NetworkTests : IDisposable
         try
         {
             SyncClient(port);
-            Until(() => !Capture.Packets.IsEmpty);
+            Until(() => !Capture.Packets.IsEmpty, RealFrame);
             byte[] packet = Capture.Packets.First();
             Assert.Equal(4096, packet.Length);
             Assert.Equal(4, packet[0]);
@@ -296,7 +296,7 @@ public class NetworkTests : IDisposable
 
         serial.SendSerialMessage(new byte[] { 7, 90 });
         byte[] sent = null;
-        Until(() => (sent = SerialThreadBinaryDelimited.TakeSent("TEST-J35")) != null);
+        Until(() => (sent ??= SerialThreadBinaryDelimited.TakeSent("TEST-J35")) != null);
         Assert.Equal(new byte[] { 7, 90 }, sent);
         unit.SetActive(false);
     }
@@ -316,6 +316,13 @@ public class NetworkTests : IDisposable
 
         protected override void OnMessage(WebSocketSharp.MessageEventArgs e) => Packets.Enqueue(e.RawData);
     }
+
+    /// <summary>
+    /// Frame length for the websocket tests: the socket package's server fails (on this runtime)
+    /// a packet that arrives while it is still opening the session, which much shorter frames
+    /// than the engine's make likely.
+    /// </summary>
+    const int RealFrame = 16;
 
     static WebSocketDemo SyncClient(ushort port)
     {
@@ -407,13 +414,13 @@ public class NetworkTests : IDisposable
     }
 
     /// <summary>Runs frames until the condition holds, at most 3000 frames and 15 seconds.</summary>
-    static void Until(Func<bool> condition)
+    static void Until(Func<bool> condition, int frameMilliseconds = 1)
     {
         var clock = Stopwatch.StartNew();
         for (int i = 0; i < 3000 && !condition() && clock.Elapsed.TotalSeconds < 15; i++)
         {
             EngineLoop.Frame();
-            Thread.Sleep(1);
+            Thread.Sleep(frameMilliseconds);
         }
         Assert.True(condition());
     }

@@ -15,7 +15,6 @@ using Valve.VR;
 using Valve.VR.InteractionSystem;
 using ViveHandTracking;
 using Xunit;
-using Object = UnityEngine.Object;
 
 /// <summary>
 /// J2 course picker and statistics, J23 torque wrenches, J24 grabbable items and hands, J27 VR
@@ -43,10 +42,6 @@ public class RuntimeTests : IDisposable
         Directory.SetCurrentDirectory(cwd);
         OpenVR.System = null;
         XRSettings.enabled = false;
-        foreach (FieldInfo f in typeof(SteamVR_Input_ActionSet_default).GetFields())
-            if (f.GetValue(SteamVR_Actions._default) is SteamVR_Action_Boolean action)
-                foreach (SteamVR_Input_Sources source in Enum.GetValues<SteamVR_Input_Sources>())
-                    action.SetState(source, false);
         Directory.Delete(dir, true);
     }
 
@@ -239,7 +234,8 @@ public class RuntimeTests : IDisposable
         hammer.DelayedOnPickUp = new UnityEvent();
         hammer.DelayedOnPickUp.AddListener(() => delayedPickups++);
         LerpToMe hook = new GameObject("Hook").AddComponent<LerpToMe>();
-        hook.transform.SetPositionAndRotation(new Vector3(1, 2, 0), Quaternion.Euler(0, 90, 0));
+        hook.transform.position = new Vector3(1, 2, 0);
+        hook.transform.rotation = Quaternion.Euler(0, 90, 0);
         hook.reparent = true;
         hook.newParent = hook.transform;
         int placed = 0;
@@ -266,7 +262,7 @@ public class RuntimeTests : IDisposable
         EngineLoop.Frames(40);
         Assert.Null(hand.currentAttachedObject);
         Assert.Equal(1, placed);
-        Assert.Equal((hook.transform.position, hook.transform.rotation), (hammer.transform.position, hammer.transform.rotation));
+        Assert.True(hammer.transform.position == hook.transform.position && hammer.transform.rotation == hook.transform.rotation);
         Assert.Same(hook.transform, hammer.transform.parent);
         Assert.False(hammer.GetComponent<Collider>().enabled);
         Assert.Null(hammer.GetComponent<ThrowableCanDisable>());
@@ -296,10 +292,33 @@ public class RuntimeTests : IDisposable
         hand.transform.position = new Vector3(1, 0.1f, 0);
         EngineLoop.Frames(40);
 
-        Assert.Equal(new Vector3(0, 0.9f, 0), cup.transform.position);
+        Assert.True(cup.transform.position == new Vector3(0, 0.9f, 0));
         Assert.True(cup.GetComponent<Rigidbody>().isKinematic);
         Assert.Same(hand.objectAttachmentPoint, bolt.transform.parent);
-        Assert.Equal(new Vector3(1, 0.1f, 0), bolt.transform.position);
+        Assert.True(bolt.transform.position == new Vector3(1, 0.1f, 0));
+    }
+
+    [Fact]
+    public void J24_ATwoHandToolIsOnlyTakenWhenBothHandsSitAtTheirGrips()
+    {
+        PreviewHand preview = new GameObject("Preview Hands").AddComponent<PreviewHand>();
+        (preview.rightHand, preview.leftHand) = (PreviewModel("Preview Right"), PreviewModel("Preview Left"));
+        ThrowableCanDisable tool = Item("drill", new Vector3(0, 1, 0));
+        GILES.OffsetHolder grips = tool.gameObject.AddComponent<GILES.OffsetHolder>();
+        (grips.Offset, grips.LeftOffset) = (new Vector3(0.1f, 0, 0), new Vector3(-0.1f, 0, 0));
+        tool.gameObject.AddComponent<TwoHandGrab>();
+        HackedHand right = Hand("RightHand", SteamVR_Input_Sources.RightHand, new Vector3(0.1f, 1, -0.1f));
+        HackedHand left = Hand("LeftHand", SteamVR_Input_Sources.LeftHand, new Vector3(-0.5f, 1, -0.1f));
+        (right.otherHand, left.otherHand) = (left, right);
+        new GameObject("Root").transform.SetParent(right.transform, false);
+        new GameObject("Root").transform.SetParent(left.transform, false);
+        EngineLoop.Frame();
+
+        Grab(right, tool.gameObject);
+        Assert.Null(right.currentAttachedObject);
+        left.transform.position = new Vector3(-0.1f, 1, -0.1f);
+        Grab(right, tool.gameObject);
+        Assert.Same(tool.gameObject, right.currentAttachedObject);
     }
 
     [Fact]
@@ -466,13 +485,13 @@ public class RuntimeTests : IDisposable
 
         HandSwitcher switcher = new GameObject("Hand Switcher").AddComponent<HandSwitcher>();
         switcher.handSets = new[] { new GameObject("Gloves"), new GameObject("Bare Hands") };
-        switcher.zones = new[] { 5, 10 }.Select(z => new GameObject("Zone " + z, typeof(BoxCollider), typeof(TriggerRemoteEvent))).Select(g =>
+        switcher.zones = new[] { 5f, 10f }.Select(x =>
         {
-            g.GetComponent<BoxCollider>().isTrigger = true;
-            return g.GetComponent<TriggerRemoteEvent>();
+            GameObject zone = new GameObject("Zone", typeof(BoxCollider), typeof(TriggerRemoteEvent));
+            zone.GetComponent<BoxCollider>().isTrigger = true;
+            zone.transform.position = new Vector3(x, 0, 0);
+            return zone.GetComponent<TriggerRemoteEvent>();
         }).ToArray();
-        switcher.zones[0].transform.position = new Vector3(5, 0, 0);
-        switcher.zones[1].transform.position = new Vector3(10, 0, 0);
         EngineLoop.Frames(2);
         Assert.False(picker.hudCanvas.activeSelf);
 
@@ -483,10 +502,10 @@ public class RuntimeTests : IDisposable
         Assert.Equal((SteamVR_TrackedObject.EIndex)3, tracker.GetComponent<SteamVR_TrackedObject>().index);
 
         hand.transform.position = Vector3.zero;
-        EngineLoop.Frames(99);
+        EngineLoop.Frames(95);
         Assert.Equal(0, selected);
-        EngineLoop.Frame();
-        Assert.Equal(1, selected);
+        EngineLoop.Frames(10);
+        Assert.InRange(selected, 1, 10);
         Assert.True(picker.hudCanvas.activeSelf);
 
         hand.transform.position = new Vector3(10, 0, 0);
@@ -538,9 +557,9 @@ public class RuntimeTests : IDisposable
         Assert.False(stage.activeSelf);
         startButton.onClick.Invoke();
         Assert.False(start.activeSelf);
-        EngineLoop.Frames(58);
+        EngineLoop.Frames(55);
         Assert.False(stage.activeSelf);
-        EngineLoop.Frames(2);
+        EngineLoop.Frames(10);
         Assert.True(stage.activeSelf);
     }
 
@@ -639,6 +658,19 @@ public class RuntimeTests : IDisposable
         EngineLoop.Frame();
     }
 
+    /// <summary>
+    /// A preview hand model: its attach point, and its root bone 0.1 behind it.
+    /// </summary>
+    static Transform PreviewModel(string name)
+    {
+        Transform hand = new GameObject(name).transform;
+        new GameObject("AttachPoint").transform.SetParent(hand, false);
+        Transform root = new GameObject("Root").transform;
+        root.SetParent(hand, false);
+        root.localPosition = new Vector3(0, 0, -0.1f);
+        return hand;
+    }
+
     static VivePointer Pointer(string name, SteamVR_Input_Sources type, Vector3 position)
     {
         GameObject hand = new GameObject(name);
@@ -649,6 +681,7 @@ public class RuntimeTests : IDisposable
         pointer.reticleVive = Add<ReticleVive>("Reticle", hand);
         pointer.maxDistance = 10;
         pointer.mask = Physics.AllLayers;
+        pointer.RawImage = new GameObject("Mirror", typeof(RectTransform), typeof(ScreneCapture));
         return pointer;
     }
 

@@ -13,8 +13,21 @@ namespace Valve.VR
         private readonly bool[] previous = new bool[SourceCount];
         private int syncedFrame = -1;
 
+        /// <summary>
+        /// The host's reset of the engine (which restarts the frame count) also releases the action.
+        /// </summary>
         protected SteamVR_Action_In(string name) : base(name)
         {
+            EngineLoop.OnReset += () =>
+            {
+                lock (state)
+                {
+                    syncedFrame = -1;
+                    System.Array.Clear(state);
+                    System.Array.Clear(current);
+                    System.Array.Clear(previous);
+                }
+            };
         }
 
         /// <summary>

@@ -27,9 +27,20 @@ namespace UnityEngine
 
     public sealed class WaitForSecondsRealtime : CustomYieldInstruction
     {
-        readonly float until;
-        public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting => Time.realtimeSinceStartup < until;
+        readonly float time;
+        float until = -1;
+        public WaitForSecondsRealtime(float time) { this.time = time; }
+        /// <summary>The wait starts when it is first asked and starts again after it ended, so one object can be yielded again.</summary>
+        public override bool keepWaiting
+        {
+            get
+            {
+                if (until < 0) until = Time.realtimeSinceStartup + time;
+                if (Time.realtimeSinceStartup < until) return true;
+                until = -1;
+                return false;
+            }
+        }
     }
 
     public sealed class WaitUntil : CustomYieldInstruction

@@ -53,6 +53,17 @@ public class GameObjectPreview : MonoBehaviour
         previewCamera.transform.position = bounds.center - previewCamera.transform.forward * (bounds.extents.magnitude * 2f + 0.1f);
     }
 
+    /// <summary>
+    /// Enabled the first time with its asset set and nothing shown yet, it shows the asset.
+    /// </summary>
+    void StartX()
+    {
+        if (!preview)
+        {
+            Initialize(spin);
+        }
+    }
+
     public void ReInitialize()
     {
         if (preview)

@@ -34,8 +34,10 @@ public class EditorTests : IDisposable
         Directory.CreateDirectory(Application.streamingAssetsPath);
         Scenes.Register();
         // A chair the build ships for the asset browser.
-        GameObject chair = new GameObject("Chair", typeof(MeshRenderer));
+        GameObject chair = new GameObject("Chair", typeof(MeshFilter), typeof(MeshRenderer));
         chair.AddComponent<TagCloud>().tags.Add("seat");
+        new GameObject("Seat").transform.SetParent(chair.transform, false);
+        new GameObject("Back").transform.SetParent(chair.transform, false);
         Resources.Register("Prefabs/Chair", chair);
         SceneManager.LoadScene(0);
         OpenFromMenu(ShippedCourse);
@@ -117,6 +119,56 @@ public class EditorTests : IDisposable
         OpenFromMenu(ShippedCourse);
         Assert.NotNull(Level("Environment/Wall"));
         Assert.True(Level("Table").activeSelf);
+    }
+
+    // J3 rule: saving over a file asks first; No keeps the file and says so, Yes overwrites it.
+    [Fact]
+    public void SavingOverAFileAsksFirst()
+    {
+        string path = Path.Combine(dir, "course.json");
+        File.WriteAllText(path, "old");
+        (Button yes, Button no) = YesNo();
+        pb_SaveSceneButton save = new GameObject("Save").AddComponent<pb_SaveSceneButton>();
+
+        save.Save(path);
+        no.onClick.Invoke();
+        EngineLoop.Frames(10);
+        Assert.Equal("old", File.ReadAllText(path));
+        Assert.Equal("SAVE_CANCELED", GameObject.Find("Canvas/Popup/Title").GetComponent<Text>().text);
+
+        save.Save(path);
+        yes.onClick.Invoke();
+        Frames(() => File.ReadAllText(path) != "old" && !LoadingManager.instance.isLoading);
+        Assert.Equal("Table", (string)JArray.Parse(File.ReadAllText(path))[0]["children"][0]["name"]);
+    }
+
+    // J3 rule: a course without a start node gets one before it is saved.
+    [Fact]
+    public void CourseWithoutStartGetsOneWhenSaved()
+    {
+        new GameObject("New").AddComponent<pb_NewSceneButton>().OpenNewScene();
+        EngineLoop.Frames(10);
+        string path = Path.Combine(dir, "empty.json");
+
+        new GameObject("Save").AddComponent<pb_SaveSceneButton>().Save(path);
+        Frames(() => File.Exists(path) && !LoadingManager.instance.isLoading);
+        Assert.Single(Object.FindObjectsOfType<StartAction>());
+        Assert.Contains("StartAction", File.ReadAllText(path));
+    }
+
+    // J3 rule: an object made from a browser asset is made from it again on load, without the
+    // parts deleted from it in the editor.
+    [Fact]
+    public void AssetPartsDeletedInTheEditorStayDeleted()
+    {
+        Buttons(pb_PrefabBrowser.instance.Unknown).Single().onClick.Invoke();
+        pb_Selection.SetSelection(Level("Chair/Back"));
+        new GameObject("Delete").AddComponent<pb_DeleteButton>().DoDelete();
+
+        pb_Scene.LoadLevel(pb_Scene.SaveLevel(), false);
+        GameObject chair = Level("Chair");
+        Assert.NotNull(chair.GetComponent<MeshRenderer>());
+        Assert.Equal(new[] { "Seat" }, chair.transform.Cast<Transform>().Select(t => t.name));
     }
 
     // J7: delete the selection with the delete button, undo puts it back, the redo button deletes it again.
@@ -530,6 +582,150 @@ public class EditorTests : IDisposable
         Assert.True(copy == null);
     }
 
+    // J15: browser entries dropped on the belt's good and bad items, the panorama, a quiz picture
+    // field, an object preview and a cell that takes nothing; the entries stay in the browser.
+    [Fact]
+    public void BrowserEntriesDroppedOnTheDropTargets()
+    {
+        Import(Path.Combine(dir, "crate.png"), Png());
+        GameObject crate = Buttons(pb_PrefabBrowser.instance.Pictures).Single().gameObject;
+        GameObject chair = Buttons(pb_PrefabBrowser.instance.Unknown).Single().gameObject;
+        GameObject picture = crate.GetComponent<pb_PrefabBrowserItemButton>().asset;
+        Texture texture = picture.GetComponent<RawImage>().texture;
+
+        OnDraggedBelt good = Cell<OnDraggedBelt>("Good Item");
+        good.updateImage = Ui("Image", good.gameObject).AddComponent<RawImage>();
+        Drop(good.gameObject, crate);
+        Assert.Same(picture, ConveyorBeltManager.instance.SpawnGood);
+        Assert.Same(texture, good.updateImage.texture);
+        OnDraggedBelt bad = Cell<OnDraggedBelt>("Bad Item");
+        bad.good = false;
+        Drop(bad.gameObject, chair);
+        bad.AddToBadSpawn();
+        Assert.Equal(new[] { "Chair" }, Field<List<GameObject>>(ConveyorBeltManager.instance, "bad").Select(g => g.name));
+
+        Drop(Cell<OnDraggedEvent>("Panorama").gameObject, crate);
+        Assert.Same(GlobalTextureHolder.instance.GetFullRes("crate.png"), PanoramaManager.instance.texture);
+        Assert.Equal("crate.png", PanoramaManager.instance.textureName);
+
+        InputField quizPicture = Ui("Quiz Picture", null, typeof(InputField)).GetComponent<InputField>();
+        quizPicture.gameObject.AddComponent<DragAndDropCell>();
+        quizPicture.gameObject.AddComponent<OnDraggedQuizPicture>();
+        EngineLoop.Frame();
+        Drop(quizPicture.gameObject, crate);
+        Assert.Equal("crate.png", quizPicture.text);
+
+        GameObject previewCell = Ui("Preview", null, typeof(DragAndDropCell));
+        GameObjectPreview preview = previewCell.AddComponent<GameObjectPreview>();
+        preview.previewRoot = new GameObject("Preview Root").transform;
+        preview.enabled = false;
+        ObjectDroppedEvent dropped = previewCell.AddComponent<ObjectDroppedEvent>();
+        dropped.NameText = Ui("Name", previewCell).AddComponent<Text>();
+        Drop(previewCell, chair);
+        EngineLoop.Frame();
+        Assert.Equal("Chair", dropped.NameText.text);
+        Assert.Equal("Chair_preview", preview.previewRoot.GetChild(0).name);
+        Assert.Equal(1, preview.previewRoot.GetChild(0).childCount);
+
+        OnDraggedCancel bin = Cell<OnDraggedCancel>("Bin");
+        Drop(bin.gameObject, crate);
+        Assert.Null(bin.GetComponent<DragAndDropCell>().GetItem());
+        Assert.Same(pb_PrefabBrowser.instance.Pictures.transform, crate.transform.parent);
+        Assert.Same(pb_PrefabBrowser.instance.Unknown.transform, chair.transform.parent);
+    }
+
+    // J16: panel toggles, the environment mode button, a sliding panel, window order, styles, the
+    // dialog's file pattern and the small view switches.
+    [Fact]
+    public void EditorModesPanelsAndWindows()
+    {
+        new GameObject("EventSystem").AddComponent<EventSystem>();
+        GameObject canvas = GameObject.Find("Canvas");
+        GameObject panel = GameObject.Find("Canvas/Hierarchy Panel");
+        pb_PanelToggle toggle = Ui("Hierarchy Toggle", canvas, typeof(Button)).AddComponent<pb_PanelToggle>();
+        toggle.panel = panel;
+        EngineLoop.Frame();
+        Color shown = toggle.GetComponent<Button>().colors.normalColor;
+        toggle.DoToggle();
+        Assert.False(panel.activeSelf);
+        Assert.Equal(toggle.GetComponent<Button>().colors.disabledColor, toggle.GetComponent<Button>().colors.normalColor);
+        toggle.DoToggle();
+        Assert.True(panel.activeSelf);
+        Assert.Equal(shown, toggle.GetComponent<Button>().colors.normalColor);
+
+        pb_PanelToggleFixColor mode = Ui("Envir Mode", canvas, typeof(Button), typeof(Image)).AddComponent<pb_PanelToggleFixColor>();
+        mode.panel = Ui("Side Panel", canvas);
+        GameObject title = Ui("Window Title Bar", mode.panel);
+        mode.panel.GetComponent<RectTransform>().sizeDelta = new Vector2(300, 500);
+        mode.xDir = true;
+        EngineLoop.Frame();
+        pb_Selection.SetSelection(Level("Table/Box"));
+        mode.ModeSelectorToggle();
+        Assert.Null(pb_Selection.activeGameObject);
+        Assert.False(Level("Table").activeSelf);
+        mode.ModeSelectorToggle();
+        Assert.True(Level("Table").activeSelf);
+        mode.DoShowHide();
+        EngineLoop.Frames(60);
+        Assert.Equal(0, mode.panel.GetComponent<RectTransform>().sizeDelta.x);
+        Assert.False(title.activeSelf);
+        mode.DoShowHide();
+        EngineLoop.Frames(60);
+        Assert.Equal(new Vector2(300, 500), mode.panel.GetComponent<RectTransform>().sizeDelta);
+        Assert.True(title.activeSelf);
+
+        pb_Window back = Ui("Back Window", canvas).AddComponent<pb_Window>();
+        back.OnPointerDown(new PointerEventData(EventSystem.current));
+        Assert.Equal(canvas.transform.childCount - 1, back.transform.GetSiblingIndex());
+        Assert.Same(back.gameObject, EventSystem.current.currentSelectedGameObject);
+
+        GameObject styled = Ui("Styled", null, typeof(Image));
+        styled.SetActive(false);
+        GameObject own = Ui("Own Style", styled, typeof(Image), typeof(pb_GUIStyleApplier));
+        Ui("Label", styled, typeof(Text));
+        styled.AddComponent<pb_GUIStyleApplier>().style = new pb_GUIStyle { color = Color.red };
+        styled.SetActive(true);
+        Assert.Equal(Color.red, styled.GetComponentInChildren<Text>().color);
+        Assert.Equal(Color.white, own.GetComponent<Image>().color);
+
+        string folder = Path.Combine(dir, "quizes");
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, "a.qiz"), "");
+        File.WriteAllText(Path.Combine(folder, "b.json"), "");
+        pb_FileDialog dialog = Object.Instantiate(DialogPrefab());
+        dialog.isFileBrowser = true;
+        dialog.SetDirectory(folder);
+        dialog.gameObject.AddComponent<SetFileDialogFilePattern>().pattern = "*.qiz";
+        EngineLoop.Frames(2);
+        Assert.Equal(new[] { "a.qiz" }, dialog.scrollContent.GetComponentsInChildren<Text>().Select(t => t.text));
+
+        PanoramaAR view = new GameObject("Panorama AR").AddComponent<PanoramaAR>();
+        string shownView = "";
+        (view.onAr, view.onPanorama) = (new UnityEngine.Events.UnityEvent(), new UnityEngine.Events.UnityEvent());
+        view.onAr.AddListener(() => shownView = "AR");
+        view.onPanorama.AddListener(() => shownView = "panorama");
+        view.OnValueChanged(true);
+        Assert.Equal("AR", shownView);
+        view.OnValueChanged(false);
+        Assert.Equal("panorama", shownView);
+
+        bool fullScreen = Screen.fullScreen;
+        new GameObject("Fullscreen").AddComponent<ToggleFullscreen>().Toggle();
+        Assert.NotEqual(fullScreen, Screen.fullScreen);
+
+        TurnOffImages images = Ui("Images", null, typeof(Image)).AddComponent<TurnOffImages>();
+        Ui("Child", images.gameObject, typeof(Text));
+        images.TurnOff();
+        Assert.All(images.GetComponentsInChildren<Graphic>(), g => Assert.False(g.enabled));
+
+        UIShadowEdit shadow = Ui("Shadowed", null, typeof(Text)).AddComponent<UIShadowEdit>();
+        EngineLoop.Frame();
+        shadow.SetShadowEffect("2,5;-2");
+        Assert.Equal(new Vector2(2.5f, -2), shadow.GetComponent<Shadow>().effectDistance);
+        shadow.ToggleShadow();
+        Assert.Equal(new Vector2(-1, 1), shadow.GetComponent<Shadow>().effectDistance);
+    }
+
     /// <summary>
     /// Opens the course file from the menu scene as a trainer and runs the frames until it is built.
     /// </summary>
@@ -579,7 +775,9 @@ public class EditorTests : IDisposable
         dialog.cancelButton = Ui("Cancel", go).AddComponent<Button>();
         dialog.fileInputField = Ui("File Name", go).AddComponent<InputField>();
         dialog.directoryCrumbsField = Ui("Directory", go).AddComponent<InputField>();
-        dialog.rowButtonPrefab = Ui("Row", null, typeof(Button)).AddComponent<pb_SaveDialogButton>();
+        GameObject row = Ui("Row", null, typeof(Button));
+        Ui("Label", row, typeof(Text));
+        dialog.rowButtonPrefab = row.AddComponent<pb_SaveDialogButton>();
         return dialog;
     }
 
@@ -656,6 +854,11 @@ public class EditorTests : IDisposable
         field.selectionStringFocusPosition = caret;
     }
 
+    static T Cell<T>(string name) where T : Component
+    {
+        return Ui(name, null, typeof(DragAndDropCell)).AddComponent<T>();
+    }
+
     /// <summary>
     /// Drops the dragged item's object on the cell, as the pointer does.
     /// </summary>
@@ -703,14 +906,14 @@ public class EditorTests : IDisposable
         YesNoPopupManager popup = Object.FindObjectOfType<YesNoPopupManager>();
         if (popup)
             return (Field<Button>(popup, "yesButton"), Field<Button>(popup, "noButton"));
-        GameObject window = Ui("Yes No Popup", null);
-        popup = new GameObject("Yes No").AddComponent<YesNoPopupManager>();
-        Set(popup, "popupWindow", window);
-        Set(popup, "titleUi", Ui("Title", window).AddComponent<Text>());
-        Set(popup, "textUi", Ui("Text", window).AddComponent<Text>());
+        // The buttons are looked up while the window is hidden, so they are not in it.
+        popup = Ui("Yes No Popup", null).AddComponent<YesNoPopupManager>();
+        Set(popup, "popupWindow", Ui("Window", popup.gameObject));
+        Set(popup, "titleUi", Ui("Title", popup.gameObject).AddComponent<Text>());
+        Set(popup, "textUi", Ui("Text", popup.gameObject).AddComponent<Text>());
         foreach (string name in new[] { "yesButton", "noButton" })
         {
-            GameObject button = Ui(name, window, typeof(Button));
+            GameObject button = Ui(name, popup.gameObject, typeof(Button));
             Ui("Label", button, typeof(Text));
             Set(popup, name, button.GetComponent<Button>());
         }

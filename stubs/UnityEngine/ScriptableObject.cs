@@ -20,12 +20,14 @@ namespace UnityEngine
         internal void Init()
         {
             all.Add(this);
-            foreach (string m in new[] { "Awake", "OnEnable" })
-            {
-                var method = Component.FindMethod(GetType(), m);
-                try { method?.Invoke(this, null); }
-                catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException); }
-            }
+            Call("Awake");
+            Call("OnEnable");
+        }
+
+        void Call(string message)
+        {
+            try { Component.FindMethod(GetType(), message)?.Invoke(this, null); }
+            catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException); }
         }
 
         internal override void DestroyNow()
@@ -33,7 +35,7 @@ namespace UnityEngine
             if (destroyed) return;
             destroyed = true;
             all.Remove(this);
-            Component.FindMethod(GetType(), "OnDestroy")?.Invoke(this, null);
+            Call("OnDestroy");
         }
     }
 }

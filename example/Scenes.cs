@@ -118,7 +118,8 @@ public static class Scenes
             Node<ToolAction>(1, 1),
             Node<HoldToolAction>(1, 1),
             Node<RealToolAction>(1, 1),
-            Node<CheckAction>(1, 1),
+            Node<CheckAction>(1, 1, check =>
+                check.gop.gameObject.AddComponent<ObjectDroppedEvent>().NameText = Ui("Name", check.gop.gameObject, typeof(Text)).GetComponent<Text>()),
             Node<TriggerAction>(1, 1, trigger => trigger.triggerPrefab = zone),
             Node<ShowHideAction>(1, 1),
             Node<WeldAction>(2, 1),

@@ -293,7 +293,8 @@ public class ActionObject : MonoBehaviour, ISerializable, IPointerEnterHandler, 
 	public virtual void Start() {
 		
 		
-		
+		// A node added in the editor keeps its height to come back to after a minimize.
+		GetOriginalHeight();
 		// Runs before the early return so deserialized nodes, whose inIDs are already set, also
 		// record input positions.
 		SaveOrigInPos();

@@ -281,7 +281,7 @@ public class FileDragAndDrop : MonoBehaviour
     private static void ApplyModelEdits(string modelName, string edits)
     {
         GameObject model = pb_PrefabBrowser.instance.GetPrefabFromName(modelName);
-        MeshFilter filter = model ? model.GetComponentInChildren<MeshFilter>() : null;
+        MeshFilter filter = model ? model.GetComponentInChildren<MeshFilter>(true) : null;
         if (filter == null)
             return;
 

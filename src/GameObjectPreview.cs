@@ -56,7 +56,7 @@ public class GameObjectPreview : MonoBehaviour
     /// <summary>
     /// Enabled the first time with its asset set and nothing shown yet, it shows the asset.
     /// </summary>
-    void StartX()
+    void Start()
     {
         if (!preview)
         {

@@ -45,7 +45,7 @@ public class ResourceDeleter : MonoBehaviour
             Destroy(pb_PBIB.asset);
             Destroy(transform.parent.gameObject); //Destroy entire bar that the button was associated with
 
-            pb_PrefabBrowser.instance.Reload(false);
+            pb_PrefabBrowser.instance.ReloadAll();
 
         }
     }

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using GILES;
 using GILES.Interface;
-using GILES.Serialization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using TMPro;
@@ -57,9 +56,10 @@ public class EditorTests : IDisposable
         string hash = box.GetComponent<HashHolder>().Hash;
         box.AddComponent<RenameObject>().NewName = "Red box";
         box.AddComponent<StaticGO>();
-        OffsetHolder grip = box.AddComponent<OffsetHolder>();
-        grip.Offset = new Vector3(0.1f, 0, 0);
-        grip.LeftRotation = new Vector3(0, 90, 0);
+        pb_Selection.SetSelection(box);
+        pb_OffsetHolderEditor grip = Panel<pb_OffsetHolderEditor>(box.AddComponent<OffsetHolder>());
+        Edit(Row<pb_Vector3Inspector>(grip, "Offset").x, "0.1");
+        Edit(Row<pb_Vector3Inspector>(grip, "Left Rotation").y, "90");
         box.transform.localPosition = new Vector3(0.5f, 1, 0);
         string path = Path.Combine(dir, "saved.json");
 
@@ -402,7 +402,7 @@ public class EditorTests : IDisposable
         Assert.Same(lamp, picked);
         Assert.False(pb_ModalWindow.IsVisible());
 
-        ToolAction step = Controller.Instance.AddAction(Controller.Instance.actionPrefabs.Single(p => p.GetComponent<ToolAction>() && p.GetComponent<ToolAction>().GetType() == typeof(ToolAction)), "").GetComponent<ToolAction>();
+        ToolAction step = AddNode<ToolAction>();
         step.customToolHash = lamp.GetComponent<HashHolder>().Hash;
         Assert.Same(lamp, step.GetToolObject());
         GameObject ghost = tools.GetToolBlue(lamp);
@@ -413,7 +413,7 @@ public class EditorTests : IDisposable
         Assert.True(lamp.GetComponent<Rigidbody>().isKinematic);
         Assert.True(tools.IsTool(lamp));
 
-        TransformCopy clipboard = new GameObject("Clipboard").AddComponent<TransformCopy>();
+        new GameObject("Clipboard").AddComponent<TransformCopy>();
         EngineLoop.Frame();
         lamp.transform.localScale = new Vector3(2, 2, 2);
         TransformCopy.instance.Copy(lamp.transform);
@@ -444,7 +444,7 @@ public class EditorTests : IDisposable
         save.Q.text = "Which is heavier?\nThink twice";
         save.B.text = "Lead";
         save.Tb.isOn = true;
-        QuizAction step = Controller.Instance.AddAction(Controller.Instance.actionPrefabs.Single(p => p.GetComponent<QuizAction>()), "").GetComponent<QuizAction>();
+        QuizAction step = AddNode<QuizAction>();
 
         save.OpenSavePanel();
         SaveInDialog("weights");
@@ -857,6 +857,14 @@ public class EditorTests : IDisposable
     static T Cell<T>(string name) where T : Component
     {
         return Ui(name, null, typeof(DragAndDropCell)).AddComponent<T>();
+    }
+
+    /// <summary>
+    /// A node of that step type added to the course graph.
+    /// </summary>
+    static T AddNode<T>() where T : ActionObject
+    {
+        return Controller.Instance.AddAction(Controller.Instance.actionPrefabs.Single(p => p.name == typeof(T).Name), "").GetComponent<T>();
     }
 
     /// <summary>

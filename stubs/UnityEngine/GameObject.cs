@@ -131,7 +131,23 @@ namespace UnityEngine
             var c = New(type);
             c.gameObject = this;
             components.Add(c);
+            if (!(type.Namespace ?? "").StartsWith("UnityEngine")) FillSerialized(c);
             return c;
+        }
+
+        /// <summary>As the engine's serializer does, a script's serialized strings, lists, arrays and
+        /// [Serializable] objects are never null.</summary>
+        static void FillSerialized(Component c)
+        {
+            foreach (var f in CopiedFields(c.GetType()))
+            {
+                Type t = f.FieldType;
+                if (f.GetValue(c) != null || typeof(Object).IsAssignableFrom(t) || t.IsAbstract || t.IsInterface) continue;
+                if (t == typeof(string)) f.SetValue(c, "");
+                else if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
+                else if (t.IsClass && (t.IsSerializable && !(t.Namespace ?? "").StartsWith("System") || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) && t.GetConstructor(Type.EmptyTypes) != null)
+                    f.SetValue(c, Activator.CreateInstance(t));
+            }
         }
 
         /// <summary>A script with only constructors taking arguments is made without them, as the engine does; its

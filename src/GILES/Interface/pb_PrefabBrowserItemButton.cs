@@ -8,6 +8,7 @@ namespace GILES.Interface
     /// the drop targets, and a click puts a copy of the asset into the level at the spawn point
     /// and selects it.
     /// </summary>
+    [RequireComponent(typeof(DragAndDropItem))]
     public class pb_PrefabBrowserItemButton : Button
     {
         public GameObject asset;

@@ -127,10 +127,12 @@ public static class Scenes
             Node<CollectorAction>(2, 1, collector =>
             {
                 collector.addItems.collector = collector;
-                collector.addItems.actionSlotPrefab = Prefab(Ui("Action Slot", null, typeof(DropArea)));
-                collector.addItems.gameObjectSlotPrefab = Prefab(Ui("Object Slot", null, typeof(DropArea)));
+                collector.addItems.actionSlotPrefab = Prefab(Slot("Action Slot"));
+                collector.addItems.gameObjectSlotPrefab = Prefab(Slot("Object Slot"));
                 collector.addItems.Count = Ui("Count", collector.addItems.gameObject);
                 collector.addItems.textfield = Ui("Count Text", collector.addItems.gameObject, typeof(Text)).GetComponent<Text>();
+                // A new collector comes with its first slot.
+                collector.addItems._AddButton();
             }),
             Node<SoundAction>(1, 1),
             Node<QuizAction>(1, 1, quiz => quiz.quizPanel.SetActive(false)),
@@ -166,6 +168,17 @@ public static class Scenes
                 field.SetValue(action, widget);
         extra?.Invoke(action);
         return Prefab(node);
+    }
+
+    /// <summary>
+    /// A collector slot: its drop area, and the hidden part that opens its object slot.
+    /// </summary>
+    static GameObject Slot(string name)
+    {
+        GameObject slot = Ui(name, null);
+        Ui("Drop Area", slot, typeof(Image), typeof(DropArea));
+        Ui("ExtendButton", Ui("ExtendGO", slot), typeof(Image)).transform.parent.gameObject.SetActive(false);
+        return slot;
     }
 
     /// <summary>

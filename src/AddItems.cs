@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Adds slots to a collector node: one step slot and its object slot, linked through the step
-/// slot's ReferenceSaver. The node widens by slotWidth each time; OriginalSize keeps its full
+/// Adds slots to a collector node: one step slot and its object slot, linked both ways through
+/// their ReferenceSavers. The node widens by slotWidth each time; OriginalSize keeps its full
 /// size. Count and textfield show the number of steps while the node is collapsed.
 /// </summary>
 public class AddItems : MonoBehaviour
@@ -26,6 +26,8 @@ public class AddItems : MonoBehaviour
             reference = slot.AddComponent<ReferenceSaver>();
         }
         reference.Reference = objectSlot;
+        // The object slot points back, as a node dropped there marks the step slot's extend button.
+        objectSlot.AddComponent<ReferenceSaver>().Reference = slot;
 
         RectTransform rt = collector.transform as RectTransform;
         rt.sizeDelta += new Vector2(slotWidth, 0);

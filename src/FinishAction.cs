@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Linq;
 using System.Runtime.Serialization;
 using UnityEngine;
@@ -47,8 +48,18 @@ public class FinishAction : ActionObject
         base.Triggered(id);
         if (running)
         {
-            EndRun(!AlwaysFail);
+            StartCoroutine(EndRunAtEndOfFrame());
         }
+    }
+
+    /// <summary>
+    /// The step that passed the flow here records its result only after that, so the run ends
+    /// at the end of the frame, with every step in its record.
+    /// </summary>
+    IEnumerator EndRunAtEndOfFrame()
+    {
+        yield return new WaitForEndOfFrame();
+        EndRun(!AlwaysFail);
     }
 
     void EndRun(bool success)

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Runtime.Serialization;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Moves the object on the first input to targetPosition/targetRotation (in its parent's space)
@@ -10,22 +9,14 @@ using UnityEngine.UI;
 /// which lets go of it first.
 /// </summary>
 [Serializable]
-public class MoveAction : ActionObject
+public class MoveAction : TargetPoseAction
 {
-    public Vector3 targetPosition;
-    public Vector3 targetRotation;
     public float timeToMove = 1f;
     public bool HandMove;
-    public Text targetText;
 
     GameObject cachedGO;
     Vector3 startPosition;
     Vector3 startRotation;
-
-    protected void Awake()
-    {
-        action = GetType().Name;
-    }
 
     public override void Triggered(string id)
     {
@@ -98,19 +89,9 @@ public class MoveAction : ActionObject
         cachedGO.transform.localEulerAngles = startRotation;
     }
 
-    public void RefreshTargetDisplay()
-    {
-        if (targetText)
-        {
-            targetText.text = targetPosition.ToString("F3") + "\n" + targetRotation.ToString("F1");
-        }
-    }
-
     public override void GetObjectData(SerializationInfo info, StreamingContext context)
     {
         base.GetObjectData(info, context);
-        info.AddValue("targetPosition", targetPosition);
-        info.AddValue("targetRotation", targetRotation);
         info.AddValue("timeToMove", timeToMove);
         info.AddValue("HandMove", HandMove);
     }
@@ -121,8 +102,6 @@ public class MoveAction : ActionObject
 
     public MoveAction(SerializationInfo info, StreamingContext context) : base(info, context)
     {
-        targetPosition = (Vector3)info.GetValue("targetPosition", typeof(Vector3));
-        targetRotation = (Vector3)info.GetValue("targetRotation", typeof(Vector3));
         timeToMove = info.GetSingle("timeToMove");
         HandMove = info.GetBoolean("HandMove");
     }

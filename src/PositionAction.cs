@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Step done when the object on the first input reaches the target pose: its position within
@@ -11,10 +10,8 @@ using UnityEngine.UI;
 /// oneHanded is kept with the step for the hand setup.
 /// </summary>
 [Serializable]
-public class PositionAction : ActionObject
+public class PositionAction : TargetPoseAction
 {
-    public Vector3 targetPosition;
-    public Vector3 targetRotation;
     public float tolerance = 0.05f;
     public bool useObjectPositioning;
     public Vector3 localpos;
@@ -23,18 +20,12 @@ public class PositionAction : ActionObject
     public float fwdoffset = 0.2f;
     public bool oneHanded;
     public string selectedLocalHash = "";
-    public Text targetText;
 
     internal GameObject cachedGO;
     GameObject referenceGO;
     Vector3 startPosition;
     Vector3 startRotation;
     float inPoseTime;
-
-    protected void Awake()
-    {
-        action = GetType().Name;
-    }
 
     /// <summary>
     /// Seconds the object must stay in the target pose.
@@ -189,19 +180,9 @@ public class PositionAction : ActionObject
         RefreshTargetDisplay();
     }
 
-    public void RefreshTargetDisplay()
-    {
-        if (targetText)
-        {
-            targetText.text = targetPosition.ToString("F3") + "\n" + targetRotation.ToString("F1");
-        }
-    }
-
     public override void GetObjectData(SerializationInfo info, StreamingContext context)
     {
         base.GetObjectData(info, context);
-        info.AddValue("targetPosition", targetPosition);
-        info.AddValue("targetRotation", targetRotation);
         info.AddValue("tolerance", tolerance);
         info.AddValue("taktTime", taktTime);
         info.AddValue("useObjectPositioning", useObjectPositioning);
@@ -219,8 +200,6 @@ public class PositionAction : ActionObject
 
     public PositionAction(SerializationInfo info, StreamingContext context) : base(info, context)
     {
-        targetPosition = (Vector3)info.GetValue("targetPosition", typeof(Vector3));
-        targetRotation = (Vector3)info.GetValue("targetRotation", typeof(Vector3));
         tolerance = info.GetSingle("tolerance");
         taktTime = info.GetSingle("taktTime");
         useObjectPositioning = info.GetBoolean("useObjectPositioning");

@@ -2,7 +2,6 @@ using System;
 using System.Runtime.Serialization;
 using System.Text;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Step done with a real tool on a serial control unit (the one on port selectedSerial): the unit
@@ -11,25 +10,17 @@ using UnityEngine.UI;
 /// where the tool is used (targetPosition/targetRotation) is kept with the step and shown.
 /// </summary>
 [Serializable]
-public class RealToolAction : ActionObject
+public class RealToolAction : TargetPoseAction
 {
-    public Vector3 targetPosition;
-    public Vector3 targetRotation;
     public string selectedSerial = "";
     public float holdTime = 2f;
     public float holdTolerance = 0.5f;
-    public Text targetText;
 
     internal bool low;
     internal bool high;
     internal bool isPenalty;
 
     float runStart = -1;
-
-    protected void Awake()
-    {
-        action = GetType().Name;
-    }
 
     public override void Triggered(string id)
     {
@@ -68,19 +59,9 @@ public class RealToolAction : ActionObject
         }
     }
 
-    public void RefreshTargetDisplay()
-    {
-        if (targetText)
-        {
-            targetText.text = targetPosition.ToString("F3") + "\n" + targetRotation.ToString("F1");
-        }
-    }
-
     public override void GetObjectData(SerializationInfo info, StreamingContext context)
     {
         base.GetObjectData(info, context);
-        info.AddValue("targetPosition", targetPosition);
-        info.AddValue("targetRotation", targetRotation);
         info.AddValue("selectedSerial", selectedSerial);
         info.AddValue("holdTime", holdTime);
         info.AddValue("taktTime", taktTime);
@@ -92,8 +73,6 @@ public class RealToolAction : ActionObject
 
     public RealToolAction(SerializationInfo info, StreamingContext context) : base(info, context)
     {
-        targetPosition = (Vector3)info.GetValue("targetPosition", typeof(Vector3));
-        targetRotation = (Vector3)info.GetValue("targetRotation", typeof(Vector3));
         selectedSerial = info.GetString("selectedSerial");
         holdTime = info.GetSingle("holdTime");
         taktTime = info.GetSingle("taktTime");

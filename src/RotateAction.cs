@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Step done when the object with selectedHash has been turned rotateAmount degrees, in either
@@ -9,24 +8,16 @@ using UnityEngine.UI;
 /// and the pose where it is used (targetPosition/targetRotation) are kept with the step and shown.
 /// </summary>
 [Serializable]
-public class RotateAction : ActionObject
+public class RotateAction : TargetPoseAction
 {
-    public Vector3 targetPosition;
-    public Vector3 targetRotation;
     public int selectedAxis;
     public string selectedHash = "";
     public string selectedToolHash = "";
     public float rotateAmount = 90f;
-    public Text targetText;
 
     GameObject selectedGO;
     Quaternion lastRotation;
     float turned;
-
-    protected void Awake()
-    {
-        action = GetType().Name;
-    }
 
     public override void Triggered(string id)
     {
@@ -70,7 +61,7 @@ public class RotateAction : ActionObject
         }
     }
 
-    public void RefreshTargetDisplay()
+    public override void RefreshTargetDisplay()
     {
         if (targetText)
         {
@@ -81,8 +72,6 @@ public class RotateAction : ActionObject
     public override void GetObjectData(SerializationInfo info, StreamingContext context)
     {
         base.GetObjectData(info, context);
-        info.AddValue("targetPosition", targetPosition);
-        info.AddValue("targetRotation", targetRotation);
         info.AddValue("taktTime", taktTime);
         info.AddValue("selectedAxis", selectedAxis);
         info.AddValue("selectedHash", selectedHash);
@@ -96,8 +85,6 @@ public class RotateAction : ActionObject
 
     public RotateAction(SerializationInfo info, StreamingContext context) : base(info, context)
     {
-        targetPosition = (Vector3)info.GetValue("targetPosition", typeof(Vector3));
-        targetRotation = (Vector3)info.GetValue("targetRotation", typeof(Vector3));
         taktTime = info.GetSingle("taktTime");
         selectedAxis = info.GetInt32("selectedAxis");
         selectedHash = info.GetString("selectedHash");

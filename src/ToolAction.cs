@@ -10,24 +10,16 @@ using UnityEngine.UI;
 /// work object's space, within positionTolerance metres and angleTolerance degrees.
 /// </summary>
 [Serializable]
-public class ToolAction : ActionObject
+public class ToolAction : TargetPoseAction
 {
-    public Vector3 targetPosition;
-    public Vector3 targetRotation;
     public int toolIndex;
     public string customToolHash = "";
     public string selectedHash = "";
     public Dropdown drop;
-    public Text targetText;
     public float positionTolerance = 0.05f;
     public float angleTolerance = 20f;
 
     GameObject selectedGO;
-
-    protected void Awake()
-    {
-        action = GetType().Name;
-    }
 
     protected new void Update()
     {
@@ -96,19 +88,9 @@ public class ToolAction : ActionObject
         GetGameObject();
     }
 
-    public void RefreshTargetDisplay()
-    {
-        if (targetText)
-        {
-            targetText.text = targetPosition.ToString("F3") + "\n" + targetRotation.ToString("F1");
-        }
-    }
-
     public override void GetObjectData(SerializationInfo info, StreamingContext context)
     {
         base.GetObjectData(info, context);
-        info.AddValue("targetPosition", targetPosition);
-        info.AddValue("targetRotation", targetRotation);
         info.AddValue("toolIndex", toolIndex);
         info.AddValue("customToolHash", customToolHash);
         info.AddValue("selectedHash", selectedHash);
@@ -121,8 +103,6 @@ public class ToolAction : ActionObject
 
     public ToolAction(SerializationInfo info, StreamingContext context) : base(info, context)
     {
-        targetPosition = (Vector3)info.GetValue("targetPosition", typeof(Vector3));
-        targetRotation = (Vector3)info.GetValue("targetRotation", typeof(Vector3));
         toolIndex = info.GetInt32("toolIndex");
         customToolHash = info.GetString("customToolHash");
         selectedHash = info.GetString("selectedHash");

@@ -431,8 +431,8 @@ public class TriggerEventGenerator : MonoBehaviour
 
     public void Callback(Collider other, BoxColliderExtended sender)
     {
-        // Matching is by substring of the other collider's name.
-        if (other.name.Contains(expectedTrigger))
+        // Matching is by substring of the other collider's name; once done, nothing more counts.
+        if (other.name.Contains(expectedTrigger) && enabled)
         {
             Debug.Log("callback fired!");
             // A disabled box stops sending trigger events, so each box counts only once toward the
@@ -443,6 +443,9 @@ public class TriggerEventGenerator : MonoBehaviour
             {
                 Debug.Log("callback Finished!");
 
+                // Every box on a holder hears each touch, and the removal below only comes at the
+                // end of the frame, so the generator is turned off first to raise the event once.
+                enabled = false;
                 OnTrigger?.Invoke();
                 RemoveOldColliders(ColliderObjectPrefix + this.gameObject.name);
                 // Removes this component after completion so no further touches are counted.

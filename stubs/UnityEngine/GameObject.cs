@@ -135,16 +135,15 @@ namespace UnityEngine
             return c;
         }
 
-        /// <summary>As the engine's serializer does, a script's serialized strings, lists, arrays and
-        /// [Serializable] objects are never null.</summary>
+        /// <summary>As the engine's serializer does, a script's serialized lists, arrays and [Serializable]
+        /// objects are never null.</summary>
         static void FillSerialized(Component c)
         {
             foreach (var f in CopiedFields(c.GetType()))
             {
                 Type t = f.FieldType;
-                if (f.GetValue(c) != null || typeof(Object).IsAssignableFrom(t) || t.IsAbstract || t.IsInterface) continue;
-                if (t == typeof(string)) f.SetValue(c, "");
-                else if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
+                if (f.GetValue(c) != null || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsAbstract || t.IsInterface) continue;
+                if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
                 else if (t.IsClass && (t.IsSerializable && !(t.Namespace ?? "").StartsWith("System") || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) && t.GetConstructor(Type.EmptyTypes) != null)
                     f.SetValue(c, Activator.CreateInstance(t));
             }

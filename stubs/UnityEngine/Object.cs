@@ -138,6 +138,8 @@ namespace UnityEngine
             foreach (FieldInfo f in CopiedFields(from.GetType()))
             {
                 object v = CopyValue(f.GetValue(from), map, depth);
+                // The engine's serialized copy has no null strings.
+                if (v == null && f.FieldType == typeof(string)) v = "";
                 if (v != Skip) f.SetValue(to, v);
             }
         }

@@ -249,6 +249,24 @@ public class EditorTests : IDisposable
         Assert.Contains(Buttons(browser.Unknown), b => b.asset.name == "Chair");
     }
 
+    // J4: in the web build a picture dropped on the page's upload area comes into the browser.
+    [Fact]
+    public void WebUploadedPictureComesIntoTheBrowser()
+    {
+        new GameObject("uploaded objects");
+        var upload = new GameObject("Upload").AddComponent<WebGLFileUploaderExample.Texture2DToMatExample>();
+        upload.prefabBrowser = pb_PrefabBrowser.instance;
+        EngineLoop.Frames(2);
+        string picture = Path.Combine(dir, "web.png");
+        File.WriteAllBytes(picture, Png());
+
+        WebGLFileUploader.WebGLFileUploadManager.Upload(picture);
+        EngineLoop.Frames(30);
+
+        Assert.NotNull(pb_PrefabBrowser.instance.GetPrefabFromName("web.png"));
+        Assert.Equal("web.png", GameObject.Find("uploaded objects").transform.GetChild(0).name);
+    }
+
     // J5: the hierarchy lists the level, finds an entry by name, selects by click, shows a new
     // name and reparents by dropping one entry on another.
     [Fact]

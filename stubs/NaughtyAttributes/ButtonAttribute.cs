@@ -7,14 +7,8 @@ namespace NaughtyAttributes
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = false, Inherited = true)]
     public class ButtonAttribute : Attribute
     {
-        public string Text { get; }
-
-        public EButtonEnableMode SelectedEnableMode { get; }
-
         public ButtonAttribute(string text = null, EButtonEnableMode enabledMode = EButtonEnableMode.Always)
         {
-            Text = text;
-            SelectedEnableMode = enabledMode;
         }
     }
 }

@@ -3,8 +3,6 @@ namespace NaughtyAttributes
 {
     public enum EButtonEnableMode
     {
-        Always,
-        Editor,
-        Playmode
+        Always
     }
 }

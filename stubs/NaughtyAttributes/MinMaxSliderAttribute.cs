@@ -7,14 +7,8 @@ namespace NaughtyAttributes
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = false, Inherited = true)]
     public class MinMaxSliderAttribute : Attribute
     {
-        public float MinValue { get; }
-
-        public float MaxValue { get; }
-
         public MinMaxSliderAttribute(float minValue, float maxValue)
         {
-            MinValue = minValue;
-            MaxValue = maxValue;
         }
     }
 }

@@ -7,11 +7,8 @@ namespace NaughtyAttributes
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = false, Inherited = true)]
     public class ShowIfAttribute : Attribute
     {
-        public string Condition { get; }
-
         public ShowIfAttribute(string condition)
         {
-            Condition = condition;
         }
     }
 }

@@ -11,8 +11,7 @@ public class DragAndDropCell : MonoBehaviour, IDropHandler
     public enum CellType
     {
         Swap,
-        DropOnly,
-        DragOnly
+        DragOnly = 2
     }
 
     public enum TriggerType

@@ -4,8 +4,6 @@ namespace Valve.VR
     public enum ETrackedDeviceClass
     {
         Invalid,
-        HMD,
-        Controller,
-        GenericTracker
+        GenericTracker = 3
     }
 }

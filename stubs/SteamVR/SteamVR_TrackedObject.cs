@@ -8,8 +8,7 @@ namespace Valve.VR
     {
         public enum EIndex
         {
-            None = -1,
-            Hmd = 0
+            None = -1
         }
 
         public EIndex index;

@@ -7,11 +7,8 @@ namespace TypeReferences
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = false)]
     public sealed class ClassExtendsAttribute : Attribute
     {
-        public Type BaseType { get; }
-
         public ClassExtendsAttribute(Type baseType)
         {
-            BaseType = baseType;
         }
     }
 }

@@ -16,11 +16,6 @@ namespace TypeReferences
         {
         }
 
-        public ClassTypeReference(Type type)
-        {
-            Type = type;
-        }
-
         /// <summary>
         /// Null when no type is set or the name no longer resolves.
         /// </summary>

@@ -6,8 +6,7 @@ namespace UnityEngine.UI.Extensions
     {
         public enum BezierType
         {
-            None,
-            Catenary
+            Catenary = 1
         }
 
         [SerializeField]

@@ -1,10 +1,8 @@
-// Stand-in for the Unity engine: Animator (keeps the last trigger set on it; nothing is animated).
+// Stand-in for the Unity engine: Animator (nothing is animated).
 namespace UnityEngine
 {
     public class Animator : Behaviour
     {
-        string m_Trigger;
-
-        public void SetTrigger(string name) => m_Trigger = name;
+        public void SetTrigger(string name) { }
     }
 }

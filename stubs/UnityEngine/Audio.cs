@@ -17,14 +17,6 @@ namespace UnityEngine
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
             new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, m_Data = new float[lengthSamples * channels] };
 
-        /// <summary>Copies samples (interleaved channels) from offsetSamples on; false when out of range.</summary>
-        public bool GetData(float[] data, int offsetSamples)
-        {
-            int start = offsetSamples * channels;
-            if (start < 0 || start > m_Data.Length) return false;
-            Array.Copy(m_Data, start, data, 0, Math.Min(data.Length, m_Data.Length - start));
-            return true;
-        }
         public bool SetData(float[] data, int offsetSamples)
         {
             int start = offsetSamples * channels;

@@ -15,8 +15,6 @@ namespace UnityEngine
         public Bounds bounds => World;
         internal virtual Bounds World => Renderer.WorldBounds(transform.localToWorldMatrix, LocalBounds);
         internal virtual Bounds LocalBounds => default;
-
-        public Vector3 ClosestPoint(Vector3 position) => bounds.ClosestPoint(position);
     }
 
     public class BoxCollider : Collider

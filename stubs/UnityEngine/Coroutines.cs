@@ -63,7 +63,6 @@ namespace UnityEngine
         bool done;
 
         public virtual bool isDone => done;
-        public virtual float progress => done ? 1f : 0f;
 
         internal void SetDone() => done = true;
     }

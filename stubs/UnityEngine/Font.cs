@@ -1,9 +1,9 @@
 // Stand-in for the Unity engine: fonts, text anchors and styles (no glyphs; nothing is drawn).
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { MiddleCenter = 4 }
 
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+    public enum FontStyle { }
 
     public sealed class Font : Object
     {

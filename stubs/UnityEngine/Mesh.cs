@@ -1,14 +1,13 @@
-// Stand-in for the Unity engine: Mesh (keeps its arrays, computes bounds and normals) and MeshFilter.
+// Stand-in for the Unity engine: Mesh (keeps its arrays, computes bounds) and MeshFilter.
 namespace UnityEngine
 {
     public sealed class Mesh : Object
     {
-        Vector3[] m_Vertices = new Vector3[0], m_Normals = new Vector3[0];
+        Vector3[] m_Vertices = new Vector3[0];
         int[] m_Triangles = new int[0];
         Bounds m_Bounds;
 
         public Vector3[] vertices { get => (Vector3[])m_Vertices.Clone(); set { m_Vertices = (Vector3[])(value ?? new Vector3[0]).Clone(); RecalculateBounds(); } }
-        public Vector3[] normals { get => (Vector3[])m_Normals.Clone(); set => m_Normals = (Vector3[])(value ?? new Vector3[0]).Clone(); }
         public int[] triangles { get => (int[])m_Triangles.Clone(); set => m_Triangles = (int[])(value ?? new int[0]).Clone(); }
         public int blendShapeCount => 0;
         public Bounds bounds { get => m_Bounds; set => m_Bounds = value; }
@@ -21,23 +20,11 @@ namespace UnityEngine
             m_Bounds = new Bounds((min + max) * 0.5f, max - min);
         }
 
-        /// <summary>Area-weighted vertex normals from the triangles.</summary>
-        public void RecalculateNormals()
-        {
-            var n = new Vector3[m_Vertices.Length];
-            for (int i = 0; i + 2 < m_Triangles.Length; i += 3)
-            {
-                int a = m_Triangles[i], b = m_Triangles[i + 1], c = m_Triangles[i + 2];
-                Vector3 f = Vector3.Cross(m_Vertices[b] - m_Vertices[a], m_Vertices[c] - m_Vertices[a]);
-                n[a] += f; n[b] += f; n[c] += f;
-            }
-            for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-            m_Normals = n;
-        }
+        public void RecalculateNormals() { }
 
         internal Mesh Copy() => new Mesh
         {
-            name = name + " Instance", m_Vertices = m_Vertices, m_Normals = m_Normals, m_Triangles = m_Triangles, m_Bounds = m_Bounds
+            name = name + " Instance", m_Vertices = m_Vertices, m_Triangles = m_Triangles, m_Bounds = m_Bounds
         };
     }
 

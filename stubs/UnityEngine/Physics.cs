@@ -6,37 +6,22 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
+    public enum QueryTriggerInteraction { UseGlobal, Ignore }
 
     public struct RaycastHit
     {
         internal Collider m_Collider;
         public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Collider collider => m_Collider;
         public Transform transform => m_Collider != null ? m_Collider.transform : null;
-        public Rigidbody rigidbody => m_Collider != null ? m_Collider.attachedRigidbody : null;
-    }
-
-    public struct ContactPoint
-    {
-        public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
-        public Collider thisCollider { get; internal set; }
-        public Collider otherCollider { get; internal set; }
     }
 
     /// <summary>What one side of a contact is told about the other.</summary>
     public class Collision
     {
-        internal ContactPoint[] m_Contacts;
         public Collider collider { get; internal set; }
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
         public GameObject gameObject => collider != null ? collider.gameObject : null;
-        public Transform transform => collider != null ? collider.transform : null;
-        public Vector3 relativeVelocity { get; internal set; }
-        public ContactPoint[] contacts => m_Contacts;
     }
 
     public struct LayerMask
@@ -67,19 +52,16 @@ namespace UnityEngine
             Bounds b = c.bounds;
             Vector3 o = ray.origin, d = ray.direction, min = b.min, max = b.max;
             float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
-            int axis = 0;
             for (int i = 0; i < 3; i++)
             {
                 if (Math.Abs(d[i]) < 1e-8f) { if (o[i] < min[i] || o[i] > max[i]) return false; continue; }
                 float t1 = (min[i] - o[i]) / d[i], t2 = (max[i] - o[i]) / d[i];
                 if (t1 > t2) (t1, t2) = (t2, t1);
-                if (t1 > tmin) { tmin = t1; axis = i; }
+                if (t1 > tmin) tmin = t1;
                 tmax = Math.Min(tmax, t2);
             }
             if (tmin > tmax || tmin < 0f || tmin > maxDistance) return false;
-            Vector3 n = Vector3.zero;
-            n[axis] = d[axis] > 0 ? -1f : 1f;
-            hit = new RaycastHit { m_Collider = c, point = ray.GetPoint(tmin), normal = n, distance = tmin };
+            hit = new RaycastHit { m_Collider = c, point = ray.GetPoint(tmin), distance = tmin };
             return true;
         }
 
@@ -164,18 +146,9 @@ namespace UnityEngine
             }
             else
             {
-                Send(p.a, "OnCollision" + phase, MakeCollision(p.a, p.b));
-                Send(p.b, "OnCollision" + phase, MakeCollision(p.b, p.a));
+                Send(p.a, "OnCollision" + phase, new Collision { collider = p.b });
+                Send(p.b, "OnCollision" + phase, new Collision { collider = p.a });
             }
-        }
-
-        static Collision MakeCollision(Collider self, Collider other)
-        {
-            Vector3 point = other ? other.bounds.ClosestPoint(self ? self.bounds.center : other.bounds.center) : Vector3.zero;
-            Vector3 v1 = self ? self.attachedRigidbody?.velocity ?? Vector3.zero : Vector3.zero;
-            Vector3 v2 = other ? other.attachedRigidbody?.velocity ?? Vector3.zero : Vector3.zero;
-            var cp = new ContactPoint { point = point, normal = self ? (self.bounds.center - point).normalized : Vector3.up, thisCollider = self, otherCollider = other };
-            return new Collision { collider = other, relativeVelocity = v2 - v1, m_Contacts = new[] { cp } };
         }
 
         /// <summary>The message goes to the scripts on the collider's object and on its rigidbody's object.</summary>

@@ -20,9 +20,6 @@ namespace UnityEngine
 
         public Plane(Vector3 inNormal, Vector3 inPoint) { m_Normal = inNormal.normalized; m_Distance = -Vector3.Dot(m_Normal, inPoint); }
 
-        public Vector3 normal { get => m_Normal; set => m_Normal = value; }
-        public float distance { get => m_Distance; set => m_Distance = value; }
-
         /// <summary>Distance along the ray to the plane; false (enter may be negative) when behind or parallel.</summary>
         public bool Raycast(Ray ray, out float enter)
         {

@@ -9,7 +9,6 @@ namespace UnityEngine
         internal static readonly List<ScriptableObject> all = new List<ScriptableObject>();
 
         public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-        public static ScriptableObject CreateInstance(string className) => CreateInstance(Type.GetType(className) ?? typeof(ScriptableObject));
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);

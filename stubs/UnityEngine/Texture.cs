@@ -5,8 +5,8 @@ using System.IO.Compression;
 
 namespace UnityEngine
 {
-    public enum RenderTextureFormat { ARGB32 = 0, Default = 7 }
-    public enum RenderTextureReadWrite { Default, Linear, sRGB }
+    public enum RenderTextureFormat { Default = 7 }
+    public enum RenderTextureReadWrite { Linear = 1 }
 
     public class Texture : Object
     {

@@ -12,7 +12,6 @@ namespace ViveHandTracking
         private Material alphaMaterial;
         private Material standardMaterial;
         private SkinnedMeshRenderer skinnedMeshRenderer;
-        private GameObject gazeTarget;
 
         public void SetMaterials(Material alpha, Material standard)
         {
@@ -44,7 +43,6 @@ namespace ViveHandTracking
 
         public void GazeTargetUpdate(GameObject target)
         {
-            gazeTarget = target;
         }
     }
 }

@@ -3,7 +3,7 @@ namespace UnityEngine.UI
 {
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
+        public enum Type { Sliced = 1 }
 
         public Sprite sprite { get; set; }
         public Type type { get; set; }

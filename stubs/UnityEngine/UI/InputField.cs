@@ -15,7 +15,6 @@ namespace UnityEngine.UI
         public class OnChangeEvent : UnityEvent<string> { }
 
         string m_Text = "";
-        int m_Anchor, m_Focus;
 
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
@@ -25,9 +24,6 @@ namespace UnityEngine.UI
 
         public string text { get => m_Text; set => SetText(value, true); }
 
-        public int selectionAnchorPosition { get => m_Anchor; set => m_Anchor = Mathf.Clamp(value, 0, m_Text.Length); }
-        public int selectionFocusPosition { get => m_Focus; set => m_Focus = Mathf.Clamp(value, 0, m_Text.Length); }
-
         public void SetTextWithoutNotify(string input) => SetText(input, false);
 
         void SetText(string value, bool sendCallback)
@@ -36,8 +32,6 @@ namespace UnityEngine.UI
             if (m_Text == value)
                 return;
             m_Text = value;
-            m_Anchor = Mathf.Min(m_Anchor, value.Length);
-            m_Focus = Mathf.Min(m_Focus, value.Length);
             if (sendCallback)
                 onValueChanged.Invoke(value);
             UpdateLabel();
@@ -58,14 +52,12 @@ namespace UnityEngine.UI
             UpdateLabel();
         }
 
-        /// <summary>Focuses the field and selects all of its text.</summary>
+        /// <summary>Focuses the field.</summary>
         public void ActivateInputField()
         {
             if (!isActiveAndEnabled || !IsInteractable())
                 return;
             isFocused = true;
-            m_Anchor = 0;
-            m_Focus = m_Text.Length;
         }
 
         public void DeactivateInputField()
@@ -73,7 +65,6 @@ namespace UnityEngine.UI
             if (!isFocused)
                 return;
             isFocused = false;
-            m_Anchor = m_Focus;
             onEndEdit.Invoke(m_Text);
         }
 

@@ -17,7 +17,6 @@ namespace UnityEngine.UI
         ToggleGroup m_Group;
 
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
-        public Graphic graphic { get; set; }
 
         public bool isOn
         {

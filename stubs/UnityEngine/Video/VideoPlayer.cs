@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: video playback (UnityEngine.Video); state only, nothing is decoded.
 namespace UnityEngine.Video
 {
-    public enum VideoRenderMode { CameraFarPlane, CameraNearPlane, RenderTexture, MaterialOverride, APIOnly }
+    public enum VideoRenderMode { RenderTexture = 2, MaterialOverride }
 
     public sealed class VideoClip : Object { }
 

@@ -20,17 +20,10 @@ using Object = UnityEngine.Object;
 /// opened from the menu as a trainer (a table with a box, a lamp; start, hide the box, finish).
 /// </summary>
 [Collection("Engine")]
-public class EditorTests : IDisposable
+public class EditorTests : EngineTest
 {
-    static readonly string ShippedCourse = Path.Combine(AppContext.BaseDirectory, "course.json");
-    readonly string dir = Directory.CreateTempSubdirectory("editor").FullName;
-
     public EditorTests()
     {
-        EngineLoop.Reset();
-        Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Path.Combine(dir, "Data"));
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(dir, "Persistent"));
-        Directory.CreateDirectory(Application.streamingAssetsPath);
         Scenes.Register();
         // A chair the build ships for the asset browser.
         GameObject chair = new GameObject("Chair", typeof(MeshFilter), typeof(MeshRenderer));
@@ -39,13 +32,7 @@ public class EditorTests : IDisposable
         new GameObject("Back").transform.SetParent(chair.transform, false);
         Resources.Register("Prefabs/Chair", chair);
         SceneManager.LoadScene(0);
-        OpenFromMenu(ShippedCourse);
-    }
-
-    public void Dispose()
-    {
-        EngineLoop.Reset();
-        Directory.Delete(dir, true);
+        OpenFromMenu(ShippedCourse, true, 60);
     }
 
     // J3: save the course through the save dialog, leave the editor, open the file again from the menu.
@@ -70,7 +57,7 @@ public class EditorTests : IDisposable
         Frames(() => File.Exists(path) && !LoadingManager.instance.isLoading);
 
         Exit();
-        OpenFromMenu(path);
+        OpenFromMenu(path, true, 60);
 
         box = Level("Table/Box");
         Assert.Equal(hash, box.GetComponent<HashHolder>().Hash);
@@ -116,7 +103,7 @@ public class EditorTests : IDisposable
         Assert.DoesNotContain("\"Table\"", File.ReadAllText(env));
 
         Exit();
-        OpenFromMenu(ShippedCourse);
+        OpenFromMenu(ShippedCourse, true, 60);
         Assert.NotNull(Level("Environment/Wall"));
         Assert.True(Level("Table").activeSelf);
     }
@@ -745,17 +732,6 @@ public class EditorTests : IDisposable
     }
 
     /// <summary>
-    /// Opens the course file from the menu scene as a trainer and runs the frames until it is built.
-    /// </summary>
-    void OpenFromMenu(string path)
-    {
-        SavedUser.instance.isEditor = true;
-        Object.FindObjectOfType<MenuLoadScene>().Open(path);
-        Frames(Program.Loaded);
-        EngineLoop.Frames(60);
-    }
-
-    /// <summary>
     /// Leaves the editor for the menu with the exit button.
     /// </summary>
     static void Exit()
@@ -765,15 +741,6 @@ public class EditorTests : IDisposable
         exit.OpenScene();
         EngineLoop.Frame();
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
-    }
-
-    /// <summary>
-    /// The level object at the path under the level root, or null.
-    /// </summary>
-    static GameObject Level(string path)
-    {
-        Transform t = pb_Scene.instance.transform.Find(path);
-        return t ? t.gameObject : null;
     }
 
     /// <summary>
@@ -964,12 +931,5 @@ public class EditorTests : IDisposable
         foreach (Type type in components)
             go.AddComponent(type);
         return go;
-    }
-
-    static void Frames(Func<bool> done, int max = 600)
-    {
-        for (int i = 0; i < max && !done(); i++)
-            EngineLoop.Frame();
-        Assert.True(done());
     }
 }

@@ -23,23 +23,12 @@ using Object = UnityEngine.Object;
 /// sync and the serial control unit.
 /// </summary>
 [Collection("Engine")]
-public class NetworkTests : IDisposable
+public class NetworkTests : EngineTest
 {
-    readonly string dir = Directory.CreateTempSubdirectory("net").FullName;
-
-    public NetworkTests()
+    public NetworkTests() : base(false)
     {
-        EngineLoop.Reset();
-        Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Path.Combine(dir, "Data"));
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(dir, "Persistent"));
         foreach (string cookie in new[] { "token", "userId", "courseModulTypeId", "modelURL", "baseURL", "unsavedChanges" })
             HttpCookie.RemoveCookie(cookie);
-    }
-
-    public void Dispose()
-    {
-        EngineLoop.Reset();
-        Directory.Delete(dir, true);
     }
 
     [Fact]

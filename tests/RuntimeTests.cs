@@ -21,28 +21,21 @@ using Xunit;
 /// dialogs, J28 VR pointer, J29 trackers and VR setup, J30 start and stage canvases.
 /// </summary>
 [Collection("Engine")]
-public class RuntimeTests : IDisposable
+public class RuntimeTests : EngineTest
 {
-    static readonly string ShippedCourse = Path.Combine(AppContext.BaseDirectory, "course.json");
-    readonly string dir = Directory.CreateTempSubdirectory("runtime").FullName;
     readonly string cwd = Directory.GetCurrentDirectory();
 
     public RuntimeTests()
     {
-        EngineLoop.Reset();
-        Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Path.Combine(dir, "Data"));
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(dir, "Persistent"));
-        Directory.CreateDirectory(Application.streamingAssetsPath);
         File.Copy(Path.Combine(Repo(), "Data", "StreamingAssets", "Localization.tsv"), Path.Combine(Application.streamingAssetsPath, "Localization.tsv"));
     }
 
-    public void Dispose()
+    public override void Dispose()
     {
-        EngineLoop.Reset();
+        base.Dispose();
         Directory.SetCurrentDirectory(cwd);
         OpenVR.System = null;
         XRSettings.enabled = false;
-        Directory.Delete(dir, true);
     }
 
     [Fact]
@@ -730,13 +723,6 @@ public class RuntimeTests : IDisposable
     {
         foreach (var (name, value) in fields)
             target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-    }
-
-    static void Frames(Func<bool> done, int max = 600)
-    {
-        for (int i = 0; i < max && !done(); i++)
-            EngineLoop.Frame();
-        Assert.True(done());
     }
 
     static string Repo([CallerFilePath] string file = "") => Path.GetDirectoryName(Path.GetDirectoryName(file));

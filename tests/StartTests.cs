@@ -14,25 +14,12 @@ using Object = UnityEngine.Object;
 /// a course from the server, and the tutorial opens through its injector.
 /// </summary>
 [Collection("Engine")]
-public class StartTests : IDisposable
+public class StartTests : EngineTest
 {
-    static readonly string ShippedCourse = Path.Combine(AppContext.BaseDirectory, "course.json");
-    readonly string dir = Directory.CreateTempSubdirectory("start").FullName;
-
     public StartTests()
     {
-        EngineLoop.Reset();
-        Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Path.Combine(dir, "Data"));
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(dir, "Persistent"));
-        Directory.CreateDirectory(Application.streamingAssetsPath);
         Scenes.Register();
         SceneManager.LoadScene(0);
-    }
-
-    public void Dispose()
-    {
-        EngineLoop.Reset();
-        Directory.Delete(dir, true);
     }
 
     [Theory]
@@ -40,9 +27,7 @@ public class StartTests : IDisposable
     [InlineData(true)]
     public void MenuOpensTheCourseIntoTheCourseScene(bool trainee)
     {
-        SavedUser.instance.isEditor = !trainee;
-        Object.FindObjectOfType<MenuLoadScene>().Open(ShippedCourse);
-        Frames(Program.Loaded);
+        OpenFromMenu(ShippedCourse, !trainee);
 
         Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
         Assert.Equal("course", LevelEditorOnLoaded.instance.lastLoadedName);
@@ -58,8 +43,7 @@ public class StartTests : IDisposable
         File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "Box.obj"), "o Box");
         File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "Other.obj"), "o Other");
 
-        Object.FindObjectOfType<MenuLoadScene>().Open(Path.Combine(dir, "course.json"));
-        Frames(Program.Loaded);
+        OpenFromMenu(Path.Combine(dir, "course.json"), false);
 
         Assert.NotNull(pb_PrefabBrowser.instance.GetPrefabFromName("Box.obj"));
         Assert.Null(pb_PrefabBrowser.instance.GetPrefabFromName("Other.obj"));
@@ -117,19 +101,6 @@ public class StartTests : IDisposable
         Assert.Equal(3, Object.FindObjectsOfType<ActionObject>().Length);
         Assert.Same(step, Next(Object.FindObjectOfType<StartAction>()));
         Assert.IsType<FinishAction>(Next(step));
-    }
-
-    static ActionObject Next(ActionObject node)
-    {
-        Controller graph = Controller.Instance;
-        return graph.GetActionByIn(graph.GetConnectionById(graph.GetOutputConnectionsToObject(node.name).Single()).toId);
-    }
-
-    static void Frames(Func<bool> done, int max = 600)
-    {
-        for (int i = 0; i < max && !done(); i++)
-            EngineLoop.Frame();
-        Assert.True(done());
     }
 
     /// <summary>

@@ -14,21 +14,10 @@ using Object = UnityEngine.Object;
 /// developer scripts.
 /// </summary>
 [Collection("Engine")]
-public class UtilityTests : IDisposable
+public class UtilityTests : EngineTest
 {
-    readonly string dir = Directory.CreateTempSubdirectory("util").FullName;
-
-    public UtilityTests()
+    public UtilityTests() : base(false)
     {
-        EngineLoop.Reset();
-        Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Path.Combine(dir, "Data"));
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(dir, "Persistent"));
-    }
-
-    public void Dispose()
-    {
-        EngineLoop.Reset();
-        Directory.Delete(dir, true);
     }
 
     [Fact]

@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 /// The start: opens a course file from the menu into the course scene, as the menu's button does,
 /// runs the frames until it is loaded and prints what the course scene holds. Usage:
 ///   &lt;course file&gt; [--trainee]   open a course (in the editor, or as a trainee)
-///   --backend [port]           run the backend stand-in until stopped
+///   --backend [port [email password]...]   run the backend stand-in, with these trainers, until stopped
 ///   --relay                    run the LAN pose relay until stopped
 /// The engine's folders are Data/ and PersistentData/ under the working directory, unless
 /// UNITY_DATA_PATH and UNITY_PERSISTENT_DATA_PATH name others.
@@ -23,6 +23,9 @@ public static class Program
         if (args.Length > 0 && args[0] == "--backend")
         {
             using var backend = new Backend.BackendServer(args.Length > 1 ? int.Parse(args[1]) : 0);
+            // Each email and password pair after the port is a trainer who can log in.
+            for (int i = 2; i + 1 < args.Length; i += 2)
+                backend.AddUser(args[i], args[i + 1], args[i], "admin");
             Console.WriteLine("Backend stand-in at " + backend.Url);
             Thread.Sleep(Timeout.Infinite);
         }
@@ -34,7 +37,7 @@ public static class Program
         }
         if (args.Length == 0 || !File.Exists(args[0]))
         {
-            Console.WriteLine("usage: Example <course file> [--trainee] | --backend [port] | --relay");
+            Console.WriteLine("usage: Example <course file> [--trainee] | --backend [port [email password]...] | --relay");
             return 1;
         }
 

@@ -20,14 +20,4 @@ public class LanguageSelector : pb_MonoBehaviourSingleton<LanguageSelector>
         base.Awake();
         selectedLang = (Language)PlayerPrefs.GetInt("Language", (int)selectedLang);
     }
-
-    /// <summary>
-    /// Called by the language choice in the menu; saves it and re-translates the texts.
-    /// </summary>
-    public void SetLanguage(int language)
-    {
-        selectedLang = (Language)language;
-        PlayerPrefs.SetInt("Language", language);
-        Localization_SOURCE.Instance.ReloadLanguage(null);
-    }
 }

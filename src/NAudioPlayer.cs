@@ -9,21 +9,13 @@ using UnityEngine;
 /// </summary>
 public class NAudioPlayer : MonoBehaviour
 {
-    public string filePath;
-
     public void SetFilePath(string path)
     {
-        filePath = path;
         AudioSource source = GetComponent<AudioSource>();
         if (!source)
             source = gameObject.AddComponent<AudioSource>();
         source.playOnAwake = false;
         source.clip = Load(path);
-    }
-
-    public void Play()
-    {
-        GetComponent<AudioSource>().Play();
     }
 
     private static AudioClip Load(string path)

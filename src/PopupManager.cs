@@ -22,12 +22,4 @@ public class PopupManager : pb_MonoBehaviourSingleton<PopupManager>
         textUi.text = message.T();
         popupWindow.SetActive(true);
     }
-
-    /// <summary>
-    /// Called by the window's close button.
-    /// </summary>
-    public void HidePopup()
-    {
-        popupWindow.SetActive(false);
-    }
 }

@@ -9,8 +9,6 @@ using UnityEngine;
 [Serializable]
 public class SceneNode
 {
-    public string name;
-    public string hash;
     public pb_Transform transform;
     public Vector3 localPos;
     public Vector3 finalpos;

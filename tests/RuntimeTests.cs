@@ -527,7 +527,7 @@ public class RuntimeTests : EngineTest
     public void J30_TheTraineeIsWelcomedAndStartHidesTheCanvasThenShowsTheStageAfterADelay()
     {
         SavedUser.instance.levelName = "Engine";
-        LanguageSelector.Instance.SetLanguage(1);
+        LanguageSelector.Instance.selectedLang = LanguageSelector.Language.English;
         GameObject start = new GameObject("Start Canvas");
         StartCanvas canvas = start.AddComponent<StartCanvas>();
         canvas.canvas = start;

@@ -211,7 +211,7 @@ public static class Scenes
         return go;
     }
 
-    static GameObject Ui(string name, GameObject parent, params Type[] components)
+    public static GameObject Ui(string name, GameObject parent, params Type[] components)
     {
         GameObject go = new GameObject(name, typeof(RectTransform));
         if (parent)
@@ -221,12 +221,12 @@ public static class Scenes
         return go;
     }
 
-    static T Field<T>(object target, string name)
+    public static T Field<T>(object target, string name)
     {
         return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
     }
 
-    static void Set(object target, string name, object value)
+    public static void Set(object target, string name, object value)
     {
         target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
     }

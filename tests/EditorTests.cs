@@ -14,9 +14,10 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
+using static Scenes;
 
 /// <summary>
-/// J3-J8, J11-J16: the course editor. Each test starts in the course scene with the shipped course
+/// The course editor. Each test starts in the course scene with the shipped course
 /// opened from the menu as a trainer (a table with a box, a lamp; start, hide the box, finish).
 /// </summary>
 [Collection("Engine")]
@@ -35,7 +36,7 @@ public class EditorTests : EngineTest
         OpenFromMenu(ShippedCourse, true, 60);
     }
 
-    // J3: save the course through the save dialog, leave the editor, open the file again from the menu.
+    // Save the course through the save dialog, leave the editor, open the file again from the menu.
     [Fact]
     public void SavedCourseOpensAgainWithItsEditorData()
     {
@@ -70,7 +71,7 @@ public class EditorTests : EngineTest
         Assert.Equal(3, Object.FindObjectsOfType<ActionObject>().Length);
     }
 
-    // J3: a new scene empties the level, the graph and the ids.
+    // A new scene empties the level, the graph and the ids.
     [Fact]
     public void NewSceneLeavesNothingOfTheOldCourse()
     {
@@ -85,7 +86,7 @@ public class EditorTests : EngineTest
         Assert.Empty(Object.FindObjectOfType<pb_Hierarchy>().inspectorScrollPanel.GetComponentsInChildren<ReferenceSaver>());
     }
 
-    // J3 rule: while the environment is edited, saving writes only the environment; opening the
+    // While the environment is edited, saving writes only the environment; opening the
     // course of that name puts it back under "Environment" beside the course's own objects.
     [Fact]
     public void EnvironmentIsSavedApartAndLoadedWithItsCourse()
@@ -108,7 +109,7 @@ public class EditorTests : EngineTest
         Assert.True(Level("Table").activeSelf);
     }
 
-    // J3 rule: saving over a file asks first; No keeps the file and says so, Yes overwrites it.
+    // Saving over a file asks first; No keeps the file and says so, Yes overwrites it.
     [Fact]
     public void SavingOverAFileAsksFirst()
     {
@@ -129,7 +130,7 @@ public class EditorTests : EngineTest
         Assert.Equal("Table", (string)JArray.Parse(File.ReadAllText(path))[0]["children"][0]["name"]);
     }
 
-    // J3 rule: a course without a start node gets one before it is saved.
+    // A course without a start node gets one before it is saved.
     [Fact]
     public void CourseWithoutStartGetsOneWhenSaved()
     {
@@ -143,7 +144,7 @@ public class EditorTests : EngineTest
         Assert.Contains("StartAction", File.ReadAllText(path));
     }
 
-    // J3 rule: an object made from a browser asset is made from it again on load, without the
+    // An object made from a browser asset is made from it again on load, without the
     // parts deleted from it in the editor.
     [Fact]
     public void AssetPartsDeletedInTheEditorStayDeleted()
@@ -158,7 +159,7 @@ public class EditorTests : EngineTest
         Assert.Equal(new[] { "Seat" }, chair.transform.Cast<Transform>().Select(t => t.name));
     }
 
-    // J7: delete the selection with the delete button, undo puts it back, the redo button deletes it again.
+    // Delete the selection with the delete button, undo puts it back, the redo button deletes it again.
     [Fact]
     public void DeleteUndoAndRedo()
     {
@@ -190,7 +191,7 @@ public class EditorTests : EngineTest
         Assert.False(redo.interactable);
     }
 
-    // J4: the browser lists the shipped chair, imports a picture with its shared tags, finds it by
+    // The browser lists the shipped chair, imports a picture with its shared tags, finds it by
     // tag, hides it with the local filter, spawns the chair and deletes the picture file.
     [Fact]
     public void AssetBrowserListsImportsSearchesSpawnsAndDeletes()
@@ -236,7 +237,7 @@ public class EditorTests : EngineTest
         Assert.Contains(Buttons(browser.Unknown), b => b.asset.name == "Chair");
     }
 
-    // J4: in the web build a picture dropped on the page's upload area comes into the browser.
+    // In the web build a picture dropped on the page's upload area comes into the browser.
     [Fact]
     public void WebUploadedPictureComesIntoTheBrowser()
     {
@@ -254,7 +255,7 @@ public class EditorTests : EngineTest
         Assert.Equal("web.png", GameObject.Find("uploaded objects").transform.GetChild(0).name);
     }
 
-    // J5: the hierarchy lists the level, finds an entry by name, selects by click, shows a new
+    // The hierarchy lists the level, finds an entry by name, selects by click, shows a new
     // name and reparents by dropping one entry on another.
     [Fact]
     public void HierarchyListsSearchesSelectsRenamesAndReparents()
@@ -290,7 +291,7 @@ public class EditorTests : EngineTest
         Assert.Equal(sorter.transform.parent.childCount - 1, sorter.transform.GetSiblingIndex());
     }
 
-    // J6: the inspector panels of the selected box: rename, video, positioner, grip offset (with
+    // The inspector panels of the selected box: rename, video, positioner, grip offset (with
     // undo) and a picture dropped on the texture row.
     [Fact]
     public void InspectorPanelsEditTheSelectedObject()
@@ -341,7 +342,7 @@ public class EditorTests : EngineTest
         Assert.Same(pb_PrefabBrowser.instance.Pictures.transform, crate.transform.parent);
     }
 
-    // J6: the visual offset panel puts the glove on the selected object at its grip; the pose the
+    // The visual offset panel puts the glove on the selected object at its grip; the pose the
     // trainer moves it to is saved as the grip offset when the offset editor is left.
     [Fact]
     public void VisualOffsetEditorSavesTheGlovePose()
@@ -377,7 +378,7 @@ public class EditorTests : EngineTest
         Assert.False(offsetCanvas.enabled);
     }
 
-    // J8: a level object registered as a tool is picked in the tool dialog, a tool step makes its
+    // A level object registered as a tool is picked in the tool dialog, a tool step makes its
     // ghost target, and a pose is copied from it onto another object.
     [Fact]
     public void ToolIsPickedGhostedAndItsPoseCopied()
@@ -432,7 +433,7 @@ public class EditorTests : EngineTest
         Assert.Equal(copied, box.transform.position);
     }
 
-    // J11: a quiz saved from the quiz panel is listed by the quiz steps and shown when one runs.
+    // A quiz saved from the quiz panel is listed by the quiz steps and shown when one runs.
     [Fact]
     public void QuizIsSavedAndShownAgain()
     {
@@ -467,7 +468,7 @@ public class EditorTests : EngineTest
         Assert.False(step.quizPanel.activeSelf);
     }
 
-    // J12: the help editor toggles bold on the selection, takes the picked colours and saves the
+    // The help editor toggles bold on the selection, takes the picked colours and saves the
     // note as a help asset of the browser.
     [Fact]
     public void HelpTextIsFormattedColouredAndSaved()
@@ -514,7 +515,7 @@ public class EditorTests : EngineTest
         Assert.Equal(Color.blue, note.GetComponentInChildren<Image>(true).color);
     }
 
-    // J13: twin objects get distinct ids; a loaded level finds each by its saved id even when its
+    // Twin objects get distinct ids; a loaded level finds each by its saved id even when its
     // pose changed, and a positioned part takes its saved pose from the node of that id.
     [Fact]
     public void TwinsKeepTheirOwnIdsThroughSaveAndLoad()
@@ -545,7 +546,7 @@ public class EditorTests : EngineTest
         Assert.Equal(new Vector3(0, 0, 1), part.GetComponent<Positioner>().FinalPosition);
     }
 
-    // J14: an STL part is read into a positionable level object, an unreadable STEP file only
+    // An STL part is read into a positionable level object, an unreadable STEP file only
     // warns, and a model edit is saved and put onto the browser's model.
     [Fact]
     public void CadModelIsImportedAndModelEditsAreSaved()
@@ -587,7 +588,7 @@ public class EditorTests : EngineTest
         Assert.True(copy == null);
     }
 
-    // J15: browser entries dropped on the belt's good and bad items, the panorama, a quiz picture
+    // Browser entries dropped on the belt's good and bad items, the panorama, a quiz picture
     // field, an object preview and a cell that takes nothing; the entries stay in the browser.
     [Fact]
     public void BrowserEntriesDroppedOnTheDropTargets()
@@ -639,7 +640,7 @@ public class EditorTests : EngineTest
         Assert.Same(pb_PrefabBrowser.instance.Unknown.transform, chair.transform.parent);
     }
 
-    // J16: panel toggles, the environment mode button, a sliding panel, window order, styles, the
+    // Panel toggles, the environment mode button, a sliding panel, window order, styles, the
     // dialog's file pattern and the small view switches.
     [Fact]
     public void EditorModesPanelsAndWindows()
@@ -911,25 +912,5 @@ public class EditorTests : EngineTest
             Set(popup, name, button.GetComponent<Button>());
         }
         return YesNo();
-    }
-
-    static T Field<T>(object target, string name)
-    {
-        return (T)target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(target);
-    }
-
-    static void Set(object target, string name, object value)
-    {
-        target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(target, value);
-    }
-
-    static GameObject Ui(string name, GameObject parent, params Type[] components)
-    {
-        GameObject go = new GameObject(name, typeof(RectTransform));
-        if (parent)
-            go.transform.SetParent(parent.transform, false);
-        foreach (Type type in components)
-            go.AddComponent(type);
-        return go;
     }
 }

@@ -19,7 +19,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// J31-J35: the backend client, saving a course to the server, LAN pose sync, websocket transform
+/// The backend client, saving a course to the server, LAN pose sync, websocket transform
 /// sync and the serial control unit.
 /// </summary>
 [Collection("Engine")]
@@ -32,7 +32,7 @@ public class NetworkTests : EngineTest
     }
 
     [Fact]
-    public void J31_TrainerLogsInCreatesSavesAndAssignsACourseAndResultsComeBack()
+    public void TrainerLogsInCreatesSavesAndAssignsACourseAndResultsComeBack()
     {
         using var server = new BackendServer();
         server.AddUser("trainer@example.com", "secret", "Trainer", "admin");
@@ -104,7 +104,7 @@ public class NetworkTests : EngineTest
     }
 
     [Fact]
-    public void J32_NewCourseIsSavedWithItsFilesAndTheWebPlayerLoadsItsModel()
+    public void NewCourseIsSavedWithItsFilesAndTheWebPlayerLoadsItsModel()
     {
         using var server = new BackendServer();
         var net = LoggedIn(server);
@@ -181,7 +181,7 @@ public class NetworkTests : EngineTest
     }
 
     [Fact]
-    public void J33_TwoClientsExchangePosesThroughTheRelay()
+    public void TwoClientsExchangePosesThroughTheRelay()
     {
         using var relay = new PoseRelay();
         PoseClient("A", out Transform aHand, out Transform aRemote, out _);
@@ -217,7 +217,7 @@ public class NetworkTests : EngineTest
     }
 
     [Fact]
-    public void J34_DemoClientKeepsExchangingTransformsWithTheServerScript()
+    public void DemoClientKeepsExchangingTransformsWithTheServerScript()
     {
         ushort port = FreePort();
         new GameObject("Sync server").AddComponent<WebSocketServerScript>().Port = port;
@@ -256,12 +256,12 @@ public class NetworkTests : EngineTest
     }
 
     [Fact]
-    public void J35_ControlUnitMessagesReachTheListenerAndCommandsReachTheDevice()
+    public void ControlUnitMessagesReachTheListenerAndCommandsReachTheDevice()
     {
         var unit = new GameObject("Control unit");
         unit.SetActive(false);
         var serial = unit.AddComponent<SerialControllerCustomDelimiter>();
-        serial.portName = "TEST-J35";
+        serial.portName = "TEST-PORT";
         serial.maxUnreadMessages = 4;
         serial.messageListener = unit;
         unit.AddComponent<SampleMessageListener>();
@@ -273,7 +273,7 @@ public class NetworkTests : EngineTest
         Console.SetOut(log);
         try
         {
-            SerialThreadBinaryDelimited.FeedDevice("TEST-J35", (byte)'1', 90, (byte)'0', 90);
+            SerialThreadBinaryDelimited.FeedDevice("TEST-PORT", (byte)'1', 90, (byte)'0', 90);
             Until(() => probe.Messages.Count == 2);
         }
         finally
@@ -285,7 +285,7 @@ public class NetworkTests : EngineTest
 
         serial.SendSerialMessage(new byte[] { 7, 90 });
         byte[] sent = null;
-        Until(() => (sent ??= SerialThreadBinaryDelimited.TakeSent("TEST-J35")) != null);
+        Until(() => (sent ??= SerialThreadBinaryDelimited.TakeSent("TEST-PORT")) != null);
         Assert.Equal(new byte[] { 7, 90 }, sent);
         unit.SetActive(false);
     }

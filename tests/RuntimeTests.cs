@@ -17,8 +17,8 @@ using ViveHandTracking;
 using Xunit;
 
 /// <summary>
-/// J2 course picker and statistics, J23 torque wrenches, J24 grabbable items and hands, J27 VR
-/// dialogs, J28 VR pointer, J29 trackers and VR setup, J30 start and stage canvases.
+/// The course picker and statistics, torque wrenches, grabbable items and hands, VR dialogs, VR
+/// pointer, trackers and VR setup, start and stage canvases.
 /// </summary>
 [Collection("Engine")]
 public class RuntimeTests : EngineTest
@@ -39,7 +39,7 @@ public class RuntimeTests : EngineTest
     }
 
     [Fact]
-    public void J2_TraineePagesTheAssignedCoursesAndOpensOneFromTheCourseList()
+    public void TraineePagesTheAssignedCoursesAndOpensOneFromTheCourseList()
     {
         Scenes.Register();
         SceneManager.LoadScene(0);
@@ -92,7 +92,7 @@ public class RuntimeTests : EngineTest
     }
 
     [Fact]
-    public void J2_ATrainerGetsTheRunsOfTheCourseAndCanClearThem()
+    public void ATrainerGetsTheRunsOfTheCourseAndCanClearThem()
     {
         UserManager.Quiz Quiz(bool ok, float time) => new UserManager.Quiz { Name = "Q1", Success = ok, Time = time };
         var trainer = new UserManager.User
@@ -138,7 +138,7 @@ public class RuntimeTests : EngineTest
     }
 
     [Fact]
-    public void J23_TheWrenchTurnsTheBoltInWithTheHandAndGoesBackIntoIt()
+    public void TheWrenchTurnsTheBoltInWithTheHandAndGoesBackIntoIt()
     {
         new GameObject("ControllerToIris").AddComponent<ControllerToIris>();
         HackedHand hand = Hand("RightHand", SteamVR_Input_Sources.RightHand, new Vector3(0, 1, 0.5f));
@@ -163,7 +163,7 @@ public class RuntimeTests : EngineTest
     }
 
     [Fact]
-    public void J23_TurningBackDoesNotCountButPlaysTheRatchet()
+    public void TurningBackDoesNotCountButPlaysTheRatchet()
     {
         new GameObject("ControllerToIris").AddComponent<ControllerToIris>();
         HackedHand hand = Hand("RightHand", SteamVR_Input_Sources.RightHand, new Vector3(0, 1, 0));
@@ -192,7 +192,7 @@ public class RuntimeTests : EngineTest
     }
 
     [Fact]
-    public void J24_AnItemIsGazedAtPickedUpWithTheHandsGripAndPlacedOnItsHook()
+    public void AnItemIsGazedAtPickedUpWithTheHandsGripAndPlacedOnItsHook()
     {
         GameObject mask = new GameObject("RightHandModelMask", typeof(HackedHand), typeof(ModelRenderer));
         new GameObject("LeftHandModelMask", typeof(HackedHand));
@@ -268,7 +268,7 @@ public class RuntimeTests : EngineTest
     }
 
     [Fact]
-    public void J24_ItemsLetGoOnTheFloorGoBackToTheirStartButAHeldOneStays()
+    public void ItemsLetGoOnTheFloorGoBackToTheirStartButAHeldOneStays()
     {
         new GameObject("ControllerToIris").AddComponent<ControllerToIris>().lateRepositionOffset = new Vector3(0, 0.1f, 0);
         SavedUser.instance.isEditor = false;
@@ -292,7 +292,7 @@ public class RuntimeTests : EngineTest
     }
 
     [Fact]
-    public void J24_ATwoHandToolIsOnlyTakenWhenBothHandsSitAtTheirGrips()
+    public void ATwoHandToolIsOnlyTakenWhenBothHandsSitAtTheirGrips()
     {
         PreviewHand preview = new GameObject("Preview Hands").AddComponent<PreviewHand>();
         (preview.rightHand, preview.leftHand) = (PreviewModel("Preview Right"), PreviewModel("Preview Left"));
@@ -315,7 +315,7 @@ public class RuntimeTests : EngineTest
     }
 
     [Fact]
-    public void J27_AHandTouchingTheMonitorAsksYesNoAndYesShowsATimedPopup()
+    public void AHandTouchingTheMonitorAsksYesNoAndYesShowsATimedPopup()
     {
         VRMonitorPopupManager monitor = new GameObject("Monitor").AddComponent<VRMonitorPopupManager>();
         monitor.text = Add<Text>("Text", new GameObject("Text Panel"));
@@ -375,7 +375,7 @@ public class RuntimeTests : EngineTest
     }
 
     [Fact]
-    public void J27_YesDropsTheNoCallbackOfTheSamePopup()
+    public void YesDropsTheNoCallbackOfTheSamePopup()
     {
         YesNoPopupManager yesNo = new GameObject("Yes No").AddComponent<YesNoPopupManager>();
         Button yes = Add<Button>("Yes", yesNo.gameObject), no = Add<Button>("No", yesNo.gameObject);
@@ -394,7 +394,7 @@ public class RuntimeTests : EngineTest
     }
 
     [Fact]
-    public void J28_APinchOnAPointedPanelClicksItAndTheMenuButtonOpensTheHandMenu()
+    public void APinchOnAPointedPanelClicksItAndTheMenuButtonOpensTheHandMenu()
     {
         GameObject player = new GameObject("Player", typeof(Player));
         VivePointer left = Pointer("LeftHand", SteamVR_Input_Sources.LeftHand, new Vector3(-1, 0, 0));
@@ -433,7 +433,7 @@ public class RuntimeTests : EngineTest
     }
 
     [Fact]
-    public void J28_TenPointerSamplesOnTheMirroredDesktopPlaceTheMouseInsideTheScreenMargins()
+    public void TenPointerSamplesOnTheMirroredDesktopPlaceTheMouseInsideTheScreenMargins()
     {
         VivePointer pointer = Pointer("RightHand", SteamVR_Input_Sources.RightHand, new Vector3(0.5f, 0.25f, 0));
         GameObject desktop = new GameObject("Desktop", typeof(RectTransform), typeof(BoxCollider), typeof(VivePointerTarget));
@@ -458,7 +458,7 @@ public class RuntimeTests : EngineTest
     }
 
     [Fact]
-    public void J29_ATrackerFoundLaterIsHeldInThePickerAndTheHandTouchesASwitchZone()
+    public void ATrackerFoundLaterIsHeldInThePickerAndTheHandTouchesASwitchZone()
     {
         HackedHand hand = Hand("RightHand", SteamVR_Input_Sources.RightHand, new Vector3(0, 0, -3));
         hand.gameObject.AddComponent<Rigidbody>().isKinematic = true;
@@ -507,7 +507,7 @@ public class RuntimeTests : EngineTest
     }
 
     [Fact]
-    public void J29_AutoToggleSwitchesVROffBelow24FpsAndTheToggleHidesThePlayer()
+    public void AutoToggleSwitchesVROffBelow24FpsAndTheToggleHidesThePlayer()
     {
         GameObject player = new GameObject("Player");
         ToggleVR toggle = new GameObject("Toggle VR").AddComponent<ToggleVR>();
@@ -524,7 +524,7 @@ public class RuntimeTests : EngineTest
     }
 
     [Fact]
-    public void J30_TheTraineeIsWelcomedAndStartHidesTheCanvasThenShowsTheStageAfterADelay()
+    public void TheTraineeIsWelcomedAndStartHidesTheCanvasThenShowsTheStageAfterADelay()
     {
         SavedUser.instance.levelName = "Engine";
         LanguageSelector.Instance.selectedLang = LanguageSelector.Language.English;
@@ -557,7 +557,7 @@ public class RuntimeTests : EngineTest
     }
 
     [Fact]
-    public void J30_TheBlurFadesInWhileTheCommandRunsAndFadesOutBeforeItsCanvasCloses()
+    public void TheBlurFadesInWhileTheCommandRunsAndFadesOutBeforeItsCanvasCloses()
     {
         BlurTheScene blur = new GameObject("Blur").AddComponent<BlurTheScene>();
         blur.canvas = new GameObject("Blur Canvas");
@@ -722,7 +722,7 @@ public class RuntimeTests : EngineTest
     static void Set(object target, params (string name, object value)[] fields)
     {
         foreach (var (name, value) in fields)
-            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+            Scenes.Set(target, name, value);
     }
 
     static string Repo([CallerFilePath] string file = "") => Path.GetDirectoryName(Path.GetDirectoryName(file));

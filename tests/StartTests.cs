@@ -10,7 +10,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// J1: the menu opens a course file into the course scene (editor and trainee), the web build opens
+/// The menu opens a course file into the course scene (editor and trainee), the web build opens
 /// a course from the server, and the tutorial opens through its injector.
 /// </summary>
 [Collection("Engine")]

@@ -10,7 +10,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// J36-J37: zip, URL join, HSV, the main-thread queue, binary object save, and the sample and
+/// Zip, URL join, HSV, the main-thread queue, binary object save, and the sample and
 /// developer scripts.
 /// </summary>
 [Collection("Engine")]
@@ -21,7 +21,7 @@ public class UtilityTests : EngineTest
     }
 
     [Fact]
-    public void J36_ZipUrlHsvMainThreadQueueAndObjectSave()
+    public void ZipUrlHsvMainThreadQueueAndObjectSave()
     {
         string file = Path.Combine(dir, "cube.fbx");
         byte[] content = Enumerable.Range(0, 10000).Select(i => (byte)(i % 7)).ToArray();
@@ -84,7 +84,7 @@ public class UtilityTests : EngineTest
     }
 
     [Fact]
-    public void J37_SampleScriptsRunTheirOwnBehaviour()
+    public void SampleScriptsRunTheirOwnBehaviour()
     {
         string loaded = null;
         EngineLoop.RegisterScene(5, "ShowLicense", () => loaded = "ShowLicense");

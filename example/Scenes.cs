@@ -5,6 +5,7 @@ using System.Reflection;
 using GILES;
 using GILES.Interface;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 
@@ -80,6 +81,29 @@ public static class Scenes
         controller.AddNodeDropdown = Ui("Add Node", stage, typeof(Dropdown)).GetComponent<Dropdown>();
         controller.actionPrefabs = NodePrefabs();
         graph.SetActive(true);
+
+        // The inspector and the button look its panels copy; the add-node menu with the node types,
+        // the stage toggle and zoom (under the editor camera and event system); the model editor
+        // with the CAD loader and the canvas it swaps with the editor's.
+        Ui("SaveButton", new GameObject("DoNOTDelete"), typeof(Image));
+        new GameObject("Inspector").AddComponent<pb_Inspector>().panel = Ui("Inspector Panel", canvas);
+        controller.AddNodeDropdown.AddOptions(controller.actionPrefabs.Select(p => p.name).ToList());
+        controller.AddNodeDropdown.onValueChanged.AddListener(controller.AddAction);
+        Ui("Stage Manager", canvas, typeof(Toggle), typeof(pb_StageManagerButton)).GetComponent<Toggle>().isOn = true;
+        new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+        new GameObject("EventSystem", typeof(EventSystem));
+        canvas.AddComponent<GraphicRaycaster>();
+        nodes.AddComponent<Image>();
+        ScrollScaler zoom = nodes.AddComponent<ScrollScaler>();
+        zoom.window = controller.StageWindow;
+        zoom.scrollRect = stage.AddComponent<ScrollRect>();
+        zoom.scrollRect.content = (RectTransform)nodes.transform;
+        new GameObject("Model Editor", typeof(RuntimeCADLoader), typeof(ModelEditorLogicManager));
+        GameObject modelCanvas = Ui("Model Editor Canvas", null, typeof(Canvas));
+        modelCanvas.SetActive(false);
+        CanvasManager canvases = new GameObject("CanvasManager").AddComponent<CanvasManager>();
+        Set(canvases, "mainCanvas", canvas);
+        Set(canvases, "otherCanvases", new[] { modelCanvas });
 
         StartCanvas start = Ui("Start Canvas", canvas).AddComponent<StartCanvas>();
         start.canvas = Ui("Welcome Window", start.gameObject, typeof(Image));

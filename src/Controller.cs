@@ -571,6 +571,16 @@ public class Controller : MonoBehaviour, ISerializable
     }
 
     /// <summary>
+    /// Adds the node type picked in the add-node menu, whose entries follow actionPrefabs; the menu
+    /// goes back to its first entry, so the same type can be picked again.
+    /// </summary>
+    public void AddAction(int index)
+    {
+        AddAction(actionPrefabs[index]);
+        AddNodeDropdown.SetValueWithoutNotify(0);
+    }
+
+    /// <summary>
     /// Adds a new Action.
     /// </summary>
     public void AddAction()

@@ -94,14 +94,16 @@ public class FileDragAndDrop : MonoBehaviour
     /// <summary>
     /// Turns one file's data into an asset by its type. file.fileSavedURL names the local file when
     /// there is one; data from elsewhere (the server, the model editor) is written into
-    /// StreamingAssets. A file already loaded only gets the new data. With rebuild, the panels are
-    /// refreshed afterwards.
+    /// StreamingAssets. A file already loaded only gets the new data (model edits are put onto their
+    /// model again). With rebuild, the panels are refreshed afterwards.
     /// </summary>
     public void OnFileData(byte[] data, string fileName, string modified, NetworkManager.WSFile file, bool global = false, bool rebuild = false)
     {
         string type = Path.GetExtension(fileName).TrimStart('.').ToLower();
         string path = LocalPath(data, fileName, file);
 
+        if (type == "mod")
+            ApplyModelEdits(Path.GetFileNameWithoutExtension(fileName), System.Text.Encoding.UTF8.GetString(data));
         if (type != "hlp" && UpdateLoaded(data, fileName))
             return;
 
@@ -171,7 +173,6 @@ public class FileDragAndDrop : MonoBehaviour
 
             case "mod":
                 asset = new GameObject(fileName);
-                ApplyModelEdits(Path.GetFileNameWithoutExtension(fileName), System.Text.Encoding.UTF8.GetString(data));
                 break;
 
             default:

@@ -34,7 +34,8 @@ public class RuntimeTriLibLoader : MonoBehaviour
         tagCloud.filePath = path;
         tagCloud.TryLoad();
 
-        pb_PrefabBrowser.instance.AddGameObject(model, pb_PrefabBrowser.LoadPanel.Models, path, global);
+        if (!modelEditor)
+            pb_PrefabBrowser.instance.AddGameObject(model, pb_PrefabBrowser.LoadPanel.Models, path, global);
 
         if (modelEditor && ModelEditorLogicManager.instance)
             ModelEditorLogicManager.instance.currentModel = model;

@@ -43,8 +43,9 @@ public class EditorTests : EngineTest
         string hash = box.GetComponent<HashHolder>().Hash;
         box.AddComponent<RenameObject>().NewName = "Red box";
         box.AddComponent<StaticGO>();
+        box.AddComponent<OffsetHolder>();
         pb_Selection.SetSelection(box);
-        pb_OffsetHolderEditor grip = Panel<pb_OffsetHolderEditor>(box.AddComponent<OffsetHolder>());
+        pb_OffsetHolderEditor grip = Panel<pb_OffsetHolderEditor>();
         Edit(Row<pb_Vector3Inspector>(grip, "Offset").x, "0.1");
         Edit(Row<pb_Vector3Inspector>(grip, "Left Rotation").y, "90");
         box.transform.localPosition = new Vector3(0.5f, 1, 0);
@@ -168,8 +169,11 @@ public class EditorTests : EngineTest
         Button redo = new GameObject("Redo", typeof(Button)).GetComponent<Button>();
         pb_RedoButton redoButton = redo.gameObject.AddComponent<pb_RedoButton>();
         redo.onClick.AddListener(redoButton.DoRedo);
+        Button undo = new GameObject("Undo", typeof(Button)).GetComponent<Button>();
+        undo.onClick.AddListener(undo.gameObject.AddComponent<pb_UndoButton>().DoUndo);
         EngineLoop.Frame();
         Assert.False(delete.interactable);
+        Assert.False(undo.interactable);
 
         pb_Selection.SetSelection(box);
         Assert.True(delete.interactable);
@@ -178,7 +182,8 @@ public class EditorTests : EngineTest
         Assert.Null(pb_Selection.activeGameObject);
         Assert.False(redo.interactable);
 
-        Undo.PerformUndo();
+        undo.onClick.Invoke();
+        Assert.False(undo.interactable);
         Assert.Same(box, Level("Table/Box"));
         Assert.Same(box, pb_Selection.activeGameObject);
         Assert.True(redo.interactable);
@@ -188,6 +193,7 @@ public class EditorTests : EngineTest
         Assert.Null(Level("Table/Box"));
         Assert.Null(pb_Selection.activeGameObject);
         Assert.False(redo.interactable);
+        Assert.True(undo.interactable);
     }
 
     // J4: the browser lists the shipped chair, imports a picture with its shared tags, finds it by
@@ -297,15 +303,18 @@ public class EditorTests : EngineTest
     {
         GameObject box = Level("Table/Box");
         box.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Standard"));
+        box.AddComponent<RenameObject>();
+        UnityEngine.Video.VideoPlayer video = box.AddComponent<UnityEngine.Video.VideoPlayer>();
+        Positioner positioner = box.AddComponent<Positioner>();
+        OffsetHolder grip = box.AddComponent<OffsetHolder>();
         pb_Selection.SetSelection(box);
 
-        pb_RenameObjectEditor rename = Panel<pb_RenameObjectEditor>(box.AddComponent<RenameObject>());
+        pb_RenameObjectEditor rename = Panel<pb_RenameObjectEditor>();
         rename.GetComponentInChildren<InputField>().text = "Red box";
         Press(rename, "Apply");
         Assert.Equal("Red box", box.GetComponent<RenameObject>().NewName);
 
-        UnityEngine.Video.VideoPlayer video = box.AddComponent<UnityEngine.Video.VideoPlayer>();
-        pb_VideoPlayerEditor player = Panel<pb_VideoPlayerEditor>(video);
+        pb_VideoPlayerEditor player = Panel<pb_VideoPlayerEditor>();
         Press(player, "Play");
         Assert.True(video.isPlaying);
         Press(player, "Stop");
@@ -313,8 +322,7 @@ public class EditorTests : EngineTest
         player.GetComponentInChildren<Toggle>().isOn = false;
         Assert.False(video.enabled);
 
-        Positioner positioner = box.AddComponent<Positioner>();
-        pb_PositionerEditor positions = Panel<pb_PositionerEditor>(positioner);
+        pb_PositionerEditor positions = Panel<pb_PositionerEditor>();
         box.transform.localPosition = new Vector3(1, 2, 3);
         Press(positions, "Save Final Position");
         Assert.Equal(new Vector3(1, 2, 3), positioner.FinalPosition);
@@ -322,16 +330,14 @@ public class EditorTests : EngineTest
         Edit(Row<pb_StringInspector>(positions, "TolerancePos").input, "0.2");
         Assert.Equal(0.2f, positioner.TolerancePos);
 
-        OffsetHolder grip = box.AddComponent<OffsetHolder>();
-        pb_Vector3Inspector offset = Row<pb_Vector3Inspector>(Panel<pb_OffsetHolderEditor>(grip), "Offset");
+        pb_Vector3Inspector offset = Row<pb_Vector3Inspector>(Panel<pb_OffsetHolderEditor>(), "Offset");
         Edit(offset.x, "0.1");
         Assert.Equal(new Vector3(0.1f, 0, 0), grip.Offset);
         Undo.PerformUndo();
         Assert.Equal(Vector3.zero, grip.Offset);
 
         Import(Path.Combine(dir, "crate.png"), Png());
-        GameObject row = Ui("Texture Row", null, typeof(pb_RawImageInspector));
-        GameObject cell = Ui("Texture", row, typeof(DragAndDropCell), typeof(OnDraggedEventTexture));
+        GameObject cell = Panel<OnDraggedEventTexture>().gameObject;
         GameObject crate = Buttons(pb_PrefabBrowser.instance.Pictures).Single().gameObject;
         Drop(cell, crate);
         Texture texture = GlobalTextureHolder.instance.GetFullRes("crate.png");
@@ -355,9 +361,10 @@ public class EditorTests : EngineTest
         GameObject box = Level("Table/Box");
         OffsetHolder grip = box.AddComponent<OffsetHolder>();
         grip.Offset = new Vector3(0, 0.1f, 0);
+        box.AddComponent<VisualOffset>();
         pb_Selection.SetSelection(box);
 
-        Press(Panel<pb_VisualOffsetEditor>(box.AddComponent<VisualOffset>()), "Edit Right offset");
+        Press(Panel<pb_VisualOffsetEditor>(), "Edit Right offset");
         EngineLoop.Frames(10);
         Transform attach = pb_Selection.activeGameObject.transform;
         Assert.Equal("AttachPoint", attach.name);
@@ -550,8 +557,6 @@ public class EditorTests : EngineTest
     [Fact]
     public void CadModelIsImportedAndModelEditsAreSaved()
     {
-        new GameObject("CAD Loader").AddComponent<RuntimeCADLoader>();
-        EngineLoop.Frame();
         string stl = "solid part\n facet normal 0 0 1\n  outer loop\n   vertex 0 0 0\n   vertex 1 0 0\n   vertex 0 1 0\n  endloop\n endfacet\nendsolid part\n";
         Object.FindObjectOfType<RuntimeCADLoader>().LoadUploadedModel(Encoding.ASCII.GetBytes(stl), "part.stl");
         GameObject part = Level("UploadedModel");
@@ -571,20 +576,24 @@ public class EditorTests : EngineTest
         Set(canvases, "mainCanvas", main);
         Set(canvases, "otherCanvases", new[] { editing });
         main.SetActive(false);
-        ModelEditorLogicManager modelEditor = editing.AddComponent<ModelEditorLogicManager>();
-        Object.FindObjectOfType<RuntimeTriLibLoader>().LoadFromMemory(Encoding.ASCII.GetBytes("o gear"), "gear.obj", null, false, true);
-        GameObject copy = modelEditor.currentModel;
-        Assert.NotSame(gear, copy);
+        ModelEditorLogicManager modelEditor = ModelEditorLogicManager.instance;
+        // The model is edited and saved twice; each save goes onto the browser's model.
+        for (int i = 1; i <= 2; i++)
+        {
+            Object.FindObjectOfType<RuntimeTriLibLoader>().LoadFromMemory(Encoding.ASCII.GetBytes("o gear"), "gear.obj", null, false, true);
+            GameObject copy = modelEditor.currentModel;
+            Assert.NotSame(gear, copy);
 
-        modelEditor.SetVertex(new List<int> { 1 }, new Vector3(0, 2, 0));
-        modelEditor.Save();
-        File.Delete("gear.obj.mod");
-        EngineLoop.Frames(30);
-        Assert.Equal(new Vector3(0, 2, 0), gear.GetComponent<MeshFilter>().mesh.vertices[1]);
+            modelEditor.SetVertex(new List<int> { i }, new Vector3(0, 2, i));
+            modelEditor.Save();
+            File.Delete("gear.obj.mod");
+            EngineLoop.Frames(30);
+            Assert.Equal(new Vector3(0, 2, i), gear.GetComponent<MeshFilter>().mesh.vertices[i]);
+            Assert.True(copy == null);
+        }
         Assert.True(File.Exists(Path.Combine(Application.streamingAssetsPath, "gear.obj.mod")));
         Assert.True(main.activeSelf);
         Assert.False(editing.activeSelf);
-        Assert.True(copy == null);
     }
 
     // J15: browser entries dropped on the belt's good and bad items, the panorama, a quiz picture
@@ -800,15 +809,11 @@ public class EditorTests : EngineTest
     }
 
     /// <summary>
-    /// An inspector panel for the component, with the save button whose look the panels copy.
+    /// The part of the inspector that the selection opened.
     /// </summary>
-    static T Panel<T>(Component target) where T : pb_ComponentEditor
+    static T Panel<T>() where T : Component
     {
-        if (!GameObject.Find("DoNOTDelete"))
-            Ui("SaveButton", new GameObject("DoNOTDelete"), typeof(Image));
-        T panel = Ui(typeof(T).Name, null).AddComponent<T>();
-        panel.SetComponent(target);
-        return panel;
+        return Object.FindObjectOfType<pb_Inspector>().panel.GetComponentInChildren<T>();
     }
 
     static T Row<T>(pb_ComponentEditor panel, string member) where T : pb_TypeInspector

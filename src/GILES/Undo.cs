@@ -63,6 +63,14 @@ namespace GILES
         }
 
         /// <summary>
+        /// Description of the entry PerformUndo would undo, or "" when there is none.
+        /// </summary>
+        public static string GetCurrentUndo()
+        {
+            return instance.undoStack.Count > 0 ? instance.undoStack.Peek().Key : "";
+        }
+
+        /// <summary>
         /// Description of the entry PerformRedo would apply, or "" when there is none.
         /// </summary>
         public static string GetCurrentRedo()

@@ -8,6 +8,14 @@ namespace GILES.Interface
 	/// </summary>
 	public class pb_RawImageInspector : MonoBehaviour
 	{
+		/// <summary>
+		/// Makes the row's drop cell, which shows the picture dropped on it.
+		/// </summary>
+		void Awake()
+		{
+			new GameObject("Texture", typeof(RectTransform), typeof(DragAndDropCell), typeof(OnDraggedEventTexture)).transform.SetParent(transform, false);
+		}
+
 		public void TextureChanged(string textureName)
 		{
 			GameObject go = pb_Selection.activeGameObject;

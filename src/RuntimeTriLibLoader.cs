@@ -5,9 +5,8 @@ using GILES.Interface;
 using UnityEngine;
 
 /// <summary>
-/// Imports 3D models into the asset browser. Reading the model format is the TriLib package's
-/// work, which is not part of this build, so a model comes in as an object named after its file
-/// (without meshes), with its data, under the given parent.
+/// Imports 3D models into the asset browser: the TriLib package reads a model's mesh onto an
+/// object named after its file, which gets its data and goes under the given parent.
 /// </summary>
 public class RuntimeTriLibLoader : MonoBehaviour
 {
@@ -20,6 +19,7 @@ public class RuntimeTriLibLoader : MonoBehaviour
         GameObject model = new GameObject(fileName);
         if (parent)
             model.transform.SetParent(parent.transform, false);
+        TriLibCore.AssetLoader.LoadModel(data, fileName, model);
 
         UploadedFile uploaded = model.AddComponent<UploadedFile>();
         uploaded.modelData = data;

@@ -248,6 +248,7 @@ public class RuntimeTests : EngineTest
         Assert.Same(hand.objectAttachmentPoint, hammer.transform.parent);
         Assert.False(copy.enabled || anim.handRenderer.enabled);
         Assert.True(anim.handSimpleCopy.activeSelf);
+        Assert.Equal("fist", model.GetComponent<Animator>().triggers.Last());
         EngineLoop.Frames(60);
         Assert.Equal(1, delayedPickups);
 

@@ -9,7 +9,9 @@ namespace CurvedUI
         public enum CUIControlMethod
         {
             MOUSE,
-            GAZE
+            GAZE,
+            // The ray that scripts set as CustomControllerRay.
+            CUSTOM_RAY
         }
 
         public static CUIControlMethod ControlMethod { get; set; }

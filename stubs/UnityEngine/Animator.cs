@@ -1,8 +1,13 @@
-// Stand-in for the Unity engine: Animator (nothing is animated).
+// Stand-in for the Unity engine: Animator (nothing is animated). It keeps the triggers set on it.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public class Animator : Behaviour
     {
-        public void SetTrigger(string name) { }
+        /// <summary>The host's part: the triggers set, in order; no state machine here takes them back.</summary>
+        public readonly List<string> triggers = new List<string>();
+
+        public void SetTrigger(string name) => triggers.Add(name);
     }
 }

@@ -2,6 +2,7 @@
 // that the start and the tests drive, as the engine's player loop would.
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -10,6 +11,7 @@ namespace UnityEngine
     {
         internal static readonly List<(Object obj, float time)> destroys = new List<(Object, float)>();
         internal static Coroutine.Phase phase;
+        static UnitySynchronizationContext context = new UnitySynchronizationContext();
 
         /// <summary>Other parts of the stand-in add the reset of their own static state here.</summary>
         internal static event Action OnReset;
@@ -22,9 +24,18 @@ namespace UnityEngine
             for (int i = 0; i < count; i++) Frame(deltaTime);
         }
 
-        /// <summary>One frame: pending Start, FixedUpdate and physics, Update, Invoke, coroutines, LateUpdate,
-        /// end of frame, then the destroys that are due.</summary>
+        /// <summary>One frame, with the main thread's context in force: the continuations posted before it,
+        /// pending Start, FixedUpdate and physics, Update, Invoke, coroutines, LateUpdate, end of frame,
+        /// then the destroys that are due.</summary>
         public static void Frame(float deltaTime = 1f / 60f)
+        {
+            SynchronizationContext host = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(context);
+            try { Step(deltaTime); }
+            finally { SynchronizationContext.SetSynchronizationContext(host); }
+        }
+
+        static void Step(float deltaTime)
         {
             Time.frameCount++;
             Time.unscaledTime += deltaTime;
@@ -32,6 +43,7 @@ namespace UnityEngine
             Time.deltaTime = deltaTime * Time.timeScale;
             Time.time += Time.deltaTime;
 
+            context.Run();
             Each(null);
             if (Time.timeScale > 0)
             {
@@ -85,6 +97,7 @@ namespace UnityEngine
             SceneManager.Reset();
             Resources.Reset();
             Time.Reset();
+            context = new UnitySynchronizationContext();
             OnReset?.Invoke();
         }
     }

@@ -91,12 +91,5 @@ namespace UnityEngine
             if (typeof(Object).IsAssignableFrom(type)) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
             return JsonConvert.DeserializeObject(json, type, settings);
         }
-
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (string.IsNullOrEmpty(json)) return;
-            CheckObjectType(objectToOverwrite.GetType());
-            JsonConvert.PopulateObject(json, objectToOverwrite, settings);
-        }
     }
 }

@@ -93,14 +93,6 @@ namespace UnityEngine
         public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers,
             QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) => OverlapSphere(position, radius, layerMask, q).Length > 0;
 
-        /// <summary>Colliders whose box meets the world box around the oriented box.</summary>
-        public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layerMask = AllLayers,
-            QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
-        {
-            Bounds box = Renderer.WorldBounds(Matrix4x4.TRS(center, orientation, Vector3.one), new Bounds(Vector3.zero, halfExtents * 2f));
-            return Colliders(layerMask, q).Where(c => c.bounds.Intersects(box)).ToArray();
-        }
-
         static int Fill(Collider[] found, Collider[] results)
         {
             int n = Math.Min(found.Length, results.Length);

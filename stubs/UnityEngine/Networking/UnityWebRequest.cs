@@ -1,8 +1,11 @@
-// Stand-in for the Unity engine: web requests, sent for real through one shared HttpClient.
+// Stand-in for the Unity engine: web requests, sent for real through one shared HttpClient; a local
+// path or file:// address is read from disk, as the engine does.
 // SendWebRequest gives an AsyncOperation that is done when the response has arrived, so a
 // coroutine can yield on it; result, responseCode, error and the handlers are filled as the engine does.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Net;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
@@ -101,7 +104,9 @@ namespace UnityEngine.Networking
                     if (!h.Key.Equals("Content-Type", StringComparison.OrdinalIgnoreCase))
                         msg.Headers.TryAddWithoutValidation(h.Key, h.Value);
 
-                using HttpResponseMessage response = await s_Client.SendAsync(msg, m_Cancel.Token);
+                using HttpResponseMessage response = Uri.TryCreate(url, UriKind.Absolute, out Uri file) && file.IsFile
+                    ? new HttpResponseMessage(HttpStatusCode.OK) { Content = new ByteArrayContent(await File.ReadAllBytesAsync(file.LocalPath, m_Cancel.Token)) }
+                    : await s_Client.SendAsync(msg, m_Cancel.Token);
                 body = await response.Content.ReadAsByteArrayAsync(m_Cancel.Token);
                 responseCode = (long)response.StatusCode;
                 if (responseCode >= 400)

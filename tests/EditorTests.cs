@@ -13,8 +13,8 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
-using Object = UnityEngine.Object;
 using Gltf = SharpGLTF.Schema2;
+using Object = UnityEngine.Object;
 
 /// <summary>
 /// J3-J8, J11-J16: the course editor. Each test starts in the course scene with the shipped course

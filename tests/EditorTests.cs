@@ -589,42 +589,6 @@ public class EditorTests : EngineTest
         Assert.True(copy == null);
     }
 
-    // An STL and a glTF (glb) model dropped on the window come into the browser with their meshes,
-    // mirrored into the engine's left-handed axes; the glTF node's placement is applied.
-    [Fact]
-    public void DroppedStlAndGltfModelsBringTheirMeshes()
-    {
-        Import(Path.Combine(dir, "wedge.stl"), Encoding.ASCII.GetBytes("solid w\nfacet normal 0 0 1\nouter loop\nvertex 0 0 0\nvertex 1 0 0\nvertex 0 1 0\nendloop\nendfacet\nendsolid w\n"));
-        Gltf.ModelRoot gltf = Gltf.ModelRoot.CreateModel();
-        Gltf.Accessor positions = gltf.CreateAccessor();
-        byte[] points = new float[] { 0, 0, 0, 1, 0, 0, 0, 1, 0 }.SelectMany(BitConverter.GetBytes).ToArray();
-        positions.SetVertexData(gltf.UseBufferView(points), 0, 3, Gltf.DimensionType.VEC3, Gltf.EncodingType.FLOAT, false);
-        Gltf.Mesh mesh = gltf.CreateMesh("tri");
-        mesh.CreatePrimitive().SetVertexAccessor("POSITION", positions);
-        Gltf.Node node = gltf.UseScene(0).CreateNode("tri");
-        node.Mesh = mesh;
-        node.LocalMatrix = System.Numerics.Matrix4x4.CreateTranslation(0, 0, 2);
-        Import(Path.Combine(dir, "tri.glb"), gltf.WriteGLB().ToArray());
-
-        Vector3[] Vertices(string name) => pb_PrefabBrowser.instance.GetPrefabFromName(name).GetComponent<MeshFilter>().sharedMesh.vertices;
-        Assert.Equal(new[] { Vector3.zero, new Vector3(-1, 0, 0), new Vector3(0, 1, 0) }, Vertices("wedge.stl"));
-        Assert.Equal(new[] { new Vector3(0, 0, 2), new Vector3(-1, 0, 2), new Vector3(0, 1, 2) }, Vertices("tri.glb"));
-    }
-
-    // A dropped MP3 sound comes into the browser decoded into its clip.
-    [Fact]
-    public void DroppedMp3SoundIsDecoded()
-    {
-        // Ten silent MPEG-1 Layer III frames, 48 kHz mono at 32 kbit/s: 96 bytes of 1152 samples each.
-        byte[] mp3 = new byte[96 * 10];
-        for (int i = 0; i < mp3.Length; i += 96)
-            new byte[] { 0xFF, 0xFB, 0x14, 0xC0 }.CopyTo(mp3, i);
-        Import(Path.Combine(dir, "beep.mp3"), mp3);
-
-        AudioClip clip = pb_PrefabBrowser.instance.GetPrefabFromName("beep.mp3").GetComponent<AudioSource>().clip;
-        Assert.Equal((48000, 1, 10 * 1152), (clip.frequency, clip.channels, clip.samples));
-    }
-
     // J15: browser entries dropped on the belt's good and bad items, the panorama, a quiz picture
     // field, an object preview and a cell that takes nothing; the entries stay in the browser.
     [Fact]
@@ -767,6 +731,42 @@ public class EditorTests : EngineTest
         Assert.Equal(new Vector2(2.5f, -2), shadow.GetComponent<Shadow>().effectDistance);
         shadow.ToggleShadow();
         Assert.Equal(new Vector2(-1, 1), shadow.GetComponent<Shadow>().effectDistance);
+    }
+
+    // An STL and a glTF (glb) model dropped on the window come into the browser with their meshes,
+    // mirrored into the engine's left-handed axes; the glTF node's placement is applied.
+    [Fact]
+    public void DroppedStlAndGltfModelsBringTheirMeshes()
+    {
+        Import(Path.Combine(dir, "wedge.stl"), Encoding.ASCII.GetBytes("solid w\nfacet normal 0 0 1\nouter loop\nvertex 0 0 0\nvertex 1 0 0\nvertex 0 1 0\nendloop\nendfacet\nendsolid w\n"));
+        Gltf.ModelRoot gltf = Gltf.ModelRoot.CreateModel();
+        Gltf.Accessor positions = gltf.CreateAccessor();
+        byte[] points = new float[] { 0, 0, 0, 1, 0, 0, 0, 1, 0 }.SelectMany(BitConverter.GetBytes).ToArray();
+        positions.SetVertexData(gltf.UseBufferView(points), 0, 3, Gltf.DimensionType.VEC3, Gltf.EncodingType.FLOAT, false);
+        Gltf.Mesh mesh = gltf.CreateMesh("tri");
+        mesh.CreatePrimitive().SetVertexAccessor("POSITION", positions);
+        Gltf.Node node = gltf.UseScene(0).CreateNode("tri");
+        node.Mesh = mesh;
+        node.LocalMatrix = System.Numerics.Matrix4x4.CreateTranslation(0, 0, 2);
+        Import(Path.Combine(dir, "tri.glb"), gltf.WriteGLB().ToArray());
+
+        Vector3[] Vertices(string name) => pb_PrefabBrowser.instance.GetPrefabFromName(name).GetComponent<MeshFilter>().sharedMesh.vertices;
+        Assert.Equal(new[] { Vector3.zero, new Vector3(-1, 0, 0), new Vector3(0, 1, 0) }, Vertices("wedge.stl"));
+        Assert.Equal(new[] { new Vector3(0, 0, 2), new Vector3(-1, 0, 2), new Vector3(0, 1, 2) }, Vertices("tri.glb"));
+    }
+
+    // A dropped MP3 sound comes into the browser decoded into its clip.
+    [Fact]
+    public void DroppedMp3SoundIsDecoded()
+    {
+        // Ten silent MPEG-1 Layer III frames, 48 kHz mono at 32 kbit/s: 96 bytes of 1152 samples each.
+        byte[] mp3 = new byte[96 * 10];
+        for (int i = 0; i < mp3.Length; i += 96)
+            new byte[] { 0xFF, 0xFB, 0x14, 0xC0 }.CopyTo(mp3, i);
+        Import(Path.Combine(dir, "beep.mp3"), mp3);
+
+        AudioClip clip = pb_PrefabBrowser.instance.GetPrefabFromName("beep.mp3").GetComponent<AudioSource>().clip;
+        Assert.Equal((48000, 1, 10 * 1152), (clip.frequency, clip.channels, clip.samples));
     }
 
     /// <summary>

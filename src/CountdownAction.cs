@@ -28,6 +28,8 @@ public class CountdownAction : ActionObject
         TriggerOutput(outPuts[0].name);
     }
 
+    public void OnTimeChanged(string value) { countdown = value.StoF(); }
+
     public override void GetObjectData(SerializationInfo info, StreamingContext context)
     {
         base.GetObjectData(info, context);

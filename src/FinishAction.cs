@@ -28,6 +28,17 @@ public class FinishAction : ActionObject
         action = GetType().Name;
     }
 
+    /// <summary>
+    /// The time limit typed as MM:SS.ss (or seconds); an empty field sets none.
+    /// </summary>
+    public void OnFailTimeChanged(string value)
+    {
+        FailAfter = value != "";
+        failTime = FailAfter ? value.Split(':').Aggregate(0f, (time, part) => time * 60 + part.StoF()) : 0;
+    }
+
+    public void OnAlwaysFailChanged(bool value) { AlwaysFail = value; }
+
     public void StartTimer()
     {
         startTime = Time.time;

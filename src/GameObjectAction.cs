@@ -39,6 +39,23 @@ public class GameObjectAction : ActionObject
         TriggerOutput(outPuts[0].name);
     }
 
+    /// <summary>
+    /// The select button: binds the object picked in the scene, with the grip offsets set on its
+    /// OffsetHolder.
+    /// </summary>
+    public void TriggerSelection()
+    {
+        ObjectPicker.TriggerSelection(this, go =>
+        {
+            StartCoroutine(SetGameObjectJob(ObjectPicker.Hash(go)));
+            OffsetHolder holder = go.GetComponent<OffsetHolder>();
+            if (holder)
+            {
+                (Offset, Rotation, LeftOffset, LeftRotation) = (holder.Offset, holder.Rotation, holder.LeftOffset, holder.LeftRotation);
+            }
+        });
+    }
+
     public GameObject GetGameObject()
     {
         if (!selectedGO)

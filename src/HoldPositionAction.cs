@@ -15,6 +15,8 @@ public class HoldPositionAction : PositionAction
         get { return holdTime; }
     }
 
+    public void SetHoldTime(string value) { holdTime = value.StoF(); }
+
     public override void GetObjectData(SerializationInfo info, StreamingContext context)
     {
         base.GetObjectData(info, context);

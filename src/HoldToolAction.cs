@@ -51,6 +51,10 @@ public class HoldToolAction : ToolAction
         TriggerOutput(outPuts[0].name);
     }
 
+    public void SetTorque(string value) { torqueNm = value.StoF(); }
+
+    public void SetHoldTime(string value) { holdTime = value.StoF(); }
+
     public override void GetObjectData(SerializationInfo info, StreamingContext context)
     {
         base.GetObjectData(info, context);

@@ -66,6 +66,21 @@ public class MoveAction : TargetPoseAction
         return cachedGO;
     }
 
+    public void SetTimeToMove(string value) { timeToMove = value.StoF(); }
+
+    public void OnHandMoveChanged(bool value) { HandMove = value; }
+
+    /// <summary>
+    /// Takes the object's current pose as the target.
+    /// </summary>
+    public override void FillCurrentTransform()
+    {
+        if (GetInputGO())
+        {
+            TakePose(cachedGO, cachedGO.transform.parent);
+        }
+    }
+
     public void FinalPosition()
     {
         if (GetInputGO())

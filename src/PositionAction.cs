@@ -159,10 +159,25 @@ public class PositionAction : TargetPoseAction
         cachedGO.transform.localEulerAngles = startRotation;
     }
 
+    public void SetTolerance(string value) { tolerance = value.StoF(); }
+
+    public void SetUpOffset(string value) { upoffset = value.StoF(); }
+
+    public void SetFwdOffset(string value) { fwdoffset = value.StoF(); }
+
+    public void OnObjectPositioningChanged(bool value) { useObjectPositioning = value; }
+
+    public void OnOneHandedChanged(bool value) { oneHanded = value; }
+
+    /// <summary>
+    /// The select button: the object whose space the target is kept in.
+    /// </summary>
+    public void TriggerSelection() { ObjectPicker.TriggerSelection(this, go => (selectedLocalHash, referenceGO) = (ObjectPicker.Hash(go), go)); }
+
     /// <summary>
     /// Takes the object's current pose as the target.
     /// </summary>
-    public void FillCurrentTransform()
+    public override void FillCurrentTransform()
     {
         if (!GetInputGO())
         {

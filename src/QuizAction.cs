@@ -35,6 +35,14 @@ public class QuizAction : ActionObject
         action = GetType().Name;
     }
 
+    public override void Start()
+    {
+        base.Start();
+        FillDropdown();
+    }
+
+    public void OnQuizChanged(int value) { quizName = drop.options[value].text; }
+
     /// <summary>
     /// Lists the saved quizzes in the dropdown, with quizName selected.
     /// </summary>

@@ -59,6 +59,10 @@ public class RealToolAction : TargetPoseAction
         }
     }
 
+    public void SetSerial(string value) { selectedSerial = value; }
+
+    public void SetHoldTime(string value) { holdTime = value.StoF(); }
+
     public override void GetObjectData(SerializationInfo info, StreamingContext context)
     {
         base.GetObjectData(info, context);

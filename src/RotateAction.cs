@@ -61,6 +61,27 @@ public class RotateAction : TargetPoseAction
         }
     }
 
+    public void OnAxisChanged(int value) { selectedAxis = value; }
+
+    public void SetRotateAmount(string value) { rotateAmount = value.StoF(); }
+
+    public void TriggerSelection() { ObjectPicker.TriggerSelection(this, go => (selectedHash, selectedGO) = (ObjectPicker.Hash(go), go)); }
+
+    public void SelectTool() { ObjectPicker.SelectTool(go => selectedToolHash = ObjectPicker.Hash(go)); }
+
+    /// <summary>
+    /// Takes the tool's current pose, in the object's space, as the target.
+    /// </summary>
+    public override void FillCurrentTransform()
+    {
+        GameObject tool = HashingManager.instance.GetGOFromHash(selectedToolHash);
+        GameObject go = HashingManager.instance.GetGOFromHash(selectedHash);
+        if (tool)
+        {
+            TakePose(tool, go ? go.transform : null);
+        }
+    }
+
     public override void RefreshTargetDisplay()
     {
         if (targetText)

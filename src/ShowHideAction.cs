@@ -29,6 +29,10 @@ public class ShowHideAction : ActionObject
         TriggerOutput(outPuts[0].name);
     }
 
+    public void TriggerSelection() { ObjectPicker.TriggerSelection(this, go => StartCoroutine(SetGameObjectJob(ObjectPicker.Hash(go)))); }
+
+    public void OnShowChanged(bool value) { Show = value; }
+
     public void SetActualState()
     {
         GameObject go = GetGameObject();

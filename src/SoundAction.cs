@@ -41,6 +41,10 @@ public class SoundAction : ActionObject
         TriggerOutput(outPuts[0].name);
     }
 
+    public void SetSound(string value) { selectedSound = value; }
+
+    public void OnSoundEndChanged(bool value) { triggerNextOnSoundEnd = value; }
+
     public override void GetObjectData(SerializationInfo info, StreamingContext context)
     {
         base.GetObjectData(info, context);

@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.Serialization;
+using GILES;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -17,6 +18,29 @@ public class TargetPoseAction : ActionObject
     protected void Awake()
     {
         action = GetType().Name;
+    }
+
+    public void SetTaktTime(string value) { taktTime = value.StoF(); }
+
+    /// <summary>
+    /// Takes the pose of the object selected in the editor, in world space, as the target.
+    /// </summary>
+    public virtual void FillCurrentTransform()
+    {
+        if (pb_Selection.activeGameObject)
+        {
+            TakePose(pb_Selection.activeGameObject, null);
+        }
+    }
+
+    /// <summary>
+    /// Takes the object's pose in the frame's space (world space without one) as the target.
+    /// </summary>
+    protected void TakePose(GameObject go, Transform frame)
+    {
+        targetPosition = frame ? frame.InverseTransformPoint(go.transform.position) : go.transform.position;
+        targetRotation = (frame ? Quaternion.Inverse(frame.rotation) * go.transform.rotation : go.transform.rotation).eulerAngles;
+        RefreshTargetDisplay();
     }
 
     public virtual void RefreshTargetDisplay()

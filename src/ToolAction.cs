@@ -76,6 +76,24 @@ public class ToolAction : TargetPoseAction
         return toolIndex >= 0 && toolIndex < ToolPositioner.instance.tools.Length ? ToolPositioner.instance.tools[toolIndex] : null;
     }
 
+    public void OnToolChanged(int value) { (toolIndex, customToolHash) = (value, ""); }
+
+    public void SelectTool() { ObjectPicker.SelectTool(go => customToolHash = ObjectPicker.Hash(go)); }
+
+    public void TriggerSelection() { ObjectPicker.TriggerSelection(this, go => StartCoroutine(SetGameObjectJob(ObjectPicker.Hash(go)))); }
+
+    /// <summary>
+    /// Takes the tool's current pose, in the work object's space, as the target.
+    /// </summary>
+    public override void FillCurrentTransform()
+    {
+        GameObject tool = GetToolObject();
+        if (tool)
+        {
+            TakePose(tool, GetGameObject() ? selectedGO.transform : null);
+        }
+    }
+
     public IEnumerator SetGameObjectJob(string hash)
     {
         selectedHash = hash;

@@ -5,6 +5,7 @@ using System.Reflection;
 using GILES;
 using GILES.Interface;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 
@@ -79,6 +80,7 @@ public static class Scenes
         controller.StageWindow = stage.GetComponent<CanvasGroup>();
         controller.AddNodeDropdown = Ui("Add Node", stage, typeof(Dropdown)).GetComponent<Dropdown>();
         controller.actionPrefabs = NodePrefabs();
+        NodeWidgets(canvas, controller.actionPrefabs);
         graph.SetActive(true);
 
         StartCanvas start = Ui("Start Canvas", canvas).AddComponent<StartCanvas>();
@@ -142,6 +144,147 @@ public static class Scenes
             Node<VoiceAction>(1, 1),
             Node<FinishAction>(1, 0),
         };
+    }
+
+    /// <summary>
+    /// What the nodes pick with: the Canvas_selector for level objects and the tool selector's
+    /// window; and the node prefabs' widget calls.
+    /// </summary>
+    static void NodeWidgets(GameObject canvas, List<GameObject> prefabs)
+    {
+        GameObject selector = Ui("Canvas_selector", null, typeof(Canvas));
+        Ui("Select", selector, typeof(Image), typeof(Button));
+        Ui("Cancel", selector, typeof(Image), typeof(Button));
+        selector.GetComponent<Canvas>().enabled = false;
+
+        pb_ModalWindow window = Ui("Modal Window", canvas).AddComponent<pb_ModalWindow>();
+        window.windowTitle = Ui("Title", window.gameObject, typeof(Text)).GetComponent<Text>();
+        window.contents = Ui("Contents", window.gameObject);
+        pb_ModalWindow.Hide();
+        GameObject dialog = Ui("Tool Dialog", null);
+        dialog.SetActive(false);
+        pb_ToolDialog tools = dialog.AddComponent<pb_ToolDialog>();
+        tools.scrollContent = Ui("Scroll Content", dialog);
+        tools.saveButton = Ui("Save", dialog, typeof(Button)).GetComponent<Button>();
+        tools.cancelButton = Ui("Cancel", dialog, typeof(Button)).GetComponent<Button>();
+        tools.fileInputField = Ui("File Name", dialog, typeof(InputField)).GetComponent<InputField>();
+        tools.rowButtonPrefab = Prefab(Ui("Tool Row", null, typeof(Button), typeof(pb_GUIStyleApplier), typeof(pb_SaveDialogButton))).GetComponent<pb_SaveDialogButton>();
+        (tools.evenRowStyle, tools.oddRowStyle) = (new pb_GUIStyle(), new pb_GUIStyle());
+        new GameObject("Tool Selector").AddComponent<pb_ToolSelectorButton>().dialogPrefab = Prefab(dialog).GetComponent<pb_ToolDialog>();
+
+        foreach (GameObject prefab in prefabs.Where(p => WidgetCalls.ContainsKey(p.GetComponent<ActionObject>().GetType())))
+            prefab.AddComponent<PrefabCalls>();
+    }
+
+    /// <summary>
+    /// Per node type, the calls its prefab's widgets hold to the node's handlers (the widgets are
+    /// made on the prefab), with the dropdowns' options and the values its prefab holds.
+    /// </summary>
+    internal static readonly Dictionary<Type, Action<ActionObject>> WidgetCalls = new[]
+    {
+        On<GameObjectAction>(n => Press(n, "Select", n.TriggerSelection)),
+        On<PositionAction>(Position),
+        On<HoldPositionAction>(n => { Position(n); Typed(n, "Hold Time", n.SetHoldTime); }),
+        On<MoveAction>(n =>
+        {
+            Press(n, "Take Pose", n.FillCurrentTransform);
+            Typed(n, "Time To Move", n.SetTimeToMove);
+            Tick(n, "Hand Move", n.OnHandMoveChanged);
+        }),
+        On<RotateAction>(n =>
+        {
+            Pose(n);
+            Press(n, "Select", n.TriggerSelection);
+            Press(n, "Select Tool", n.SelectTool);
+            Choose(n, "Axis", n.OnAxisChanged, "X", "Y", "Z");
+            Typed(n, "Rotate Amount", n.SetRotateAmount);
+        }),
+        On<ToolAction>(Tool),
+        On<HoldToolAction>(n => { Tool(n); Typed(n, "Torque", n.SetTorque); Typed(n, "Hold Time", n.SetHoldTime); }),
+        On<RealToolAction>(n => { Pose(n); Typed(n, "Serial", n.SetSerial); Typed(n, "Hold Time", n.SetHoldTime); }),
+        On<CheckAction>(n =>
+        {
+            n.canvasSelectorName = "Canvas_selector";
+            Press(n, "Select", n.TriggerSelection);
+            Typed(n, "inputTime", n.InputEnded);
+        }),
+        On<TriggerAction>(n =>
+        {
+            (n.canvasSelectorName, n.once.isOn) = ("Canvas_selector", true);
+            Set(n, "triggerOnce", true);
+            Press(n, "Select", n.SelectTrigger);
+            Tick(n, "visuals", n.OnValueChanged);
+            Tick(n, "once", n.OnValueChangedOnce);
+            Tick(n, "followGameobject", n.OnValueChangedFollow);
+        }),
+        On<ShowHideAction>(n => { Press(n, "Select", n.TriggerSelection); Tick(n, "Show", n.OnShowChanged); }),
+        On<WaiterAction>(n => { Typed(n, "inputCount", _ => n.InputEnded()); Typed(n, "taktTimeInput", n.onTaktTimeChanged); }),
+        On<CollectorAction>(n => { Tick(n, "toggle", n.Order); Tick(n, "weldToggle", n.Weld); }),
+        On<SoundAction>(n => { Typed(n, "Sound", n.SetSound); Tick(n, "Play To End", n.OnSoundEndChanged); }),
+        On<QuizAction>(n => Choose(n, "drop", n.OnQuizChanged)),
+        On<CountdownAction>(n => Typed(n, "time", n.OnTimeChanged)),
+        On<LedAction>(n => Choose(n, "drop", n.OnSelectionChanged, "-", "1", "2", "3", "4")),
+        On<BeltSetterAction>(n =>
+        {
+            (n.beltSpeed, n.stopTime, n.stopInterval) = (1, 2, 4);
+            Typed(n, "Speed", value => n.SetSpeed(value.StoF()));
+            Typed(n, "Stop Time", n.SetStopTime);
+            Typed(n, "Stop Interval", n.SetStopInterval);
+        }),
+        On<FinishAction>(n => { Typed(n, "inputTime", n.OnFailTimeChanged); Tick(n, "alwaysFailToggle", n.OnAlwaysFailChanged); }),
+    }.ToDictionary(calls => calls.Key, calls => calls.Value);
+
+    static KeyValuePair<Type, Action<ActionObject>> On<T>(Action<T> calls) where T : ActionObject
+    {
+        return new KeyValuePair<Type, Action<ActionObject>>(typeof(T), node => calls((T)node));
+    }
+
+    static void Pose(TargetPoseAction n)
+    {
+        Press(n, "Take Pose", n.FillCurrentTransform);
+        Typed(n, "Takt Time", n.SetTaktTime);
+    }
+
+    static void Position(PositionAction n)
+    {
+        Pose(n);
+        Press(n, "Select", n.TriggerSelection);
+        Typed(n, "Tolerance", n.SetTolerance);
+        Typed(n, "Up Offset", n.SetUpOffset);
+        Typed(n, "Forward Offset", n.SetFwdOffset);
+        Tick(n, "Object Positioning", n.OnObjectPositioningChanged);
+        Tick(n, "One Handed", n.OnOneHandedChanged);
+    }
+
+    static void Tool(ToolAction n)
+    {
+        Pose(n);
+        Press(n, "Select", n.TriggerSelection);
+        Press(n, "Select Tool", n.SelectTool);
+        Choose(n, "drop", n.OnToolChanged, "Wrench", "Screwdriver");
+    }
+
+    static void Typed(Component node, string name, UnityAction<string> call) => Child<InputField>(node, name).onEndEdit.AddListener(call);
+
+    static void Tick(Component node, string name, UnityAction<bool> call) => Child<Toggle>(node, name).onValueChanged.AddListener(call);
+
+    static void Press(Component node, string name, UnityAction call) => Child<Button>(node, name).onClick.AddListener(call);
+
+    static void Choose(Component node, string name, UnityAction<int> call, params string[] options)
+    {
+        Dropdown dropdown = Child<Dropdown>(node, name);
+        if (dropdown.options.Count == 0)
+            dropdown.AddOptions(options.ToList());
+        dropdown.onValueChanged.AddListener(call);
+    }
+
+    /// <summary>
+    /// The node's widget of that name; the prefab's is made on first use.
+    /// </summary>
+    static T Child<T>(Component node, string name) where T : Component
+    {
+        Transform child = node.transform.Find(name);
+        return child ? child.GetComponent<T>() : Ui(name, node.gameObject, typeof(T)).GetComponent<T>();
     }
 
     static GameObject Node<T>(int inputs, int outputs, Action<T> extra = null) where T : ActionObject

@@ -80,7 +80,6 @@ public static class Scenes
         controller.StageWindow = stage.GetComponent<CanvasGroup>();
         controller.AddNodeDropdown = Ui("Add Node", stage, typeof(Dropdown)).GetComponent<Dropdown>();
         controller.actionPrefabs = NodePrefabs();
-        NodeWidgets(canvas, controller.actionPrefabs);
         graph.SetActive(true);
 
         StartCanvas start = Ui("Start Canvas", canvas).AddComponent<StartCanvas>();
@@ -92,6 +91,7 @@ public static class Scenes
         new GameObject("Gaze Restarter").AddComponent<GazeRestarter>().restartTarget = restart;
 
         new GameObject("LevelEditorOnLoaded").AddComponent<LevelEditorOnLoaded>();
+        NodeWidgets(canvas, controller.actionPrefabs);
     }
 
     /// <summary>
@@ -172,8 +172,11 @@ public static class Scenes
         (tools.evenRowStyle, tools.oddRowStyle) = (new pb_GUIStyle(), new pb_GUIStyle());
         new GameObject("Tool Selector").AddComponent<pb_ToolSelectorButton>().dialogPrefab = Prefab(dialog).GetComponent<pb_ToolDialog>();
 
-        foreach (GameObject prefab in prefabs.Where(p => WidgetCalls.ContainsKey(p.GetComponent<ActionObject>().GetType())))
-            prefab.AddComponent<PrefabCalls>();
+        foreach (ActionObject node in prefabs.Select(p => p.GetComponent<ActionObject>()).Where(n => WidgetCalls.ContainsKey(n.GetType())))
+        {
+            WidgetCalls[node.GetType()](node);
+            node.gameObject.AddComponent<PrefabCalls>();
+        }
     }
 
     /// <summary>
@@ -183,8 +186,17 @@ public static class Scenes
     internal static readonly Dictionary<Type, Action<ActionObject>> WidgetCalls = new[]
     {
         On<GameObjectAction>(n => Press(n, "Select", n.TriggerSelection)),
-        On<PositionAction>(Position),
-        On<HoldPositionAction>(n => { Position(n); Typed(n, "Hold Time", n.SetHoldTime); }),
+        On<PositionAction>(n =>
+        {
+            Pose(n);
+            Press(n, "Select", n.TriggerSelection);
+            Typed(n, "Tolerance", n.SetTolerance);
+            Typed(n, "Up Offset", n.SetUpOffset);
+            Typed(n, "Forward Offset", n.SetFwdOffset);
+            Tick(n, "Object Positioning", n.OnObjectPositioningChanged);
+            Tick(n, "One Handed", n.OnOneHandedChanged);
+        }),
+        On<HoldPositionAction>(n => { WidgetCalls[typeof(PositionAction)](n); Typed(n, "Hold Time", n.SetHoldTime); }),
         On<MoveAction>(n =>
         {
             Press(n, "Take Pose", n.FillCurrentTransform);
@@ -199,8 +211,14 @@ public static class Scenes
             Choose(n, "Axis", n.OnAxisChanged, "X", "Y", "Z");
             Typed(n, "Rotate Amount", n.SetRotateAmount);
         }),
-        On<ToolAction>(Tool),
-        On<HoldToolAction>(n => { Tool(n); Typed(n, "Torque", n.SetTorque); Typed(n, "Hold Time", n.SetHoldTime); }),
+        On<ToolAction>(n =>
+        {
+            Pose(n);
+            Press(n, "Select", n.TriggerSelection);
+            Press(n, "Select Tool", n.SelectTool);
+            Choose(n, "drop", n.OnToolChanged, "Wrench", "Screwdriver");
+        }),
+        On<HoldToolAction>(n => { WidgetCalls[typeof(ToolAction)](n); Typed(n, "Torque", n.SetTorque); Typed(n, "Hold Time", n.SetHoldTime); }),
         On<RealToolAction>(n => { Pose(n); Typed(n, "Serial", n.SetSerial); Typed(n, "Hold Time", n.SetHoldTime); }),
         On<CheckAction>(n =>
         {
@@ -243,25 +261,6 @@ public static class Scenes
     {
         Press(n, "Take Pose", n.FillCurrentTransform);
         Typed(n, "Takt Time", n.SetTaktTime);
-    }
-
-    static void Position(PositionAction n)
-    {
-        Pose(n);
-        Press(n, "Select", n.TriggerSelection);
-        Typed(n, "Tolerance", n.SetTolerance);
-        Typed(n, "Up Offset", n.SetUpOffset);
-        Typed(n, "Forward Offset", n.SetFwdOffset);
-        Tick(n, "Object Positioning", n.OnObjectPositioningChanged);
-        Tick(n, "One Handed", n.OnOneHandedChanged);
-    }
-
-    static void Tool(ToolAction n)
-    {
-        Pose(n);
-        Press(n, "Select", n.TriggerSelection);
-        Press(n, "Select Tool", n.SelectTool);
-        Choose(n, "drop", n.OnToolChanged, "Wrench", "Screwdriver");
     }
 
     static void Typed(Component node, string name, UnityAction<string> call) => Child<InputField>(node, name).onEndEdit.AddListener(call);

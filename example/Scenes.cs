@@ -5,7 +5,6 @@ using System.Reflection;
 using GILES;
 using GILES.Interface;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 
@@ -263,13 +262,13 @@ public static class Scenes
         Typed(n, "Takt Time", n.SetTaktTime);
     }
 
-    static void Typed(Component node, string name, UnityAction<string> call) => Child<InputField>(node, name).onEndEdit.AddListener(call);
+    static void Typed(Component node, string name, UnityEngine.Events.UnityAction<string> call) => Child<InputField>(node, name).onEndEdit.AddListener(call);
 
-    static void Tick(Component node, string name, UnityAction<bool> call) => Child<Toggle>(node, name).onValueChanged.AddListener(call);
+    static void Tick(Component node, string name, UnityEngine.Events.UnityAction<bool> call) => Child<Toggle>(node, name).onValueChanged.AddListener(call);
 
-    static void Press(Component node, string name, UnityAction call) => Child<Button>(node, name).onClick.AddListener(call);
+    static void Press(Component node, string name, UnityEngine.Events.UnityAction call) => Child<Button>(node, name).onClick.AddListener(call);
 
-    static void Choose(Component node, string name, UnityAction<int> call, params string[] options)
+    static void Choose(Component node, string name, UnityEngine.Events.UnityAction<int> call, params string[] options)
     {
         Dropdown dropdown = Child<Dropdown>(node, name);
         if (dropdown.options.Count == 0)

@@ -114,6 +114,7 @@ public static class Scenes
         new GameObject("Gaze Restarter").AddComponent<GazeRestarter>().restartTarget = restart;
 
         new GameObject("LevelEditorOnLoaded").AddComponent<LevelEditorOnLoaded>();
+        NodeWidgets(canvas, controller.actionPrefabs);
     }
 
     /// <summary>
@@ -166,6 +167,146 @@ public static class Scenes
             Node<VoiceAction>(1, 1),
             Node<FinishAction>(1, 0),
         };
+    }
+
+    /// <summary>
+    /// What the nodes pick with: the Canvas_selector for level objects and the tool selector's
+    /// window; and the node prefabs' widget calls.
+    /// </summary>
+    static void NodeWidgets(GameObject canvas, List<GameObject> prefabs)
+    {
+        GameObject selector = Ui("Canvas_selector", null, typeof(Canvas));
+        Ui("Select", selector, typeof(Image), typeof(Button));
+        Ui("Cancel", selector, typeof(Image), typeof(Button));
+        selector.GetComponent<Canvas>().enabled = false;
+
+        pb_ModalWindow window = Ui("Modal Window", canvas).AddComponent<pb_ModalWindow>();
+        window.windowTitle = Ui("Title", window.gameObject, typeof(Text)).GetComponent<Text>();
+        window.contents = Ui("Contents", window.gameObject);
+        pb_ModalWindow.Hide();
+        GameObject dialog = Ui("Tool Dialog", null);
+        dialog.SetActive(false);
+        pb_ToolDialog tools = dialog.AddComponent<pb_ToolDialog>();
+        tools.scrollContent = Ui("Scroll Content", dialog);
+        tools.saveButton = Ui("Save", dialog, typeof(Button)).GetComponent<Button>();
+        tools.cancelButton = Ui("Cancel", dialog, typeof(Button)).GetComponent<Button>();
+        tools.fileInputField = Ui("File Name", dialog, typeof(InputField)).GetComponent<InputField>();
+        tools.rowButtonPrefab = Prefab(Ui("Tool Row", null, typeof(Button), typeof(pb_GUIStyleApplier), typeof(pb_SaveDialogButton))).GetComponent<pb_SaveDialogButton>();
+        (tools.evenRowStyle, tools.oddRowStyle) = (new pb_GUIStyle(), new pb_GUIStyle());
+        new GameObject("Tool Selector").AddComponent<pb_ToolSelectorButton>().dialogPrefab = Prefab(dialog).GetComponent<pb_ToolDialog>();
+
+        foreach (ActionObject node in prefabs.Select(p => p.GetComponent<ActionObject>()).Where(n => WidgetCalls.ContainsKey(n.GetType())))
+        {
+            WidgetCalls[node.GetType()](node);
+            node.gameObject.AddComponent<PrefabCalls>();
+        }
+    }
+
+    /// <summary>
+    /// Per node type, the calls its prefab's widgets hold to the node's handlers (the widgets are
+    /// made on the prefab), with the dropdowns' options and the values its prefab holds.
+    /// </summary>
+    internal static readonly Dictionary<Type, Action<ActionObject>> WidgetCalls = new[]
+    {
+        On<GameObjectAction>(n => Press(n, "Select", n.TriggerSelection)),
+        On<PositionAction>(n =>
+        {
+            Pose(n);
+            Press(n, "Select", n.TriggerSelection);
+            Typed(n, "Tolerance", n.SetTolerance);
+            Typed(n, "Up Offset", n.SetUpOffset);
+            Typed(n, "Forward Offset", n.SetFwdOffset);
+            Tick(n, "Object Positioning", n.OnObjectPositioningChanged);
+            Tick(n, "One Handed", n.OnOneHandedChanged);
+        }),
+        On<HoldPositionAction>(n => { WidgetCalls[typeof(PositionAction)](n); Typed(n, "Hold Time", n.SetHoldTime); }),
+        On<MoveAction>(n =>
+        {
+            Press(n, "Take Pose", n.FillCurrentTransform);
+            Typed(n, "Time To Move", n.SetTimeToMove);
+            Tick(n, "Hand Move", n.OnHandMoveChanged);
+        }),
+        On<RotateAction>(n =>
+        {
+            Pose(n);
+            Press(n, "Select", n.TriggerSelection);
+            Press(n, "Select Tool", n.SelectTool);
+            Choose(n, "Axis", n.OnAxisChanged, "X", "Y", "Z");
+            Typed(n, "Rotate Amount", n.SetRotateAmount);
+        }),
+        On<ToolAction>(n =>
+        {
+            Pose(n);
+            Press(n, "Select", n.TriggerSelection);
+            Press(n, "Select Tool", n.SelectTool);
+            Choose(n, "drop", n.OnToolChanged, "Wrench", "Screwdriver");
+        }),
+        On<HoldToolAction>(n => { WidgetCalls[typeof(ToolAction)](n); Typed(n, "Torque", n.SetTorque); Typed(n, "Hold Time", n.SetHoldTime); }),
+        On<RealToolAction>(n => { Pose(n); Typed(n, "Serial", n.SetSerial); Typed(n, "Hold Time", n.SetHoldTime); }),
+        On<CheckAction>(n =>
+        {
+            n.canvasSelectorName = "Canvas_selector";
+            Press(n, "Select", n.TriggerSelection);
+            Typed(n, "inputTime", n.InputEnded);
+        }),
+        On<TriggerAction>(n =>
+        {
+            (n.canvasSelectorName, n.once.isOn) = ("Canvas_selector", true);
+            Set(n, "triggerOnce", true);
+            Press(n, "Select", n.SelectTrigger);
+            Tick(n, "visuals", n.OnValueChanged);
+            Tick(n, "once", n.OnValueChangedOnce);
+            Tick(n, "followGameobject", n.OnValueChangedFollow);
+        }),
+        On<ShowHideAction>(n => { Press(n, "Select", n.TriggerSelection); Tick(n, "Show", n.OnShowChanged); }),
+        On<WaiterAction>(n => { Typed(n, "inputCount", _ => n.InputEnded()); Typed(n, "taktTimeInput", n.onTaktTimeChanged); }),
+        On<CollectorAction>(n => { Tick(n, "toggle", n.Order); Tick(n, "weldToggle", n.Weld); }),
+        On<SoundAction>(n => { Typed(n, "Sound", n.SetSound); Tick(n, "Play To End", n.OnSoundEndChanged); }),
+        On<QuizAction>(n => Choose(n, "drop", n.OnQuizChanged)),
+        On<CountdownAction>(n => Typed(n, "time", n.OnTimeChanged)),
+        On<LedAction>(n => Choose(n, "drop", n.OnSelectionChanged, "-", "1", "2", "3", "4")),
+        On<BeltSetterAction>(n =>
+        {
+            (n.beltSpeed, n.stopTime, n.stopInterval) = (1, 2, 4);
+            Typed(n, "Speed", value => n.SetSpeed(value.StoF()));
+            Typed(n, "Stop Time", n.SetStopTime);
+            Typed(n, "Stop Interval", n.SetStopInterval);
+        }),
+        On<FinishAction>(n => { Typed(n, "inputTime", n.OnFailTimeChanged); Tick(n, "alwaysFailToggle", n.OnAlwaysFailChanged); }),
+    }.ToDictionary(calls => calls.Key, calls => calls.Value);
+
+    static KeyValuePair<Type, Action<ActionObject>> On<T>(Action<T> calls) where T : ActionObject
+    {
+        return new KeyValuePair<Type, Action<ActionObject>>(typeof(T), node => calls((T)node));
+    }
+
+    static void Pose(TargetPoseAction n)
+    {
+        Press(n, "Take Pose", n.FillCurrentTransform);
+        Typed(n, "Takt Time", n.SetTaktTime);
+    }
+
+    static void Typed(Component node, string name, UnityEngine.Events.UnityAction<string> call) => Child<InputField>(node, name).onEndEdit.AddListener(call);
+
+    static void Tick(Component node, string name, UnityEngine.Events.UnityAction<bool> call) => Child<Toggle>(node, name).onValueChanged.AddListener(call);
+
+    static void Press(Component node, string name, UnityEngine.Events.UnityAction call) => Child<Button>(node, name).onClick.AddListener(call);
+
+    static void Choose(Component node, string name, UnityEngine.Events.UnityAction<int> call, params string[] options)
+    {
+        Dropdown dropdown = Child<Dropdown>(node, name);
+        if (dropdown.options.Count == 0)
+            dropdown.AddOptions(options.ToList());
+        dropdown.onValueChanged.AddListener(call);
+    }
+
+    /// <summary>
+    /// The node's widget of that name; the prefab's is made on first use.
+    /// </summary>
+    static T Child<T>(Component node, string name) where T : Component
+    {
+        Transform child = node.transform.Find(name);
+        return child ? child.GetComponent<T>() : Ui(name, node.gameObject, typeof(T)).GetComponent<T>();
     }
 
     static GameObject Node<T>(int inputs, int outputs, Action<T> extra = null) where T : ActionObject

@@ -46,20 +46,21 @@ public class FinishAction : ActionObject
     public override void Triggered(string id)
     {
         base.Triggered(id);
-        if (running)
-        {
-            StartCoroutine(EndRunAtEndOfFrame());
-        }
+        StartCoroutine(EndRunAtEndOfFrame());
     }
 
     /// <summary>
-    /// The step that passed the flow here records its result only after that, so the run ends
-    /// at the end of the frame, with every step in its record.
+    /// The step that passed the flow here records its result only after that, and a start wired
+    /// straight here starts the run only after that, so a running run ends at the end of the
+    /// frame, with every step in its record.
     /// </summary>
     IEnumerator EndRunAtEndOfFrame()
     {
         yield return new WaitForEndOfFrame();
-        EndRun(!AlwaysFail);
+        if (running)
+        {
+            EndRun(!AlwaysFail);
+        }
     }
 
     void EndRun(bool success)

@@ -61,6 +61,7 @@ public class StartAction : ActionObject
         UserStatManager.instance.PenaltyList.Clear();
         UserStatManager.instance.RecognitionList.Clear();
         UserStatManager.instance.TimeSpendList.Clear();
+        TriggerOutput(outPuts[0].name);
 
         // Every FinishAction timer starts at the same moment as the level so the measured times
         // share one origin.
@@ -76,8 +77,6 @@ public class StartAction : ActionObject
         ConveyorBeltManager.instance.InitItems();
         SavedUser.instance?.LevelStarted();
         HandStatistics.instance?.StartCollecting(true);
-        // Fired last, so a flow that passes straight on finds the run started.
-        TriggerOutput(outPuts[0].name);
     }
 
     public void ShowQualityConnections()

@@ -78,9 +78,9 @@ public class TextEditorHelper : MonoBehaviour
         try { valueCut = whole.Remove(end).Remove(0, start); }//substring
         catch (ArgumentOutOfRangeException) { valueCut = whole.Remove(0, start); }
 
-        // Both tags inside, in either order: strip them and splice the plain text back between the
+        // Both tags inside, opener first: strip them and splice the plain text back between the
         // untouched surroundings.
-        if (textTagStartsWith && textTagEndsWith) //---BORDER<b><b>TIGHT</b></b>BORDER---
+        if (textTagStartsWith && textTagEndsWith && valueCut.IndexOf("<b>") < valueCut.IndexOf("</b>")) //---BORDER<b><b>TIGHT</b></b>BORDER---
         {
             valueCut = valueCut.Replace("<b>", "").Replace("</b>", "");//Remove
             inField.text = whole.Remove(start) + valueCut + whole.Remove(0, end);
@@ -156,7 +156,7 @@ public class TextEditorHelper : MonoBehaviour
         try { valueCut = whole.Remove(end).Remove(0, start); }//substring
         catch (ArgumentOutOfRangeException) { valueCut = whole.Remove(0, start); }
 
-        if (textTagStartsWith && textTagEndsWith) //---BORDER<i><i>TIGHT</i></i>BORDER---
+        if (textTagStartsWith && textTagEndsWith && valueCut.IndexOf("<i>") < valueCut.IndexOf("</i>")) //---BORDER<i><i>TIGHT</i></i>BORDER---
         {
             valueCut = valueCut.Replace("<i>", "").Replace("</i>", "");//Remove
             inField.text = whole.Remove(start) + valueCut + whole.Remove(0, end);
@@ -227,7 +227,7 @@ public class TextEditorHelper : MonoBehaviour
         }
         try { valueCut = whole.Remove(end).Remove(0, start); }//substring
         catch (ArgumentOutOfRangeException) { valueCut = whole.Remove(0, start); }
-        if (textTagStartsWith && textTagEndsWith) //---BORDER<u><u>TIGHT</u></u>BORDER---
+        if (textTagStartsWith && textTagEndsWith && valueCut.IndexOf("<u>") < valueCut.IndexOf("</u>")) //---BORDER<u><u>TIGHT</u></u>BORDER---
         {
             valueCut = valueCut.Replace("<u>", "").Replace("</u>", "");//Remove
             inField.text = whole.Remove(start) + valueCut + whole.Remove(0, end);

@@ -393,7 +393,7 @@ public class TriggerAction : ActionObject, ISerializable
         info.AddValue("showVisuals", showVisuals);
         info.AddValue("triggerOnce", triggerOnce);
         info.AddValue("bFollowGo", bFollowGo);
-        info.AddValue("followGo", GetGameObject(), typeof(GameObject));
+        info.AddValue("followGo", GetGameObject());
         try
         {
             // A hash read from the followed object is preferred. The stored selectedHash is the

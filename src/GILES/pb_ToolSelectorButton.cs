@@ -40,8 +40,8 @@ namespace GILES
 		private IEnumerator LateSelect(Interface.pb_ToolDialog dlog)
         {
 			yield return null; //let time for app to open/scroll and stuff
-			// The preselected tool's row, when there is one, is selected once the dialog is open.
-			if (dlog.selectedLine) dlog.selectedLine.GetComponent<UnityEngine.UI.Button>().Select();
+			// Needs selectedLine to be set by the end of the waited frame.
+			dlog.selectedLine.GetComponent<UnityEngine.UI.Button>().Select();
 		}
 
 		/// <summary>

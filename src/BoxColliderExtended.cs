@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.Events;
 
 /// <summary>
-/// Wraps a BoxCollider that this component adds itself and reports every trigger entry together
-/// with the sender.
+/// Wraps a BoxCollider that this component adds itself and reports the trigger entries into that
+/// box together with the sender, while it is enabled.
 /// </summary>
 public class BoxColliderExtended : MonoBehaviour
 {
@@ -48,7 +48,10 @@ public class BoxColliderExtended : MonoBehaviour
     }
 
     private void OnTriggerEnter(Collider other) {
-        OnTriggered.Invoke(other, this );
+        // The engine sends every entry into any box of this object to every script on it,
+        // disabled ones too.
+        if (enabled && coll.bounds.Intersects(other.bounds))
+            OnTriggered.Invoke(other, this );
     }
 
    

@@ -16,7 +16,6 @@ public class SavedUser : pb_MonoBehaviourSingleton<SavedUser>
     public UserManager.WSUser? wsUser;
     public string levelName;
     public bool isEditor;
-    public bool isQuality;
     public CourseType courseType { get; set; }
 
     private UserManager.Training currentTraining;

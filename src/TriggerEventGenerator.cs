@@ -443,8 +443,9 @@ public class TriggerEventGenerator : MonoBehaviour
             {
                 Debug.Log("callback Finished!");
 
-                // Every box on a holder hears each touch, and the removal below only comes at the
-                // end of the frame, so the generator is turned off first to raise the event once.
+                // Other boxes the touch enters still report in this frame, and the removal below
+                // only comes at the end of the frame, so the generator is turned off first to raise
+                // the event once.
                 enabled = false;
                 OnTrigger?.Invoke();
                 RemoveOldColliders(ColliderObjectPrefix + this.gameObject.name);

@@ -145,7 +145,6 @@ public class NetworkTests : EngineTest
         Until(() => GameObject.Find(model) != null);
         Assert.Equal(new byte[] { 1, 2, 3 }, GameObject.Find(model).GetComponent<UploadedFile>().modelData);
 
-        SavedUser.instance.isQuality = true;
         var table = new GameObject("Table");
         table.AddComponent<WebGLTable>();
         HttpCookie.SetCookie("unsavedChanges", "1");

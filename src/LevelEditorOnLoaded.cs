@@ -33,7 +33,6 @@ public class LevelEditorOnLoaded : MonoBehaviour
 
         lastLoadedName = stage.levelName;
         lastLoadedJson = stage.stageJson;
-        SavedUser.instance.levelName = lastLoadedName;
         pb_Scene.instance.currentLevelName = lastLoadedName;
         pb_Scene.LoadLevel(lastLoadedJson, true);
         // Used up: a later open from the menu brings a new one.

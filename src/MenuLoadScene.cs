@@ -33,6 +33,7 @@ public class MenuLoadScene : MonoBehaviour
     /// <summary>
     /// The course's name, its JSON and the names of the files its scene objects come from (read
     /// from the scene part, the first object of the file, as the asset browser reads environments).
+    /// The run is recorded under the file's name, as the course list and the statistics name it.
     /// </summary>
     private static StartStageOnLoad HandOver(string path)
     {
@@ -43,6 +44,7 @@ public class MenuLoadScene : MonoBehaviour
 
         StartStageOnLoad start = new GameObject("loader").AddComponent<StartStageOnLoad>();
         start.levelName = Path.GetFileNameWithoutExtension(path);
+        SavedUser.instance.levelName = Path.GetFileName(path);
         start.stageJson = json;
         start.filesToLoad = files;
         return start;

@@ -34,6 +34,7 @@ public class MenuLoadSceneWebGL : MonoBehaviour
         GameObject obj = new GameObject("loader_network");
         var start = obj.AddComponent<StartStageOnLoad>();
         start.stageJson = json;
+        SavedUser.instance.levelName = start.levelName = NetworkManager.instance.selectedLevel.name;
 
         pb_ModalWindow.Hide();
         SceneManager.LoadScene(1);

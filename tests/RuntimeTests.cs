@@ -85,7 +85,7 @@ public class RuntimeTests : EngineTest
         Frames(Program.Loaded);
 
         Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
-        Assert.Equal("course", SavedUser.instance.levelName);
+        Assert.Equal("course.json", SavedUser.instance.levelName);
         UserManager.AddedTrainings started = SavedUser.instance.currentUser.Value.addedTrainings[3];
         Assert.Equal(("Folyamatban", DateTime.Today), (started.Status, started.ModificationDate));
         Assert.Contains("Folyamatban", File.ReadAllText(Path.Combine(Application.dataPath, "Users.json")));
@@ -135,6 +135,25 @@ public class RuntimeTests : EngineTest
         stats.ClearUserStats();
         Assert.False(window.activeSelf);
         Assert.Null(UserManager.instance.GetUserByName("tom").trainings);
+    }
+
+    [Fact]
+    public void ARunOfACourseOpenedFromTheListIsRecordedUnderTheNameTheListShows()
+    {
+        Scenes.Register();
+        SceneManager.LoadScene(0);
+        File.Copy(ShippedCourse, Path.Combine(dir, "course.json"));
+        Directory.SetCurrentDirectory(dir);
+        SavedUser.instance.currentUser = new UserManager.User { Username = "anna", addedTrainings = new List<UserManager.AddedTrainings>() };
+        Button open = CourseButton(new GameObject("Course List"), "course.json").GetComponent<Button>();
+        EngineLoop.Frame();
+
+        open.onClick.Invoke();
+        Frames(Program.Loaded);
+        GraphTests.PressStart();
+        EngineLoop.Frame();
+
+        Assert.Equal("course.json", UserManager.instance.GetUserByName("anna").trainings.Single().Name);
     }
 
     [Fact]

@@ -54,23 +54,20 @@ public class StartTests : EngineTest
     public void WebBuildOpensTheCourseFromTheServer()
     {
         using var backend = new Backend.BackendServer();
-        backend.AddUser("trainer@test.example", "secret", "Trainer", "admin");
-        NetworkManager network = NetworkManager.instance;
-        network.url = backend.Url;
-        bool done = false;
-        Wait(network.Login("trainer@test.example", "secret", _ => done = true, _ => { }), () => done);
-        int id = 0;
-        Wait(network.CreateCurse("course", "", course => id = course.id), () => id != 0);
-        done = false;
-        Wait(network.SaveCourse(id, File.ReadAllText(ShippedCourse), _ => done = true), () => done);
-        done = false;
-        Wait(network.GetMyCurses(_ => done = true), () => done);
-
-        Object.FindObjectOfType<MenuLoadSceneWebGL>().Open("courses/course");
-        Frames(Program.Loaded);
+        OpenFromServer(backend, "course");
 
         Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
         AssertShippedCourse();
+    }
+
+    [Fact]
+    public void ACourseOpenedFromTheServerGreetsTheTraineeByItsName()
+    {
+        using var backend = new Backend.BackendServer();
+        OpenFromServer(backend, "Pump check");
+        EngineLoop.Frame();
+
+        Assert.Contains(" Pump check ", Object.FindObjectOfType<StartCanvas>().text.text);
     }
 
     [Fact]
@@ -101,6 +98,28 @@ public class StartTests : EngineTest
         Assert.Equal(3, Object.FindObjectsOfType<ActionObject>().Length);
         Assert.Same(step, Next(Object.FindObjectOfType<StartAction>()));
         Assert.IsType<FinishAction>(Next(step));
+    }
+
+    /// <summary>
+    /// A trainer saves the shipped course on the backend under the name, lists their courses and
+    /// opens it from the web build's menu.
+    /// </summary>
+    static void OpenFromServer(Backend.BackendServer backend, string name)
+    {
+        backend.AddUser("trainer@test.example", "secret", "Trainer", "admin");
+        NetworkManager network = NetworkManager.instance;
+        network.url = backend.Url;
+        bool done = false;
+        Wait(network.Login("trainer@test.example", "secret", _ => done = true, _ => { }), () => done);
+        int id = 0;
+        Wait(network.CreateCurse(name, "", course => id = course.id), () => id != 0);
+        done = false;
+        Wait(network.SaveCourse(id, File.ReadAllText(ShippedCourse), _ => done = true), () => done);
+        done = false;
+        Wait(network.GetMyCurses(_ => done = true), () => done);
+
+        Object.FindObjectOfType<MenuLoadSceneWebGL>().Open("courses/" + name);
+        Frames(Program.Loaded);
     }
 
     /// <summary>

@@ -1,6 +1,8 @@
 using System.Collections;
 using GILES;
 using UnityEngine;
+using Valve.VR;
+using Valve.VR.InteractionSystem;
 
 /// <summary>
 /// Holds an object with both hands: a helper placed midway between the hands becomes the object's
@@ -34,7 +36,32 @@ public class TwoHandGrab : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        
+        // The carry follows the hands holding the object.
+        if (rightHand)
+        {
+            rightHandPos = rightHand.transform.position;
+            leftHandPos = leftHand.transform.position;
+        }
+    }
+
+    /// <summary>
+    /// The hand taking the object (ThrowableCanDisable lets it only with both hands at their poses)
+    /// starts the carry with the other hand, from the object's parent before the hand took it.
+    /// </summary>
+    private void OnAttachedToHand(Hand hand)
+    {
+        bool left = hand.handType == SteamVR_Input_Sources.LeftHand;
+        (leftHand, rightHand) = left ? (hand.gameObject, hand.otherHand.gameObject) : (hand.otherHand.gameObject, hand.gameObject);
+        transform.SetParent(GetComponent<ThrowableCanDisable>().originalParent, true);
+        StartCoroutine(GrabTheObject(GetComponent<OffsetHolder>()));
+    }
+
+    /// <summary>
+    /// The hand letting go ends the carry.
+    /// </summary>
+    private void OnDetachedFromHand(Hand hand)
+    {
+        detachGO();
     }
 
 

@@ -313,24 +313,39 @@ public class RuntimeTests : EngineTest
     [Fact]
     public void J24_ATwoHandToolIsOnlyTakenWhenBothHandsSitAtTheirGrips()
     {
-        PreviewHand preview = new GameObject("Preview Hands").AddComponent<PreviewHand>();
-        (preview.rightHand, preview.leftHand) = (PreviewModel("Preview Right"), PreviewModel("Preview Left"));
-        ThrowableCanDisable tool = Item("drill", new Vector3(0, 1, 0));
-        GILES.OffsetHolder grips = tool.gameObject.AddComponent<GILES.OffsetHolder>();
-        (grips.Offset, grips.LeftOffset) = (new Vector3(0.1f, 0, 0), new Vector3(-0.1f, 0, 0));
-        tool.gameObject.AddComponent<TwoHandGrab>();
-        HackedHand right = Hand("RightHand", SteamVR_Input_Sources.RightHand, new Vector3(0.1f, 1, -0.1f));
-        HackedHand left = Hand("LeftHand", SteamVR_Input_Sources.LeftHand, new Vector3(-0.5f, 1, -0.1f));
-        (right.otherHand, left.otherHand) = (left, right);
-        new GameObject("Root").transform.SetParent(right.transform, false);
-        new GameObject("Root").transform.SetParent(left.transform, false);
-        EngineLoop.Frame();
+        ThrowableCanDisable tool = TwoHandTool(out HackedHand right, out HackedHand left);
 
         Grab(right, tool.gameObject);
         Assert.Null(right.currentAttachedObject);
         left.transform.position = new Vector3(-0.1f, 1, -0.1f);
         Grab(right, tool.gameObject);
         Assert.Same(tool.gameObject, right.currentAttachedObject);
+    }
+
+    [Fact]
+    public void ATwoHandToolFollowsBothHandsUntilOneLetsGo()
+    {
+        ThrowableCanDisable tool = TwoHandTool(out HackedHand right, out HackedHand left);
+        left.transform.position = new Vector3(-0.1f, 1, -0.1f);
+        // Hands around a bar: their right axis points up.
+        right.transform.rotation = left.transform.rotation = Quaternion.Euler(0, 0, 90);
+        Grab(right, tool.gameObject);
+        EngineLoop.Frames(3);
+
+        // The tracked left hand rises a little each frame, then holds still: the tool tilts about
+        // the point between the hands.
+        for (int i = 0; i < 5; i++)
+        {
+            left.transform.position += new Vector3(0, 0.02f, 0);
+            EngineLoop.Frame();
+        }
+        EngineLoop.Frames(2);
+        Assert.True(tool.transform.position == new Vector3(0, 1.05f, 0));
+
+        tool.ForceDrop();
+        left.transform.position += new Vector3(0, 0.02f, 0);
+        EngineLoop.Frame();
+        Assert.True(tool.transform.position == new Vector3(0, 1.05f, 0));
     }
 
     [Fact]
@@ -643,6 +658,29 @@ public class RuntimeTests : EngineTest
         item.transform.position = position;
         item.GetComponent<BoxCollider>().size = new Vector3(0.1f, 0.1f, 0.1f);
         return item.AddComponent<ThrowableCanDisable>();
+    }
+
+    /// <summary>
+    /// A two-hand drill at (0, 1, 0), 0.3 long, with its grips 0.1 to either side; the right hand
+    /// 0.1 behind its grip, the left one 0.4 further out.
+    /// </summary>
+    static ThrowableCanDisable TwoHandTool(out HackedHand right, out HackedHand left)
+    {
+        PreviewHand preview = new GameObject("Preview Hands").AddComponent<PreviewHand>();
+        (preview.rightHand, preview.leftHand) = (PreviewModel("Preview Right"), PreviewModel("Preview Left"));
+        ThrowableCanDisable tool = Item("drill", new Vector3(0, 1, 0));
+        tool.gameObject.AddComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { new Vector3(-0.15f, -0.05f, -0.05f), new Vector3(0.15f, 0.05f, 0.05f) } };
+        tool.gameObject.AddComponent<MeshRenderer>();
+        GILES.OffsetHolder grips = tool.gameObject.AddComponent<GILES.OffsetHolder>();
+        (grips.Offset, grips.LeftOffset) = (new Vector3(0.1f, 0, 0), new Vector3(-0.1f, 0, 0));
+        tool.gameObject.AddComponent<TwoHandGrab>();
+        right = Hand("RightHand", SteamVR_Input_Sources.RightHand, new Vector3(0.1f, 1, -0.1f));
+        left = Hand("LeftHand", SteamVR_Input_Sources.LeftHand, new Vector3(-0.5f, 1, -0.1f));
+        (right.otherHand, left.otherHand) = (left, right);
+        new GameObject("Root").transform.SetParent(right.transform, false);
+        new GameObject("Root").transform.SetParent(left.transform, false);
+        EngineLoop.Frame();
+        return tool;
     }
 
     /// <summary>

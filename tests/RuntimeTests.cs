@@ -138,25 +138,6 @@ public class RuntimeTests : EngineTest
     }
 
     [Fact]
-    public void ARunOfACourseOpenedFromTheListIsRecordedUnderTheNameTheListShows()
-    {
-        Scenes.Register();
-        SceneManager.LoadScene(0);
-        File.Copy(ShippedCourse, Path.Combine(dir, "course.json"));
-        Directory.SetCurrentDirectory(dir);
-        SavedUser.instance.currentUser = new UserManager.User { Username = "anna", addedTrainings = new List<UserManager.AddedTrainings>() };
-        Button open = CourseButton(new GameObject("Course List"), "course.json").GetComponent<Button>();
-        EngineLoop.Frame();
-
-        open.onClick.Invoke();
-        Frames(Program.Loaded);
-        GraphTests.PressStart();
-        EngineLoop.Frame();
-
-        Assert.Equal("course.json", UserManager.instance.GetUserByName("anna").trainings.Single().Name);
-    }
-
-    [Fact]
     public void J23_TheWrenchTurnsTheBoltInWithTheHandAndGoesBackIntoIt()
     {
         new GameObject("ControllerToIris").AddComponent<ControllerToIris>();
@@ -320,32 +301,6 @@ public class RuntimeTests : EngineTest
         left.transform.position = new Vector3(-0.1f, 1, -0.1f);
         Grab(right, tool.gameObject);
         Assert.Same(tool.gameObject, right.currentAttachedObject);
-    }
-
-    [Fact]
-    public void ATwoHandToolFollowsBothHandsUntilOneLetsGo()
-    {
-        ThrowableCanDisable tool = TwoHandTool(out HackedHand right, out HackedHand left);
-        left.transform.position = new Vector3(-0.1f, 1, -0.1f);
-        // Hands around a bar: their right axis points up.
-        right.transform.rotation = left.transform.rotation = Quaternion.Euler(0, 0, 90);
-        Grab(right, tool.gameObject);
-        EngineLoop.Frames(3);
-
-        // The tracked left hand rises a little each frame, then holds still: the tool tilts about
-        // the point between the hands.
-        for (int i = 0; i < 5; i++)
-        {
-            left.transform.position += new Vector3(0, 0.02f, 0);
-            EngineLoop.Frame();
-        }
-        EngineLoop.Frames(2);
-        Assert.True(tool.transform.position == new Vector3(0, 1.05f, 0));
-
-        tool.ForceDrop();
-        left.transform.position += new Vector3(0, 0.02f, 0);
-        EngineLoop.Frame();
-        Assert.True(tool.transform.position == new Vector3(0, 1.05f, 0));
     }
 
     [Fact]
@@ -622,6 +577,51 @@ public class RuntimeTests : EngineTest
         EngineLoop.Frames(20);
         Assert.Equal(0f, fade.alpha);
         Assert.False(blur.canvas.activeSelf || blur.OtherElements.activeSelf);
+    }
+
+    [Fact]
+    public void ARunOfACourseOpenedFromTheListIsRecordedUnderTheNameTheListShows()
+    {
+        Scenes.Register();
+        SceneManager.LoadScene(0);
+        File.Copy(ShippedCourse, Path.Combine(dir, "course.json"));
+        Directory.SetCurrentDirectory(dir);
+        SavedUser.instance.currentUser = new UserManager.User { Username = "anna", addedTrainings = new List<UserManager.AddedTrainings>() };
+        Button open = CourseButton(new GameObject("Course List"), "course.json").GetComponent<Button>();
+        EngineLoop.Frame();
+
+        open.onClick.Invoke();
+        Frames(Program.Loaded);
+        GraphTests.PressStart();
+        EngineLoop.Frame();
+
+        Assert.Equal("course.json", UserManager.instance.GetUserByName("anna").trainings.Single().Name);
+    }
+
+    [Fact]
+    public void ATwoHandToolFollowsBothHandsUntilOneLetsGo()
+    {
+        ThrowableCanDisable tool = TwoHandTool(out HackedHand right, out HackedHand left);
+        left.transform.position = new Vector3(-0.1f, 1, -0.1f);
+        // Hands around a bar: their right axis points up.
+        right.transform.rotation = left.transform.rotation = Quaternion.Euler(0, 0, 90);
+        Grab(right, tool.gameObject);
+        EngineLoop.Frames(3);
+
+        // The tracked left hand rises a little each frame, then holds still: the tool tilts about
+        // the point between the hands.
+        for (int i = 0; i < 5; i++)
+        {
+            left.transform.position += new Vector3(0, 0.02f, 0);
+            EngineLoop.Frame();
+        }
+        EngineLoop.Frames(2);
+        Assert.True(tool.transform.position == new Vector3(0, 1.05f, 0));
+
+        tool.ForceDrop();
+        left.transform.position += new Vector3(0, 0.02f, 0);
+        EngineLoop.Frame();
+        Assert.True(tool.transform.position == new Vector3(0, 1.05f, 0));
     }
 
     static HackedHand Hand(string name, SteamVR_Input_Sources type, Vector3 position)

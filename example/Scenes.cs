@@ -89,7 +89,7 @@ public static class Scenes
         new GameObject("Inspector").AddComponent<pb_Inspector>().panel = Ui("Inspector Panel", canvas);
         controller.AddNodeDropdown.AddOptions(controller.actionPrefabs.Select(p => p.name).ToList());
         controller.AddNodeDropdown.onValueChanged.AddListener(controller.AddAction);
-        Ui("Stage Manager", canvas, typeof(Toggle), typeof(pb_StageManagerButton)).GetComponent<Toggle>().isOn = true;
+        Ui("Btn_StageMgr", canvas, typeof(Toggle), typeof(pb_StageManagerButton), typeof(Button)).GetComponent<Toggle>().isOn = true;
         new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
         new GameObject("EventSystem", typeof(EventSystem));
         canvas.AddComponent<GraphicRaycaster>();
@@ -171,7 +171,7 @@ public static class Scenes
 
     /// <summary>
     /// What the nodes pick with: the Canvas_selector for level objects and the tool selector's
-    /// window; and the node prefabs' widget calls.
+    /// window; the tool shelf with the tools the tool steps list; and the node prefabs' widget calls.
     /// </summary>
     static void NodeWidgets(GameObject canvas, List<GameObject> prefabs)
     {
@@ -194,12 +194,15 @@ public static class Scenes
         tools.rowButtonPrefab = Prefab(Ui("Tool Row", null, typeof(Button), typeof(pb_GUIStyleApplier), typeof(pb_SaveDialogButton))).GetComponent<pb_SaveDialogButton>();
         (tools.evenRowStyle, tools.oddRowStyle) = (new pb_GUIStyle(), new pb_GUIStyle());
         new GameObject("Tool Selector").AddComponent<pb_ToolSelectorButton>().dialogPrefab = Prefab(dialog).GetComponent<pb_ToolDialog>();
+        GameObject shelf = new GameObject("Tool Positioner");
+        shelf.SetActive(false);
+        ToolPositioner positioner = shelf.AddComponent<ToolPositioner>();
+        positioner.tools = new[] { "Wrench", "Screwdriver" }.Select(name => new GameObject(name)).ToArray();
+        positioner.ToolParent = shelf.transform;
+        shelf.SetActive(true);
 
         foreach (ActionObject node in prefabs.Select(p => p.GetComponent<ActionObject>()).Where(n => WidgetCalls.ContainsKey(n.GetType())))
-        {
-            WidgetCalls[node.GetType()](node);
             node.gameObject.AddComponent<PrefabCalls>();
-        }
     }
 
     /// <summary>

@@ -396,16 +396,8 @@ public class EditorTests : EngineTest
         lamp.AddComponent<MeshFilter>().mesh = new Mesh { vertices = new[] { new Vector3(-1, -1, -1), new Vector3(1, 3, 1) } };
         lamp.AddComponent<MeshRenderer>();
         lamp.AddComponent<ToolGO>();
-        GameObject shelf = new GameObject("Tool Positioner");
-        shelf.SetActive(false);
-        ToolPositioner tools = shelf.AddComponent<ToolPositioner>();
-        tools.tools = new GameObject[0];
-        tools.ToolParent = new GameObject("ToolParent").transform;
-        shelf.SetActive(true);
-
-        new GameObject("EventSystem").AddComponent<EventSystem>();
-        pb_ToolSelectorButton selector = new GameObject("Select Tool").AddComponent<pb_ToolSelectorButton>();
-        selector.dialogPrefab = ToolDialogPrefab();
+        ToolPositioner tools = ToolPositioner.instance;
+        pb_ToolSelectorButton selector = pb_ToolSelectorButton.instance;
         GameObject picked = null;
         selector.OnSelected.AddListener(go => picked = go);
         selector.SelectToolWindow("Lamp");
@@ -656,7 +648,6 @@ public class EditorTests : EngineTest
     [Fact]
     public void EditorModesPanelsAndWindows()
     {
-        new GameObject("EventSystem").AddComponent<EventSystem>();
         GameObject canvas = GameObject.Find("Canvas");
         GameObject panel = GameObject.Find("Canvas/Hierarchy Panel");
         pb_PanelToggle toggle = Ui("Hierarchy Toggle", canvas, typeof(Button)).AddComponent<pb_PanelToggle>();
@@ -792,15 +783,10 @@ public class EditorTests : EngineTest
     }
 
     /// <summary>
-    /// The modal window and a file dialog prefab as the editor's canvas holds them.
+    /// A file dialog prefab as the editor's canvas holds it.
     /// </summary>
     static pb_FileDialog DialogPrefab()
     {
-        pb_ModalWindow window = new GameObject("Modal Window", typeof(RectTransform)).AddComponent<pb_ModalWindow>();
-        window.windowTitle = Ui("Title", window.gameObject).AddComponent<Text>();
-        window.contents = Ui("Contents", window.gameObject);
-        window.gameObject.SetActive(true);
-
         GameObject go = Ui("File Dialog", null);
         pb_FileDialog dialog = go.AddComponent<pb_FileDialog>();
         dialog.scrollContent = Ui("Scroll Content", go);
@@ -811,26 +797,6 @@ public class EditorTests : EngineTest
         GameObject row = Ui("Row", null, typeof(Button));
         Ui("Label", row, typeof(Text));
         dialog.rowButtonPrefab = row.AddComponent<pb_SaveDialogButton>();
-        return dialog;
-    }
-
-    /// <summary>
-    /// The tool dialog prefab, its rows styled by turns.
-    /// </summary>
-    static pb_ToolDialog ToolDialogPrefab()
-    {
-        DialogPrefab();
-        GameObject go = Ui("Tool Dialog", null);
-        go.SetActive(false);
-        pb_ToolDialog dialog = go.AddComponent<pb_ToolDialog>();
-        dialog.scrollContent = Ui("Scroll Content", go);
-        dialog.saveButton = Ui("Save", go).AddComponent<Button>();
-        dialog.cancelButton = Ui("Cancel", go).AddComponent<Button>();
-        dialog.fileInputField = Ui("File Name", go).AddComponent<InputField>();
-        dialog.rowButtonPrefab = Ui("Row", null, typeof(Button), typeof(pb_GUIStyleApplier)).AddComponent<pb_SaveDialogButton>();
-        dialog.evenRowStyle = new pb_GUIStyle();
-        dialog.oddRowStyle = new pb_GUIStyle();
-        go.SetActive(true);
         return dialog;
     }
 

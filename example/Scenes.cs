@@ -82,11 +82,18 @@ public static class Scenes
         controller.actionPrefabs = NodePrefabs();
         graph.SetActive(true);
 
-        // The inspector and the button look its panels copy; the add-node menu with the node types,
+        // The inspector and the button look its panels copy; the toolbar's delete, undo and redo
+        // buttons; the add-node menu with the node types,
         // the stage toggle and zoom (under the editor camera and event system); the model editor
         // with the CAD loader and the canvas it swaps with the editor's.
         Ui("SaveButton", new GameObject("DoNOTDelete"), typeof(Image));
         new GameObject("Inspector").AddComponent<pb_Inspector>().panel = Ui("Inspector Panel", canvas);
+        Button delete = Ui("Delete Button", canvas, typeof(Button), typeof(pb_DeleteButton)).GetComponent<Button>();
+        delete.onClick.AddListener(delete.GetComponent<pb_DeleteButton>().DoDelete);
+        Button undo = Ui("Undo Button", canvas, typeof(Button), typeof(pb_UndoButton)).GetComponent<Button>();
+        undo.onClick.AddListener(undo.GetComponent<pb_UndoButton>().DoUndo);
+        Button redo = Ui("Redo Button", canvas, typeof(Button), typeof(pb_RedoButton)).GetComponent<Button>();
+        redo.onClick.AddListener(redo.GetComponent<pb_RedoButton>().DoRedo);
         controller.AddNodeDropdown.AddOptions(controller.actionPrefabs.Select(p => p.name).ToList());
         controller.AddNodeDropdown.onValueChanged.AddListener(controller.AddAction);
         Ui("Btn_StageMgr", canvas, typeof(Toggle), typeof(pb_StageManagerButton), typeof(Button)).GetComponent<Toggle>().isOn = true;

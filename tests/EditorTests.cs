@@ -153,7 +153,7 @@ public class EditorTests : EngineTest
     {
         Buttons(pb_PrefabBrowser.instance.Unknown).Single().onClick.Invoke();
         pb_Selection.SetSelection(Level("Chair/Back"));
-        new GameObject("Delete").AddComponent<pb_DeleteButton>().DoDelete();
+        Toolbar("Delete").onClick.Invoke();
 
         pb_Scene.LoadLevel(pb_Scene.SaveLevel(), false);
         GameObject chair = Level("Chair");
@@ -166,14 +166,8 @@ public class EditorTests : EngineTest
     public void DeleteUndoAndRedo()
     {
         GameObject box = Level("Table/Box");
-        Button delete = new GameObject("Delete", typeof(Button)).GetComponent<Button>();
-        delete.onClick.AddListener(delete.gameObject.AddComponent<pb_DeleteButton>().DoDelete);
-        Button redo = new GameObject("Redo", typeof(Button)).GetComponent<Button>();
-        pb_RedoButton redoButton = redo.gameObject.AddComponent<pb_RedoButton>();
-        redo.onClick.AddListener(redoButton.DoRedo);
-        Button undo = new GameObject("Undo", typeof(Button)).GetComponent<Button>();
-        undo.onClick.AddListener(undo.gameObject.AddComponent<pb_UndoButton>().DoUndo);
-        EngineLoop.Frame();
+        Button delete = Toolbar("Delete"), undo = Toolbar("Undo"), redo = Toolbar("Redo");
+        pb_RedoButton redoButton = redo.GetComponent<pb_RedoButton>();
         Assert.False(delete.interactable);
         Assert.False(undo.interactable);
 
@@ -336,7 +330,7 @@ public class EditorTests : EngineTest
         pb_Vector3Inspector offset = Row<pb_Vector3Inspector>(Panel<pb_OffsetHolderEditor>(), "Offset");
         Edit(offset.x, "0.1");
         Assert.Equal(new Vector3(0.1f, 0, 0), grip.Offset);
-        Undo.PerformUndo();
+        Toolbar("Undo").onClick.Invoke();
         Assert.Equal(Vector3.zero, grip.Offset);
 
         Import(Path.Combine(dir, "crate.png"), Png());
@@ -780,6 +774,11 @@ public class EditorTests : EngineTest
         exit.OpenScene();
         EngineLoop.Frame();
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
+    }
+
+    static Button Toolbar(string name)
+    {
+        return GameObject.Find("Canvas/" + name + " Button").GetComponent<Button>();
     }
 
     /// <summary>

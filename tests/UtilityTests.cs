@@ -110,6 +110,22 @@ public class UtilityTests : EngineTest
         Assert.Equal("Mainframe Active", label.text);
         Assert.Equal(1, curved.RingFill);
 
+        // The gun's beam stops at a canvas graphic it points at, and runs on past the canvas's edge.
+        var screen = new GameObject("Screen", typeof(RectTransform), typeof(Canvas), typeof(BoxCollider), typeof(CurvedUIRaycaster));
+        screen.transform.position = new Vector3(0, 0, 5);
+        var panel = new GameObject("Panel", typeof(RectTransform), typeof(Image)).GetComponent<RectTransform>();
+        panel.SetParent(screen.transform, false);
+        panel.sizeDelta = new Vector2(0.5f, 0.5f);
+        var gun = new GameObject("Gun").AddComponent<CUI_GunController>();
+        var beam = new GameObject("Beam").transform;
+        Scenes.Set(gun, "ControlledCanvas", curved);
+        Scenes.Set(gun, "LaserBeamTransform", beam);
+        EngineLoop.Frame();
+        Assert.Equal(4.5f, beam.localScale.z, 3);
+        gun.transform.position = new Vector3(0.4f, 0, 0);
+        EngineLoop.Frame();
+        Assert.Equal(10000, beam.localScale.z);
+
         colors.ChangeColorToCyan();
         Assert.Equal(Color.cyan, colored.GetComponent<Renderer>().material.color);
 

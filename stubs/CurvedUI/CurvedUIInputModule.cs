@@ -16,7 +16,14 @@ namespace CurvedUI
 
         public static CUIControlMethod ControlMethod { get; set; }
 
-        public static Ray CustomControllerRay { get; set; }
+        /// <summary>Setting the ray makes the canvases use it.</summary>
+        public static Ray CustomControllerRay
+        {
+            get => customControllerRay;
+            set { customControllerRay = value; ControlMethod = CUIControlMethod.CUSTOM_RAY; }
+        }
+
+        private static Ray customControllerRay;
 
         public static bool CustomControllerButtonState { get; set; }
     }

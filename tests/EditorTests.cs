@@ -831,15 +831,6 @@ public class EditorTests : EngineTest
     }
 
     /// <summary>
-    /// Types into the field and leaves it.
-    /// </summary>
-    static void Edit(InputField field, string text)
-    {
-        field.text = text;
-        field.onEndEdit.Invoke(text);
-    }
-
-    /// <summary>
     /// Selects text from the anchor to the caret.
     /// </summary>
     static void Select(TMP_InputField field, int anchor, int caret)

@@ -66,6 +66,15 @@ public abstract class EngineTest : IDisposable
         return graph.GetActionByIn(graph.GetConnectionById(graph.GetOutputConnectionsToObject(node.name).Single()).toId);
     }
 
+    /// <summary>
+    /// Types into the field and leaves it.
+    /// </summary>
+    protected static void Edit(UnityEngine.UI.InputField field, string text)
+    {
+        field.text = text;
+        field.onEndEdit.Invoke(text);
+    }
+
     protected static void Frames(Func<bool> done, int max = 600)
     {
         for (int i = 0; i < max && !done(); i++)

@@ -87,7 +87,10 @@ public static class Scenes
         // the stage toggle and zoom (under the editor camera and event system); the model editor
         // with the CAD loader and the canvas it swaps with the editor's.
         Ui("SaveButton", new GameObject("DoNOTDelete"), typeof(Image));
-        new GameObject("Inspector").AddComponent<pb_Inspector>().panel = Ui("Inspector Panel", canvas);
+        pb_Inspector inspector = new GameObject("Inspector").AddComponent<pb_Inspector>();
+        inspector.panel = Ui("Inspector Panel", canvas);
+        // The inspector stands at the right, beside the view.
+        ((RectTransform)inspector.panel.transform).anchoredPosition = new Vector2(800, 0);
         Button delete = Ui("Delete Button", canvas, typeof(Button), typeof(pb_DeleteButton)).GetComponent<Button>();
         delete.onClick.AddListener(delete.GetComponent<pb_DeleteButton>().DoDelete);
         Button undo = Ui("Undo Button", canvas, typeof(Button), typeof(pb_UndoButton)).GetComponent<Button>();
@@ -96,8 +99,13 @@ public static class Scenes
         redo.onClick.AddListener(redo.GetComponent<pb_RedoButton>().DoRedo);
         controller.AddNodeDropdown.AddOptions(controller.actionPrefabs.Select(p => p.name).ToList());
         controller.AddNodeDropdown.onValueChanged.AddListener(controller.AddAction);
-        Ui("Btn_StageMgr", canvas, typeof(Toggle), typeof(pb_StageManagerButton), typeof(Button)).GetComponent<Toggle>().isOn = true;
+        // The stage toggle's click opens or closes the course graph window.
+        Toggle stageOpen = Ui("Btn_StageMgr", canvas, typeof(Toggle), typeof(pb_StageManagerButton), typeof(Button)).GetComponent<Toggle>();
+        stageOpen.isOn = true;
+        stageOpen.onValueChanged.AddListener(open => (controller.StageWindow.alpha, controller.StageWindow.blocksRaycasts) = (open ? 1 : 0, open));
+        stageOpen.GetComponent<Button>().onClick.AddListener(() => stageOpen.isOn = !stageOpen.isOn);
         new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+        pb_SceneCamera.Focus(Vector3.zero, 5);
         new GameObject("EventSystem", typeof(EventSystem));
         canvas.AddComponent<GraphicRaycaster>();
         nodes.AddComponent<Image>();
@@ -198,7 +206,9 @@ public static class Scenes
         tools.saveButton = Ui("Save", dialog, typeof(Button)).GetComponent<Button>();
         tools.cancelButton = Ui("Cancel", dialog, typeof(Button)).GetComponent<Button>();
         tools.fileInputField = Ui("File Name", dialog, typeof(InputField)).GetComponent<InputField>();
-        tools.rowButtonPrefab = Prefab(Ui("Tool Row", null, typeof(Button), typeof(pb_GUIStyleApplier), typeof(pb_SaveDialogButton))).GetComponent<pb_SaveDialogButton>();
+        GameObject row = Ui("Tool Row", null, typeof(Button), typeof(pb_GUIStyleApplier), typeof(pb_SaveDialogButton));
+        Ui("Label", row, typeof(Text));
+        tools.rowButtonPrefab = Prefab(row).GetComponent<pb_SaveDialogButton>();
         (tools.evenRowStyle, tools.oddRowStyle) = (new pb_GUIStyle(), new pb_GUIStyle());
         new GameObject("Tool Selector").AddComponent<pb_ToolSelectorButton>().dialogPrefab = Prefab(dialog).GetComponent<pb_ToolDialog>();
         GameObject shelf = new GameObject("Tool Positioner");
@@ -208,8 +218,23 @@ public static class Scenes
         positioner.ToolParent = shelf.transform;
         shelf.SetActive(true);
 
-        foreach (ActionObject node in prefabs.Select(p => p.GetComponent<ActionObject>()).Where(n => WidgetCalls.ContainsKey(n.GetType())))
+        // Minimizing hides the node's body: every part but its title bar, status light and connectors.
+        foreach (ActionObject node in prefabs.Select(p => p.GetComponent<ActionObject>()))
+        {
             node.gameObject.AddComponent<PrefabCalls>();
+            node.hideOnMinimize = node.transform.Cast<Transform>().Where(part => part.name != "Window Title Bar" && part != node.statusImg.transform
+                && !node.inPuts.Concat(node.outPuts).Any(connector => connector.transform.IsChildOf(part))).Select(part => part.gameObject).ToList();
+        }
+    }
+
+    /// <summary>
+    /// The calls of the title bar's buttons, on every node.
+    /// </summary>
+    internal static void TitleCalls(ActionObject node)
+    {
+        Transform bar = node.transform.Find("Window Title Bar");
+        Press(bar, "Minimize", node.ToggleWindowSize);
+        Press(bar, "Remove", node.Remove);
     }
 
     /// <summary>
@@ -270,7 +295,7 @@ public static class Scenes
         }),
         On<ShowHideAction>(n => { Press(n, "Select", n.TriggerSelection); Tick(n, "Show", n.OnShowChanged); }),
         On<WaiterAction>(n => { Typed(n, "inputCount", _ => n.InputEnded()); Typed(n, "taktTimeInput", n.onTaktTimeChanged); }),
-        On<CollectorAction>(n => { Tick(n, "toggle", n.Order); Tick(n, "weldToggle", n.Weld); }),
+        On<CollectorAction>(n => { Tick(n, "toggle", n.Order); Tick(n, "weldToggle", n.Weld); Press(n.addItems, "Add", n.addItems._AddButton); }),
         On<SoundAction>(n => { Typed(n, "Sound", n.SetSound); Tick(n, "Play To End", n.OnSoundEndChanged); }),
         On<QuizAction>(n => Choose(n, "drop", n.OnQuizChanged)),
         On<CountdownAction>(n => Typed(n, "time", n.OnTimeChanged)),

@@ -249,7 +249,7 @@ public class RuntimeTests : EngineTest
         Assert.False(copy.enabled || anim.handRenderer.enabled);
         Assert.True(anim.handSimpleCopy.activeSelf);
         Assert.Equal("fist", model.GetComponent<Animator>().triggers.Last());
-        EngineLoop.Frames(60);
+        EngineLoop.Frames(61);
         Assert.Equal(1, delayedPickups);
 
         hook.DoTheLerp(hammer.gameObject);
@@ -619,7 +619,7 @@ public class RuntimeTests : EngineTest
         EngineLoop.Frames(2);
         Assert.True(tool.transform.position == new Vector3(0, 1.05f, 0));
 
-        tool.ForceDrop();
+        SteamVR_Actions._default.GrabGrip.SetState(right.handType, false);
         left.transform.position += new Vector3(0, 0.02f, 0);
         EngineLoop.Frame();
         Assert.True(tool.transform.position == new Vector3(0, 1.05f, 0));
@@ -636,12 +636,15 @@ public class RuntimeTests : EngineTest
     }
 
     /// <summary>
-    /// The hand hovers the item and presses its grip.
+    /// The hand hovers the item and closes its grip anew, and keeps it closed.
     /// </summary>
     static void Grab(Hand hand, GameObject item)
     {
         hand.hoveringInteractable = item.GetComponent<Interactable>();
-        Press(SteamVR_Actions._default.GrabGrip, hand.handType);
+        SteamVR_Actions._default.GrabGrip.SetState(hand.handType, false);
+        EngineLoop.Frame();
+        SteamVR_Actions._default.GrabGrip.SetState(hand.handType, true);
+        EngineLoop.Frame();
         hand.hoveringInteractable = null;
     }
 

@@ -1,7 +1,7 @@
 // Stand-in for the SteamVR Interaction System (outside package): a VR hand. No controller is
 // tracked: the host places the hand, sets what it hovers and presses the grab actions. Attaching
 // parents the object to the hand and sends it OnAttachedToHand; detaching sends
-// OnDetachedFromHand.
+// OnDetachedFromHand. An object is let go when the grab that took it goes up on this hand.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -28,6 +28,7 @@ namespace Valve.VR.InteractionSystem
 
         private readonly List<GameObject> attachedObjects = new List<GameObject>();
         private readonly List<Transform> originalParents = new List<Transform>();
+        private readonly List<GrabTypes> grabTypes = new List<GrabTypes>();
         private Interactable hovering;
 
         /// <summary>
@@ -75,10 +76,18 @@ namespace Valve.VR.InteractionSystem
         }
 
         /// <summary>
-        /// While the hand holds nothing, the hovered object gets HandHoverUpdate every frame.
+        /// Held objects whose grab went up this frame are let go. While the hand holds nothing, the
+        /// hovered object gets HandHoverUpdate every frame.
         /// </summary>
         protected virtual void Update()
         {
+            for (int i = attachedObjects.Count - 1; i >= 0; i--)
+            {
+                if (GrabEnded(grabTypes[i]))
+                {
+                    DetachObject(attachedObjects[i]);
+                }
+            }
             if (hovering && !currentAttachedObject)
             {
                 hovering.SendMessage("HandHoverUpdate", this, SendMessageOptions.DontRequireReceiver);
@@ -101,6 +110,12 @@ namespace Valve.VR.InteractionSystem
             return GrabTypes.None;
         }
 
+        private bool GrabEnded(GrabTypes grab)
+        {
+            return grab == GrabTypes.Pinch ? SteamVR_Actions._default.GrabPinch.GetStateUp(handType)
+                : grab == GrabTypes.Grip && SteamVR_Actions._default.GrabGrip.GetStateUp(handType);
+        }
+
         /// <summary>
         /// With SnapOnAttach the object is moved so that attachmentOffset (or the object itself)
         /// lies on the attachment point.
@@ -116,12 +131,14 @@ namespace Valve.VR.InteractionSystem
             {
                 attachedObjects.RemoveAt(index);
                 originalParents.RemoveAt(index);
+                grabTypes.RemoveAt(index);
             }
 
             Transform point = objectAttachmentPoint ? objectAttachmentPoint : transform;
             Transform target = objectToAttach.transform;
             originalParents.Add(target.parent);
             attachedObjects.Add(objectToAttach);
+            grabTypes.Add(grabbedWithType);
             if ((flags & AttachmentFlags.ParentToHand) != 0)
             {
                 target.SetParent(point, true);
@@ -158,6 +175,7 @@ namespace Valve.VR.InteractionSystem
             Transform originalParent = originalParents[index];
             attachedObjects.RemoveAt(index);
             originalParents.RemoveAt(index);
+            grabTypes.RemoveAt(index);
             if (!objectToDetach)
             {
                 return;

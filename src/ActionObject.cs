@@ -354,6 +354,7 @@ public class ActionObject : MonoBehaviour, ISerializable, IPointerEnterHandler, 
 		
 		// reset recognition time
 		actionRecognized = false;
+		recognitionTimeOnAction = 0;
 		
 		// start time counting on this action
 		spentTimeOnAction = 0;

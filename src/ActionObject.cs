@@ -218,7 +218,9 @@ public class ActionObject : MonoBehaviour, ISerializable, IPointerEnterHandler, 
 				inPutRT.anchoredPosition = Vector2.Lerp(origInPositions[j], isThisWaiterAction ? new Vector2(30f, 0f) : Vector2.zero, 1 - i/30f);
 			}
 
-			LineDrawer.Instance.ReDraw(name);
+			try {
+				LineDrawer.Instance.ReDraw(name);
+			} catch(Exception e) {}
 
 			yield return null;
 		}

@@ -95,15 +95,14 @@ public class Controller : MonoBehaviour, ISerializable
                 // one of the prefabs. Saved actions with no matching prefab are skipped, and any
                 // connections that touch them fail to translate later.
                 if (prefab && prefab.GetComponent<ActionObject>() != null && actionKv.Value.GetType() == prefab.GetComponent<ActionObject>().GetType()) {
-                    // The saved ID is reused as the new object's name. While this runs,
-                    // GameObject.Find can return either the object created here or an older scene
-                    // object with the same name.
+                    // The saved ID is reused as the new object's name, so the leftover object of
+                    // the saved data is looked up under its "abortion" root.
                     AddAction(prefab, actionKv.Key);
                     // AddAction appends to the dictionary, so the last entry is the action just
                     // created. This relies on AddAction returning early only for a StartAction
                     // outside loading, and isLoading is set above.
                     var actNew = actions.Last().Value;
-                    var actionGameObject = GameObject.Find(actionKv.Key);
+                    var actionGameObject = GameObject.Find("abortion/" + actionKv.Key);
                     var actSceneObject = actionGameObject.GetComponent<ActionObject>();
                     actNew.transform.localPosition = actionGameObject.transform.localPosition;
                     actNew.comment = actionKv.Value.comment;

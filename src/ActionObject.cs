@@ -478,7 +478,9 @@ public class ActionObject : MonoBehaviour, ISerializable, IPointerEnterHandler, 
 	/// </summary>
 	public void RemoveInput(string id) {
 		
-		Controller.Instance.RemoveConnectionByEndPointId(id);
+		while(Controller.Instance.HasConnectionByEndpoint(id)) {
+			Controller.Instance.RemoveConnectionByEndPointId(id);
+		}
 		
 		inPuts.Remove(inIDs[id]);
 		DestroyImmediate(inIDs[id]);

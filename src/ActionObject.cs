@@ -485,6 +485,8 @@ public class ActionObject : MonoBehaviour, ISerializable, IPointerEnterHandler, 
 		inPuts.Remove(inIDs[id]);
 		DestroyImmediate(inIDs[id]);
 		inIDs.Remove(id);
+		// The saved positions are read again, so they line up with the inputs left.
+		SaveOrigInPos();
 		
 	}
 

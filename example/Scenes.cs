@@ -159,7 +159,11 @@ public static class Scenes
             Node<HoldToolAction>(1, 1),
             Node<RealToolAction>(1, 1),
             Node<CheckAction>(1, 1, check =>
-                check.gop.gameObject.AddComponent<ObjectDroppedEvent>().NameText = Ui("Name", check.gop.gameObject, typeof(Text)).GetComponent<Text>()),
+            {
+                check.gop.gameObject.AddComponent<ObjectDroppedEvent>().NameText = Ui("Name", check.gop.gameObject, typeof(Text)).GetComponent<Text>();
+                // The object to watch is picked in the course; the prefab holds none.
+                Set(check, "selectedGO", null);
+            }),
             Node<TriggerAction>(1, 1, trigger => trigger.triggerPrefab = zone),
             Node<ShowHideAction>(1, 1),
             Node<WeldAction>(2, 1),

@@ -52,7 +52,7 @@ public class CheckAction : ActionObject, ISerializable
     /// </summary>
     private bool IsWatching()
     {
-        return GazePickupHelper.instance.target == selectedGO;
+        return selectedGO && GazePickupHelper.instance.target == selectedGO;
     }
 
     [Button()]
@@ -186,8 +186,9 @@ public class CheckAction : ActionObject, ISerializable
             if (timeToWatch <= 0)
             {
                 // The saved materials are put back before the output fires, so the next action
-                // sees the object's normal look.
+                // sees the object's normal look; the full duration comes back for the next trigger.
                 selectedGO.GetComponentInChildren<MeshRenderer>().materials = origMats;
+                timeToWatch = _timeToWatch;
                 TriggerOutput(outPuts[0].name);
                 Destroy(highlightHolder);
                 active = false;
@@ -254,9 +255,9 @@ public class CheckAction : ActionObject, ISerializable
 
             mats = selectedGO.GetComponentInChildren<MeshRenderer>().materials;
             origMats = new Material[mats.Length];
-            // origMats is a shallow copy of the array taken before the fade mode is applied; it
-            // holds the same material instances that the fade then changes.
-            Array.Copy(mats, origMats, mats.Length);
+            // origMats holds copies of the materials taken before the fade mode is applied, so
+            // the fade does not change them.
+            for (int i = 0; i < mats.Length; i++) origMats[i] = new Material(mats[i]);
             Macro.ChangeMaterialsModeToFadeMode(mats);
             Macro.SetMaterialAlpha(mats, 0.25f);
         }
@@ -372,12 +373,13 @@ public class CheckAction : ActionObject, ISerializable
         
         try
         {
-            // The hash key is written only when selectedGO has a HashHolder; otherwise the
-            // exception is swallowed and the key is left out.
+            // The hash is taken from selectedGO's HashHolder; without one, the stored hash is
+            // written.
             info.AddValue("selectedGOHash", selectedGO.GetComponent<HashHolder>().Hash, typeof(string));
         }
         catch (Exception e)
         {
+            info.AddValue("selectedGOHash", selectedHash, typeof(string));
         }
     }
 

@@ -85,8 +85,8 @@ public class CollectorAction : ActionObject, ISerializable
 
         if (firstTriggered)
         {
-            // The list of collected children is built only on the first trigger; inputsList is
-            // never cleared, so its count sets how many calls complete a run.
+            // The list of collected children is built on the first trigger of each run; its count
+            // sets how many calls complete a run in parallel mode.
             foreach (Transform child in ActionSlot.transform)
             {
                 if (child.GetComponentInChildren<ActionObject>())
@@ -98,7 +98,7 @@ public class CollectorAction : ActionObject, ISerializable
 
         if (inOrder)
         {
-            ActionSlotChildren = ActionSlot.GetComponentsInChildren<ActionObject>();
+            ActionSlotChildren = ActionSlot.GetComponentsInChildren<ActionObject>().Where(x => !x.action.Contains("GameObject")).ToArray();
             if (firstTriggered) //first time don't increment, trigger the next input of the first child.
             {
                 base.Triggered(id);
@@ -116,10 +116,10 @@ public class CollectorAction : ActionObject, ISerializable
             inputStatus[id] = true;
 
             i++;
-            // i starts at -1, so the output fires on call number inputsList.Count + 1: one call
-            // for the collector's own input plus one per collected child. With 3 children, the
-            // fourth increment (i = 3) fires.
-            if (i == inputsList.Count)
+            // i starts at -1, so the output fires on call number childCount + 1: one call for
+            // the collector's own input plus one per started child. With 3 children, the fourth
+            // increment (i = 3) fires.
+            if (i == childCount)
             {
                 TriggerOutput(outPuts[0].name);
 
@@ -261,6 +261,11 @@ public class CollectorAction : ActionObject, ISerializable
         {
             inputStatus[input] = false;
         }
+        // The next trigger starts a new run, as after Start.
+        inputsList.Clear();
+        firstTriggered = true;
+        a = 0;
+        i = -1;
     }
 
     //For loading a save

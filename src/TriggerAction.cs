@@ -203,7 +203,7 @@ public class TriggerAction : ActionObject, ISerializable
         
         triggerGo.SetActive(true);
         triggerGo.GetComponent<MeshRenderer>().enabled = true;
-        if (bFollowGo)
+        if (bFollowGo && GetGameObject())
         {
             triggerGo.transform.SetParent(followGo.transform);
             // The zone is selected right away so it can be positioned relative to the newly
@@ -281,6 +281,7 @@ public class TriggerAction : ActionObject, ISerializable
 
     public override void Remove()
     {
+        pb_Selection.instance.OnRemovedFromSelection -= OnRemovedFromSelection;
         Destroy(triggerGo);
         base.Remove();
     }

@@ -98,13 +98,17 @@ public class WaiterAction : ActionObject, ISerializable {
     }
 
     /// <summary>
-    /// Brings the number of input slots to the count typed in inputCount. int.Parse throws on text
-    /// that is not a number.
+    /// Brings the number of input slots to the count typed in inputCount. Text that is not a number
+    /// leaves the slots as they are and shows their count again.
     /// </summary>
     public void InputEnded() {
         if (inputs == null) {
             inputs = new List<GameObject>();
             inputStatus = new Dictionary<string, bool>();
+        }
+        if (!int.TryParse(inputCount.text, out _)) {
+            inputCount.text = inputs.Count.ToString();
+            return;
         }
 
         // 1, remove old
@@ -172,8 +176,8 @@ public class WaiterAction : ActionObject, ISerializable {
             taktTimeInput.text = taktTimeInput.text.Replace('.', numberformat.CurrencyDecimalSeparator[0]);
             var value2 = Convert.ToSingle(taktTimeInput.text, currentCulture);
             taktTimeInput.text = value2.ToString("F2");
-            // taktTime is parsed from the handler argument, not from the rewritten field text.
-            taktTime = float.Parse(value, currentCulture);
+            // taktTime is the value read from the rewritten field text, as shown.
+            taktTime = value2;
         }
         catch (Exception e) {
             Debug.LogWarning("not parsable number(?) in holdTime inputfield!");

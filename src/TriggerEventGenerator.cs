@@ -14,7 +14,7 @@ public class TriggerEventGenerator : MonoBehaviour
 {
     private int callbacks = 0;
     /// <summary>
-    /// Grows by one for every box created and is never reduced here.
+    /// Grows by one for every box created; each generation starts it again from zero.
     /// </summary>
     private int totalCallbacks;
     public UnityEvent OnTrigger;
@@ -53,6 +53,8 @@ public class TriggerEventGenerator : MonoBehaviour
     {
         var colliderObjectName = ColliderObjectPrefix + this.gameObject.name;
         RemoveOldColliders(colliderObjectName);
+        callbacks = 0;
+        totalCallbacks = 0;
 
         // Temporary collider that supplies the bounds and makes the mesh hit by the overlap tests.
         // It is destroyed at the end.
@@ -238,6 +240,8 @@ public class TriggerEventGenerator : MonoBehaviour
     {
         var colliderObjectName = ColliderObjectPrefix + this.gameObject.name;
         RemoveOldColliders(colliderObjectName);
+        callbacks = 0;
+        totalCallbacks = 0;
         // The scale is changed below and restored before returning.
         var initialScaleMemo = this.transform.localScale;
 
@@ -420,10 +424,11 @@ public class TriggerEventGenerator : MonoBehaviour
         }
 
         this.transform.localScale = initialScaleMemo;
-        Destroy(meshCollider);
+        // The editor button runs this in edit mode too, where only DestroyImmediate is allowed.
+        if (Application.isPlaying) Destroy(meshCollider); else DestroyImmediate(meshCollider);
         if (scalemeshCollider != null)
         {
-            Destroy(scalemeshCollider);
+            if (Application.isPlaying) Destroy(scalemeshCollider); else DestroyImmediate(scalemeshCollider);
         }
 
         return colliderObjects.ToArray();
@@ -457,14 +462,14 @@ public class TriggerEventGenerator : MonoBehaviour
 
     /// <summary>
     /// Removes the base-named holder, then numbered ones from _2 upward, stopping at the first
-    /// suffix not found. Destroy takes effect at the end of the frame.
+    /// suffix not found. In play mode Destroy takes effect at the end of the frame.
     /// </summary>
     private void RemoveOldColliders(string colliderObjectName)
     {
         var transform = this.transform.Find(colliderObjectName);
         if (transform != null)
         {
-            Destroy(transform.gameObject);
+            if (Application.isPlaying) Destroy(transform.gameObject); else DestroyImmediate(transform.gameObject);
         }
 
         var i = 2;
@@ -473,7 +478,7 @@ public class TriggerEventGenerator : MonoBehaviour
             transform = this.transform.Find(colliderObjectName + "_" + i++);
             if (transform != null)
             {
-                Destroy(transform.gameObject);
+                if (Application.isPlaying) Destroy(transform.gameObject); else DestroyImmediate(transform.gameObject);
             }
             else
             {

@@ -18,6 +18,8 @@ namespace UnityEngine
         /// <summary>Not a web page: no URL.</summary>
         public static string absoluteURL => "";
         public static bool isMobilePlatform => false;
+        /// <summary>The player is running; there is no editor's edit mode.</summary>
+        public static bool isPlaying => true;
         public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
         public static string version => "1.0";
         public static string productName => "Player";

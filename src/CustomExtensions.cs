@@ -16,11 +16,13 @@ public static class CustomExtensions
 
     /// <summary>
     /// Appends each quiz's time and success to the collector with the same name, then adds a new
-    /// collector for each quiz name not yet in the list.
+    /// collector for each quiz name not yet in the list; a name repeated in the list goes to the
+    /// collector its first entry added.
     /// </summary>
     internal static void AddQuizList(this List<UserStatManager.Collector> collectors, List<UserManager.Quiz> value)
     {
         if (value == null || collectors == null || value.Count == 0) return;
+        int known = collectors.Count;
         // Runs before the new names are added, so a newly added quiz is never counted twice.
         foreach (var collector in collectors)
         foreach (var quiz in value)
@@ -37,5 +39,10 @@ public static class CustomExtensions
                     Name = quiz.Name, successes = new List<bool> { quiz.Success },
                     times = new List<float> { quiz.Time }
                 });
+            else if (collectors.FindIndex(x => x.Name == quiz.Name) is var added && added >= known)
+            {
+                collectors[added].AddTime(quiz.Time);
+                collectors[added].AddSuccess(quiz.Success);
+            }
     }
 }

@@ -172,18 +172,21 @@ public class UserStatManager : pb_MonoBehaviourSingleton<UserStatManager>
         }
 
         /// <summary>
-        /// Starts a collector per quiz; a null or empty list gives an empty result, never null.
+        /// Starts a collector per quiz name; a null or empty list gives an empty result, never null.
         /// </summary>
         public static List<Collector> ConvertQuiz(List<UserManager.Quiz> c)
         {
             var newList = new List<Collector>();
             if (c == null || c.Count == 0) return newList;
             foreach (var quiz in c)
-                newList.Add(new Collector
-                {
-                    Name = quiz.Name, successes = new List<bool> { quiz.Success },
-                    times = new List<float> { quiz.Time }
-                });
+                if (newList.All(x => x.Name != quiz.Name))
+                    newList.Add(new Collector
+                    {
+                        Name = quiz.Name, successes = new List<bool> { quiz.Success },
+                        times = new List<float> { quiz.Time }
+                    });
+                else
+                    newList.AddQuizList(new List<UserManager.Quiz> { quiz });
             return newList;
         }
     }
@@ -210,9 +213,8 @@ public class UserStatManager : pb_MonoBehaviourSingleton<UserStatManager>
         var trainingList = new List<Trainings>();
         if (user.trainings == null || user.trainings.Count == 0) return;
         var authUser = UserManager.instance.GetUserByName(SavedUser.instance.currentUser.Value.Username);
-        // Reads the signed-in user's last training; this needs that user to have at least one
-        // training.
-        var lastAuthUser = authUser.trainings[authUser.trainings.Count - 1];
+        // Reads the signed-in user's last training; null when that user has none.
+        var lastAuthUser = authUser.trainings?.LastOrDefault();
 
         foreach (var training in user.trainings)
             if (training.Name == SavedUser.instance.levelName)

@@ -27,15 +27,16 @@ public class TaktTimeInitializer : MonoBehaviour
         UserManager.User current = UserManager.instance.GetUserByName(SavedUser.instance.currentUser.Value.Username);
         string current1 = SavedUser.instance.levelName;
         List<UserManager.Training> unorderedtrainings = new List<Training>();
-        foreach (var training in current.trainings)
+        foreach (var training in current.trainings ?? new List<Training>())
         {
             if (training.Name == current1)
             {
                 unorderedtrainings.Add(training);
             }
         }
-        // The last matching entry is taken as the latest run; with no run of this level the index
-        // is -1 and this throws.
+        // The last matching entry is taken as the latest run; with no run of this level there is
+        // no row to build.
+        if (unorderedtrainings.Count == 0) return;
         UserManager.Training lastest = unorderedtrainings[unorderedtrainings.Count - 1];
         // The helper is an inactive template; rows are clones placed under the same parent.
         TaktTimeHelper TTH = FindObjectOfType<TaktTimeHelper>(true);

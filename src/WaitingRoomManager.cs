@@ -68,9 +68,11 @@ public class WaitingRoomManager : MonoBehaviour
             return;
 
         // Course file is found by a path ending in the button's training name, searched through
-        // the whole folder of the running executable. Throws if no file matches.
+        // the whole folder of the running executable. Nothing opens if no file matches.
         var jsonPath = GetFilesFullPath(new[] { buttonTexts[selected].text }, SearchOption.AllDirectories);
         Debug.Log("jsonPath: " + jsonPath.FirstOrDefault());
+        if (jsonPath.Count == 0)
+            return;
         FindObjectOfType<MenuLoadScene>().Open(jsonPath[0]);
     }
 
@@ -150,15 +152,15 @@ public class WaitingRoomManager : MonoBehaviour
         string fileName = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
         Debug.Log("fileName: " + fileName);
         Debug.Log("filePath: " + Path.GetDirectoryName(fileName));
-        // Lists every file under the executable's folder and keeps those whose path ends in one of
-        // the given names; each file is added at most once.
+        // Lists every file under the executable's folder and keeps those whose path ends in a
+        // separator and one of the given names; each file is added at most once.
         var dirFiles = Directory.EnumerateFiles(Path.GetDirectoryName(fileName), "*", searchOption).ToList();
         List<string> fileFullPath = new List<string>();
         foreach (var file in dirFiles)
         {
             foreach (var f in files)
             {
-                if (file.EndsWith(f))
+                if (file.EndsWith(Path.DirectorySeparatorChar + f))
                 {
                     fileFullPath.Add(file);
                     break;

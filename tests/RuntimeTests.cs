@@ -76,8 +76,15 @@ public class RuntimeTests : EngineTest
         next.onClick.Invoke();
         Assert.Equal(new[] { "course.json", "", "" }, labels.Select(t => t.text));
         Assert.Equal("2/2", picker.pageNumber.text);
+        // An empty button, or a course with no file of its name beside the program, opens nothing.
+        picker.SelectCourse(1);
+        picker.StartSelected();
         previous.onClick.Invoke();
         Assert.Equal("1/2", picker.pageNumber.text);
+        picker.SelectCourse(0);
+        picker.StartSelected();
+        EngineLoop.Frame();
+        Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
 
         users.PopulateCurseList(user);
         EngineLoop.Frame();
@@ -94,16 +101,16 @@ public class RuntimeTests : EngineTest
     [Fact]
     public void ATrainerGetsTheRunsOfTheCourseAndCanClearThem()
     {
-        UserManager.Quiz Quiz(bool ok, float time) => new UserManager.Quiz { Name = "Q1", Success = ok, Time = time };
+        UserManager.Quiz Quiz(bool ok, float time, string name = "Q1") => new UserManager.Quiz { Name = name, Success = ok, Time = time };
         var trainer = new UserManager.User
         {
             Username = "tom",
             Access = UserManager.UserType.Admin,
             trainings = new List<UserManager.Training>
             {
-                new UserManager.Training { Name = "course.json", Success = true, Time = 0 },
+                new UserManager.Training { Name = "course.json", Success = true, Time = 0, Quizzes = { Quiz(true, 4, "Q2"), Quiz(false, 2, "Q2") } },
                 new UserManager.Training { Name = "other.json", Success = true, Time = 10 },
-                new UserManager.Training { Name = "course.json", Success = true, Time = 60.5f, Quizzes = { Quiz(true, 5) } },
+                new UserManager.Training { Name = "course.json", Success = true, Time = 60.5f, Quizzes = { Quiz(true, 5), Quiz(false, 6) } },
                 new UserManager.Training { Name = "course.json", Success = false, Time = 90, Quizzes = { Quiz(false, 3) } },
             }
         };
@@ -129,8 +136,10 @@ public class RuntimeTests : EngineTest
         Transform row = stats.contentParent.Cast<Transform>().Single();
         Assert.Equal(new[] { "course.json", "01:00.500", "01:15.250", "01:30.000", (2 / 3f).ToString("P") },
             new[] { "Name", "BestTime", "AverageTime", "LastTime", "SuccessRate" }.Select(f => Value(row, f)));
-        Transform quiz = row.Find("Quizzes").Cast<Transform>().Single(q => q.name.StartsWith("Quiz"));
-        Assert.Equal(new[] { "Q1", "00:03.000", 0.5f.ToString("P") }, new[] { "Name", "BestTime", "SuccessRate" }.Select(f => Value(quiz, f)));
+        // A quiz answered twice in one run counts both answers, in one row.
+        IEnumerable<Transform> quizzes = row.Find("Quizzes").Cast<Transform>().Where(q => q.name.StartsWith("Quiz"));
+        Assert.Equal(new[] { "Q2", "00:02.000", 0.5f.ToString("P"), "Q1", "00:03.000", (1 / 3f).ToString("P") },
+            quizzes.SelectMany(quiz => new[] { "Name", "BestTime", "SuccessRate" }.Select(f => Value(quiz, f))));
 
         stats.ClearUserStats();
         Assert.False(window.activeSelf);

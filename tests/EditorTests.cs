@@ -248,8 +248,11 @@ public class EditorTests : EngineTest
         EngineLoop.Frames(2);
         string picture = Path.Combine(dir, "web.png");
         File.WriteAllBytes(picture, Png());
+        // An empty file dropped with it does not stop the picture.
+        string empty = Path.Combine(dir, "empty.json");
+        File.WriteAllBytes(empty, new byte[0]);
 
-        WebGLFileUploader.WebGLFileUploadManager.Upload(picture);
+        WebGLFileUploader.WebGLFileUploadManager.Upload(empty, picture);
         EngineLoop.Frames(30);
 
         Texture texture = pb_PrefabBrowser.instance.GetPrefabFromName("web.png").GetComponent<RawImage>().texture;

@@ -90,8 +90,8 @@ namespace WebGLFileUploaderExample
 					
 					Debug.Log ("file.filePath: " + file.filePath + " exists:" + File.Exists (file.filePath));
 					byte[] ifileAsBytes = File.ReadAllBytes (file.filePath);
-					// An empty file makes index 0 throw, which ends the whole handler.
-					Debug.Log ("byteArray size: " + ifileAsBytes.Length + " firstchar:" +ifileAsBytes[0]);
+					// An empty file has no first byte to show.
+					Debug.Log ("byteArray size: " + ifileAsBytes.Length + " firstchar:" + (ifileAsBytes.Length > 0 ? ifileAsBytes[0].ToString () : ""));
 
 					// Takes the text after the last dot, lower-cased, so "Photo.JPG" gives "jpg".
 					// With no dot, LastIndexOf returns -1 and the whole name is used.
@@ -252,10 +252,10 @@ namespace WebGLFileUploaderExample
 							TextMeshPro tm = tgo.AddComponent<TextMeshPro> ();
 
 							string text = File.ReadAllText (file.filePath);
-							// The first eight colon-separated values are floats in the current
-							// culture: text RGBA, then background RGBA.
-							Color c = new Color (Convert.ToSingle (text.Split (':') [0]), Convert.ToSingle (text.Split (':') [1]), Convert.ToSingle (text.Split (':') [2]), Convert.ToSingle (text.Split (':') [3]));
-							Color cBG = new Color (Convert.ToSingle (text.Split (':') [4]), Convert.ToSingle (text.Split (':') [5]), Convert.ToSingle (text.Split (':') [6]), Convert.ToSingle (text.Split (':') [7]));
+							// The first eight colon-separated values are floats with a dot or a
+							// comma: text RGBA, then background RGBA.
+							Color c = new Color (text.Split (':') [0].StoF (), text.Split (':') [1].StoF (), text.Split (':') [2].StoF (), text.Split (':') [3].StoF ());
+							Color cBG = new Color (text.Split (':') [4].StoF (), text.Split (':') [5].StoF (), text.Split (':') [6].StoF (), text.Split (':') [7].StoF ());
 							tm.color = c;
 							// The body is everything after the first newline. With no newline,
 							// IndexOf gives -1, so nothing is removed.
@@ -346,7 +346,7 @@ namespace WebGLFileUploaderExample
 
 		IEnumerator DownloadImage (string MediaUrl, RawImage ri, GameObject go)
 		{	
-			var request = UnityEngine.Networking.UnityWebRequestTexture.GetTexture (MediaUrl);
+			using var request = UnityEngine.Networking.UnityWebRequestTexture.GetTexture (MediaUrl);
 			yield return request.SendWebRequest ();
 			if (request.isNetworkError || request.isHttpError)
 				Debug.Log (request.error);

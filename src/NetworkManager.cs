@@ -616,7 +616,7 @@ public class NetworkManager : pb_MonoBehaviourSingleton<NetworkManager>
         }
     }
 
-    public IEnumerator DeleteFileById(int fileId, System.Action success)
+    public IEnumerator DeleteFileById(int fileId, System.Action success, System.Action failed = null)
     {
         if (dontUploadDEV)
         {
@@ -650,6 +650,7 @@ public class NetworkManager : pb_MonoBehaviourSingleton<NetworkManager>
         {
             Debug.LogError(String.Format("Failed to delete file id: {0}",fileId));
             Debug.LogError(www.error);
+            failed?.Invoke();
         }
         else
         {
@@ -956,7 +957,7 @@ public class NetworkManager : pb_MonoBehaviourSingleton<NetworkManager>
 
     public IEnumerator SetFilesToCourse(int courseId, int[] fileIdArray, Action success = null)
     {
-        string filelist = "[";
+        string filelist = fileIdArray.Length == 0 ? "[]" : "[";
         for (int i = 0; i < fileIdArray.Length; i++)
         {
             var id = fileIdArray[i];
@@ -1081,7 +1082,7 @@ public class NetworkManager : pb_MonoBehaviourSingleton<NetworkManager>
         form.AddField("courseTypeId", courseTypeId);
         form.AddField("isSuccess", isSuccess.ToString());
         form.AddField("isFinished", isFinished.ToString());
-        form.AddField("timeSpent", timeSpent.ToString());
+        form.AddField("timeSpent", timeSpent.ToString(System.Globalization.CultureInfo.InvariantCulture));
         byte[] boundary = null;
 
         boundary = form.data;

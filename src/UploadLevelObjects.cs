@@ -48,6 +48,8 @@ public class UploadLevelObjects : MonoBehaviour
         Transform transform = FindObjectOfType<FileDragAndDrop>().paretnObject.transform;
         UploadedFile[] uploadedFiles = transform.GetComponentsInChildren<UploadedFile>(true);
         List<int> usedFileIDs = new List<int>();
+        // Set by any upload, delete or link request that fails, so the end says the save failed.
+        bool failed = false;
         // Starts empty so the later ToList still works if the course fetch never calls back.
         NetworkManager.WSFile[] currentlyUploadedFiles = new NetworkManager.WSFile[0] { };
 
@@ -91,7 +93,7 @@ public class UploadLevelObjects : MonoBehaviour
             yield return NetworkManager.instance.DeleteFileById(fileIdToDelete, () =>
             {
                 Debug.Log("File delete OK! (gtag)");
-            });
+            }, () => failed = true);
         }
 
         foreach (string filetodel in filesToDelete)
@@ -99,7 +101,7 @@ public class UploadLevelObjects : MonoBehaviour
             yield return NetworkManager.instance.DeleteFileById(GetFileId(currentlyUploadedFiles, filetodel), () =>
             {
                 Debug.Log("File delete OK! (" + filetodel + ")");
-            });
+            }, () => failed = true);
             // Removing these names from the list makes the loop below treat them as not uploaded.
             // The else branch then skips them because they are queued for deletion.
             currentlyUploadedFilesList = currentlyUploadedFilesList
@@ -114,40 +116,44 @@ public class UploadLevelObjects : MonoBehaviour
             {
                 Debug.Log("File " + file.fileName + " already uploaded...");
 
+                // Stops the id from being added twice: once from the new upload and once from the
+                // old lookup below.
+                bool gotadded = false;
                 if (file.fileName.EndsWith(".qiz") || file.fileName.EndsWith(".hlp"))
                 {
                     //Updating data and global status
                     int fileIdToDelete = GetFileId(currentlyUploadedFilesList.ToArray(), file);
                     // Quiz and help files are deleted and re-sent so that edited modelData reaches
-                    // the server.
+                    // the server; the new copy keeps the file's global flag and is linked by its
+                    // new id.
                     yield return NetworkManager.instance.DeleteFileById(fileIdToDelete, () =>
                     {
                         Debug.Log("File delete OK!");
-                    });
+                    }, () => failed = true);
 
-                    yield return NetworkManager.instance.UploadFileToCurrent(file.modelData, file.fileName, false, () =>
+                    yield return NetworkManager.instance.UploadFileToCurrent(file.modelData, file.fileName, file.global, (NetworkManager.WSFile x) =>
                     {
                         Debug.Log("File '" + file.fileName + "' uploaded!");
+                        usedFileIDs.Add(x.id);
+                        gotadded = true;
                     }, () =>
                     {
                         Debug.LogError("File '" + file.fileName + "' FAILED to upload!");
+                        failed = true;
                     });
                 }
 
 
-                // Stops the id from being added twice: once from the new upload and once from the
-                // old lookup below.
-                bool gotadded = false;
                 // FileWasGlobal reads the server's flag, so only a file that is local on the
                 // server but marked global here gets converted.
-                if (file.global && !FileWasGlobal(currentlyUploadedFilesList, file))
+                if (!gotadded && file.global && !FileWasGlobal(currentlyUploadedFilesList, file))
                 {
                     Debug.Log("Converting local file '" + file.fileName + "' to global!" + "\n Deleting local file:");
                     int fileIdToDelete = GetFileId(currentlyUploadedFilesList.ToArray(), file);
                     yield return NetworkManager.instance.DeleteFileById(fileIdToDelete, () =>
                     {
                         Debug.Log("File delete OK!");
-                    });
+                    }, () => failed = true);
                     Debug.Log("Uploading file as global:");
                     yield return NetworkManager.instance.UploadFileToCurrent(file.modelData, file.fileName, file.global, (NetworkManager.WSFile x) =>
                     {
@@ -157,6 +163,7 @@ public class UploadLevelObjects : MonoBehaviour
                     }, () =>
                     {
                         Debug.LogError("File '" + file.fileName + "' FAILED to upload!");
+                        failed = true;
                     });
                 }
                 // Files that are already uploaded are linked only if they are global and active in
@@ -186,10 +193,13 @@ public class UploadLevelObjects : MonoBehaviour
                     }, () =>
                     {
                         Debug.LogError("File '" + file.fileName + "' FAILED to upload!");
+                        failed = true;
                     });
             }
 
         }
+        // The queued deletes are done; a file added later under such a name is a new file.
+        filesToDelete.Clear();
 
         yield return NetworkManager.instance.UploadFileToCurrent(GlobalTagManager.instance.GetData(), "globalTags.gtag", false, () =>
         {
@@ -197,6 +207,7 @@ public class UploadLevelObjects : MonoBehaviour
         }, () =>
         {
             Debug.LogError("File 'globalTags.gtag' FAILED to upload!");
+            failed = true;
         });
 
         LoadingManager.instance.HideWindow(false);
@@ -204,9 +215,14 @@ public class UploadLevelObjects : MonoBehaviour
         // Skips the link call when nothing was collected.
         if (usedFileIDs.Count > 0)
         {
-            yield return NetworkManager.instance.SetFilesToCourse(usedFileIDs.ToArray(), null);
+            bool linked = false;
+            yield return NetworkManager.instance.SetFilesToCourse(usedFileIDs.ToArray(), () => linked = true);
+            failed |= !linked;
         }
-        PopupManager.instance.ShowPopup("Save Successful", "Course saved successfuly!");
+        if (failed)
+            PopupManager.instance.ShowPopup("Save failed", "Some files could not be saved, please try again.");
+        else
+            PopupManager.instance.ShowPopup("Save Successful", "Course saved successfuly!");
     }
 
     private bool HasThisFileUploaded(NetworkManager.WSFile[] files, UploadedFile value)

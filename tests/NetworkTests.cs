@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -60,7 +61,11 @@ public class NetworkTests : EngineTest
 
         var actions = new UserManager.WSActions { courseId = course.id, userId = trainee, savedActions = new[] { new UserManager.VRAction { actionName = "weld", timeSpent = 4 } } };
         Run(net, net.UploadJson(actions));
-        Run(net, net.SetUserCourseStatus(course.id, trainee, 1, true, true, 12.5f, () => { }, () => Assert.Fail("status")));
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("hu-HU");
+        try { Run(net, net.SetUserCourseStatus(course.id, trainee, 1, true, true, 12.5f, () => { }, () => Assert.Fail("status"))); }
+        finally { CultureInfo.CurrentCulture = culture; }
+        Assert.Equal("12.5", server.CourseStatuses.Single()["timeSpent"]);
         Run(net, net.GetCurseByID(course.id, c => course = c));
         Assert.Equal(1, course.finishedStudentNumber);
         Assert.Equal(1, course.requiredStudentNumber);
@@ -101,6 +106,9 @@ public class NetworkTests : EngineTest
 
         Run(net, net.DeleteFileById(file.id, () => { }));
         Assert.Empty(CourseFiles(net));
+        bool linked = false;
+        Run(net, net.SetFilesToCourse(new int[0], () => linked = true));
+        Assert.True(linked);
     }
 
     [Fact]
@@ -163,6 +171,7 @@ public class NetworkTests : EngineTest
         var assets = Assets();
         var quiz = AddFile(assets, "quiz1.qiz", new byte[] { 1 }, false);
         var old = AddFile(assets, "old.stl", new byte[] { 2 }, false);
+        AddFile(assets, "help1.hlp", new byte[] { 3 }, true);
         var uploader = new GameObject("Uploader").AddComponent<UploadLevelObjects>();
         Run(uploader, uploader.UploadAllFiles());
 
@@ -173,10 +182,24 @@ public class NetworkTests : EngineTest
 
         NetworkManager.WSFiles files = default;
         Run(net, net.GetAllFilesForThisCourse(f => files = f, Assert.Fail));
-        Assert.Equal(new[] { "globalTags.gtag", "quiz1.qiz" }, files.files.Select(f => f.fileName).OrderBy(n => n));
+        Assert.Equal(new[] { "globalTags.gtag", "help1.hlp", "quiz1.qiz" }, files.files.Select(f => f.fileName).OrderBy(n => n));
+        Assert.True(files.files.Single(f => f.fileName == "help1.hlp").global);
         byte[] saved = null;
         Run(net, net.GetFile(files.files.Single(f => f.fileName == "quiz1.qiz").fileSavedName, b => saved = b));
         Assert.Equal(new byte[] { 9 }, saved);
+
+        // A file added again under the deleted name is saved; a save the server fails says so.
+        AddFile(assets, "old.stl", new byte[] { 4 }, false);
+        Run(uploader, uploader.UploadAllFiles());
+        Assert.Contains("old.stl", CourseFiles(net));
+        var popup = new GameObject("Popup").AddComponent<PopupManager>();
+        var title = new GameObject("Title").AddComponent<Text>();
+        Scenes.Set(popup, "titleUi", title);
+        Scenes.Set(popup, "textUi", new GameObject("Text").AddComponent<Text>());
+        Scenes.Set(popup, "popupWindow", new GameObject("Popup Window"));
+        net.url = "http://127.0.0.1:1/";
+        Run(uploader, uploader.UploadAllFiles());
+        Assert.Equal("Save failed", title.text);
     }
 
     [Fact]

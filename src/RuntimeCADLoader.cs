@@ -135,8 +135,10 @@ public class RuntimeCADLoader : MonoBehaviour
     public static void UpdateMesh(GameObject gameObject, IModel model)
     {
         Mesh mesh = gameObject.transform.GetComponent<MeshFilter>().mesh;
+        mesh.indexFormat = UnityEngine.Rendering.IndexFormat.UInt32;
         mesh.vertices = model.Vertices.Select(v => ToUnity(v)).ToArray();
-        mesh.triangles = model.Triangles.ToArray();
+        // Reversed, as ToUnity flips handedness: each triangle's winding turns with the list.
+        mesh.triangles = Enumerable.Reverse(model.Triangles).ToArray();
         mesh.RecalculateNormals();
         gameObject.GetComponent<MeshFilter>().mesh = mesh;
     }
@@ -144,8 +146,10 @@ public class RuntimeCADLoader : MonoBehaviour
     public static void UpdateMesh(GameObject gameObject, IPart model)
     {
         Mesh mesh = gameObject.transform.GetComponent<MeshFilter>().mesh;
+        mesh.indexFormat = UnityEngine.Rendering.IndexFormat.UInt32;
         mesh.vertices = model.Vertices.Select(v => ToUnity(v)).ToArray();
-        mesh.triangles = model.Triangles.ToArray();
+        // Reversed, as ToUnity flips handedness: each triangle's winding turns with the list.
+        mesh.triangles = Enumerable.Reverse(model.Triangles).ToArray();
 
         mesh.RecalculateNormals();
 
@@ -160,9 +164,9 @@ public class RuntimeCADLoader : MonoBehaviour
         pitch *= Mathf.Rad2Deg;
         roll *= Mathf.Rad2Deg;
 
-        // The yaw, pitch and roll are mapped onto Euler X, Y and Z in pitch, yaw, roll order to
-        // fit the Y/Z swap in ToUnity.
-        gameObject.transform.rotation = Quaternion.Euler(new Vector3(pitch, yaw, roll));
+        // The source turns by yaw about its Y, pitch about X, roll about Z; after the Y/Z swap in
+        // ToUnity these are Unity's Z, X and Y, each turning the other way.
+        gameObject.transform.rotation = Quaternion.Euler(0, 0, -yaw) * Quaternion.Euler(-pitch, 0, 0) * Quaternion.Euler(0, -roll, 0);
     }
 
     /// <summary>

@@ -550,6 +550,15 @@ public class EditorTests : EngineTest
         Object.FindObjectOfType<RuntimeCADLoader>().LoadUploadedModel(Encoding.ASCII.GetBytes(stl), "part.stl");
         GameObject part = Level("UploadedModel");
         Assert.Equal(new[] { Vector3.zero, new Vector3(1, 0, 0), new Vector3(0, 0, 1) }, part.GetComponent<MeshFilter>().mesh.vertices);
+        // The facet still faces along its normal (Z up there, Y up here) after the axis swap.
+        Vector3[] v = part.GetComponent<MeshFilter>().mesh.vertices;
+        int[] t = part.GetComponent<MeshFilter>().mesh.triangles;
+        Assert.Equal(Vector3.up, Vector3.Cross(v[t[1]] - v[t[0]], v[t[2]] - v[t[0]]));
+        // A binary STL of 21846 facets has more vertices than 16-bit indices reach.
+        byte[] big = new byte[84 + 50 * 21846];
+        BitConverter.GetBytes(21846).CopyTo(big, 80);
+        Object.FindObjectOfType<RuntimeCADLoader>().LoadUploadedModel(big, "big.stl");
+        Assert.Equal(65538, pb_Scene.instance.transform.Cast<Transform>().Last().GetComponent<MeshFilter>().mesh.vertices.Length);
         Assert.NotNull(part.GetComponent<Positioner>());
         Assert.NotNull(part.GetComponent<JSONPositioner>());
 

@@ -76,6 +76,7 @@ public static class BinaryReaderWriterUnityExt
             {
                 triangles[i] = reader.ReadInt32();
             }
+            mesh.indexFormat = vertices.Length > 65535 ? UnityEngine.Rendering.IndexFormat.UInt32 : UnityEngine.Rendering.IndexFormat.UInt16;
             mesh.vertices = vertices;
             mesh.triangles = triangles;
             mesh.RecalculateNormals();

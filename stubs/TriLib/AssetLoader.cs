@@ -47,7 +47,7 @@ namespace TriLibCore
             // Reversing the list turns each triangle's winding too.
             triangles.Reverse();
             Vector3[] vertices = points.Select(p => new Vector3(-p.X, p.Y, p.Z)).ToArray();
-            model.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = fileName, vertices = vertices, triangles = triangles.ToArray() };
+            model.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = fileName, indexFormat = vertices.Length > 65535 ? UnityEngine.Rendering.IndexFormat.UInt32 : UnityEngine.Rendering.IndexFormat.UInt16, vertices = vertices, triangles = triangles.ToArray() };
             model.AddComponent<MeshRenderer>();
         }
     }

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: Mesh (keeps its arrays, computes bounds) and MeshFilter.
+// Stand-in for the Unity engine: Mesh (keeps its arrays, computes bounds; as in the engine, a 16-bit
+// index mesh refuses more than 65535 vertices) and MeshFilter.
 namespace UnityEngine
 {
     public sealed class Mesh : Object
@@ -7,7 +8,21 @@ namespace UnityEngine
         int[] m_Triangles = new int[0];
         Bounds m_Bounds;
 
-        public Vector3[] vertices { get => (Vector3[])m_Vertices.Clone(); set { m_Vertices = (Vector3[])(value ?? new Vector3[0]).Clone(); RecalculateBounds(); } }
+        public Rendering.IndexFormat indexFormat { get; set; }
+        public Vector3[] vertices
+        {
+            get => (Vector3[])m_Vertices.Clone();
+            set
+            {
+                if (indexFormat == Rendering.IndexFormat.UInt16 && value != null && value.Length > 65535)
+                {
+                    Debug.LogError("Mesh.vertices is too large. A mesh may not have more than 65535 vertices.");
+                    return;
+                }
+                m_Vertices = (Vector3[])(value ?? new Vector3[0]).Clone();
+                RecalculateBounds();
+            }
+        }
         public int[] triangles { get => (int[])m_Triangles.Clone(); set => m_Triangles = (int[])(value ?? new int[0]).Clone(); }
         public int blendShapeCount => 0;
         public Bounds bounds { get => m_Bounds; set => m_Bounds = value; }
@@ -24,7 +39,7 @@ namespace UnityEngine
 
         internal Mesh Copy() => new Mesh
         {
-            name = name + " Instance", m_Vertices = m_Vertices, m_Triangles = m_Triangles, m_Bounds = m_Bounds
+            name = name + " Instance", indexFormat = indexFormat, m_Vertices = m_Vertices, m_Triangles = m_Triangles, m_Bounds = m_Bounds
         };
     }
 

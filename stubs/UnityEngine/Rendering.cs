@@ -2,4 +2,6 @@
 namespace UnityEngine.Rendering
 {
     public enum BlendMode { SrcAlpha = 5, OneMinusSrcAlpha = 10 }
+
+    public enum IndexFormat { UInt16, UInt32 }
 }

@@ -263,7 +263,7 @@ public class TanodaClient : MonoBehaviour
         }
     }
 
-    private void OnDisable()
+    private void OnDestroy()
     {
         s?.Close();
     }

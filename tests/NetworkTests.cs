@@ -198,7 +198,7 @@ public class NetworkTests : EngineTest
         server.Start();
         try
         {
-            PoseClient("A", out _, out _, out Transform finger);
+            TanodaClient client = PoseClient("A", out _, out _, out Transform finger);
             Task<Socket> accept = server.AcceptSocketAsync();
             Until(() => accept.IsCompleted);
             using Socket device = accept.Result;
@@ -208,6 +208,14 @@ public class NetworkTests : EngineTest
             Assert.Equal(0f, finger.localEulerAngles.y);
             device.Send(Encoding.Latin1.GetBytes("OS}"));
             Until(() => Mathf.Abs(Mathf.DeltaAngle(finger.localEulerAngles.y, 90)) < 0.5f);
+
+            // The device ending its side ends the receive thread; destroying the client closes its side.
+            device.Shutdown(SocketShutdown.Send);
+            Assert.True(((Thread)typeof(TanodaClient).GetField("t", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(client)).Join(5000));
+            Object.Destroy(client.gameObject);
+            EngineLoop.Frame();
+            device.ReceiveTimeout = 5000;
+            while (device.Receive(new byte[4096]) > 0) { }
         }
         finally
         {

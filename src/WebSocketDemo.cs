@@ -1,5 +1,6 @@
 using GILES;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using TriLibCore.General;
 using TriLibCore.Interfaces;
@@ -20,8 +21,8 @@ public class WebSocketDemo : pb_MonoBehaviourSingleton<WebSocketDemo>
     float lastMessage;
     public List<GameObject> syncObjects = new List<GameObject>();
     /// <summary>
-    /// A fixed 4096-byte buffer is always sent whole; bytes after the packet keep their previous
-    /// content.
+    /// A 4096-byte buffer, grown when a packet needs more, is always sent whole; bytes after the
+    /// packet keep their previous content.
     /// </summary>
     private byte[] sendByteArray = new byte[4096];
 
@@ -121,6 +122,9 @@ public class WebSocketDemo : pb_MonoBehaviourSingleton<WebSocketDemo>
     {
         //send an packet with all given object in syncScript
         int byteArrayOffset = 0;
+        int packetLength = syncObjects.Sum(gO => 1 + gO.name.Length + 24);
+        if (packetLength > sendByteArray.Length)
+            System.Array.Resize(ref sendByteArray, packetLength);
 
         foreach (var gO in syncObjects)
         {

@@ -247,7 +247,7 @@ public class NetworkTests : EngineTest
         server.Start();
         try
         {
-            SyncClient(port);
+            WebSocketDemo demo = SyncClient(port);
             Until(() => !Capture.Packets.IsEmpty, RealFrame);
             byte[] packet = Capture.Packets.First();
             Assert.Equal(4096, packet.Length);
@@ -255,6 +255,12 @@ public class NetworkTests : EngineTest
             Assert.Equal("Cube", Encoding.ASCII.GetString(packet, 1, 4));
             float[] values = Enumerable.Range(0, 6).Select(i => BitConverter.ToSingle(packet, 5 + 4 * i)).ToArray();
             Assert.Equal(new[] { 1f, 2f, 3f, 0f, 90f, 0f }, values.Select(v => (float)Math.Round(v, 3)));
+
+            // More sync objects than the 4096 bytes hold still go out, in a longer packet.
+            for (int i = 0; i < 20; i++)
+                new GameObject(new string('x', 250)).AddComponent<SyncThis>();
+            demo.FillSyncList();
+            Until(() => Capture.Packets.Any(p => p.Length == 29 + 20 * 275), RealFrame);
         }
         finally
         {

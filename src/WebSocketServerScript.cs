@@ -17,16 +17,18 @@ public class WebSocketServerScript : MonoBehaviour
     public class SyncObjects : WebSocketSharp.Server.WebSocketBehavior
     {
         /// <summary>
-        /// The count belongs to this behaviour instance, and the request reply gives the value
-        /// before the increment.
+        /// The count is shared by all sessions, and the request reply gives the value before the
+        /// increment.
         /// </summary>
-        int currentPlayerCount;
+        static int currentPlayerCount;
+        bool counted;
 
         protected override void OnMessage(MessageEventArgs e)
         {
             if (e.Data == "requestPlayerNum")
             {
-                Send("responsePlayerNum=" + currentPlayerCount++);
+                counted = true;
+                Send("responsePlayerNum=" + (System.Threading.Interlocked.Increment(ref currentPlayerCount) - 1));
             }
             else
             {
@@ -38,7 +40,8 @@ public class WebSocketServerScript : MonoBehaviour
         protected override void OnClose(CloseEventArgs e)
         {
             base.OnClose(e);
-            currentPlayerCount--;
+            if (counted)
+                System.Threading.Interlocked.Decrement(ref currentPlayerCount);
         }
     }
 }

@@ -236,6 +236,22 @@ public class NetworkTests : EngineTest
         Until(() => (float)last.GetValue(demo) > 0, RealFrame);
         float opened = (float)last.GetValue(demo);
         Until(() => (float)last.GetValue(demo) > opened + 1f, RealFrame);
+
+        // A client that leaves without a number changes none; the players asking get 0 and 1.
+        var replies = new ConcurrentQueue<string>();
+        var viewer = new WebSocketSharp.WebSocket($"ws://127.0.0.1:{port}/sync");
+        viewer.Connect();
+        viewer.Close();
+        for (int i = 0; i < 2; i++)
+        {
+            var player = new WebSocketSharp.WebSocket($"ws://127.0.0.1:{port}/sync");
+            player.OnMessage += (_, e) => replies.Enqueue(e.Data);
+            player.Connect();
+            Thread.Sleep(100);
+            player.Send("requestPlayerNum");
+            Until(() => replies.Count == i + 1, RealFrame);
+        }
+        Assert.Equal(new[] { "responsePlayerNum=0", "responsePlayerNum=1" }, replies);
     }
 
     [Fact]

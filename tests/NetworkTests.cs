@@ -221,7 +221,7 @@ public class NetworkTests : EngineTest
         server.Start();
         try
         {
-            PoseClient("A", out _, out _, out Transform finger);
+            TanodaClient client = PoseClient("A", out _, out _, out Transform finger);
             Task<Socket> accept = server.AcceptSocketAsync();
             Until(() => accept.IsCompleted);
             using Socket device = accept.Result;
@@ -231,6 +231,14 @@ public class NetworkTests : EngineTest
             Assert.Equal(0f, finger.localEulerAngles.y);
             device.Send(Encoding.Latin1.GetBytes("OS}"));
             Until(() => Mathf.Abs(Mathf.DeltaAngle(finger.localEulerAngles.y, 90)) < 0.5f);
+
+            // The device ending its side ends the receive thread; destroying the client closes its side.
+            device.Shutdown(SocketShutdown.Send);
+            Assert.True(((Thread)typeof(TanodaClient).GetField("t", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(client)).Join(5000));
+            Object.Destroy(client.gameObject);
+            EngineLoop.Frame();
+            device.ReceiveTimeout = 5000;
+            while (device.Receive(new byte[4096]) > 0) { }
         }
         finally
         {
@@ -251,6 +259,22 @@ public class NetworkTests : EngineTest
         Until(() => (float)last.GetValue(demo) > 0, RealFrame);
         float opened = (float)last.GetValue(demo);
         Until(() => (float)last.GetValue(demo) > opened + 1f, RealFrame);
+
+        // A client that leaves without a number changes none; the players asking get 0 and 1.
+        var replies = new ConcurrentQueue<string>();
+        var viewer = new WebSocketSharp.WebSocket($"ws://127.0.0.1:{port}/sync");
+        viewer.Connect();
+        viewer.Close();
+        for (int i = 0; i < 2; i++)
+        {
+            var player = new WebSocketSharp.WebSocket($"ws://127.0.0.1:{port}/sync");
+            player.OnMessage += (_, e) => replies.Enqueue(e.Data);
+            player.Connect();
+            Thread.Sleep(100);
+            player.Send("requestPlayerNum");
+            Until(() => replies.Count == i + 1, RealFrame);
+        }
+        Assert.Equal(new[] { "responsePlayerNum=0", "responsePlayerNum=1" }, replies);
     }
 
     [Fact]
@@ -262,7 +286,7 @@ public class NetworkTests : EngineTest
         server.Start();
         try
         {
-            SyncClient(port);
+            WebSocketDemo demo = SyncClient(port);
             Until(() => !Capture.Packets.IsEmpty, RealFrame);
             byte[] packet = Capture.Packets.First();
             Assert.Equal(4096, packet.Length);
@@ -270,6 +294,12 @@ public class NetworkTests : EngineTest
             Assert.Equal("Cube", Encoding.ASCII.GetString(packet, 1, 4));
             float[] values = Enumerable.Range(0, 6).Select(i => BitConverter.ToSingle(packet, 5 + 4 * i)).ToArray();
             Assert.Equal(new[] { 1f, 2f, 3f, 0f, 90f, 0f }, values.Select(v => (float)Math.Round(v, 3)));
+
+            // More sync objects than the 4096 bytes hold still go out, in a longer packet.
+            for (int i = 0; i < 20; i++)
+                new GameObject(new string('x', 250)).AddComponent<SyncThis>();
+            demo.FillSyncList();
+            Until(() => Capture.Packets.Any(p => p.Length == 29 + 20 * 275), RealFrame);
         }
         finally
         {

@@ -426,7 +426,8 @@ namespace GILES.Interface
         public void Reload(bool global = false)
         {
             // Only the dictionary that matches the flag is cleared. Resource prefabs are always
-            // put in globalPrefabs, so with global == false they replace their own entries.
+            // put in globalPrefabs and bundle assets in prefabs, so in the other case they replace
+            // their own entries.
             if (global)
             {
                 globalPrefabs.Clear();
@@ -449,7 +450,7 @@ namespace GILES.Interface
                 IEnumerable<GameObject> assets = ab.LoadAllAssets<GameObject>();
 
                 foreach (GameObject go in assets)
-                    prefabs.Add(go, LoadPanel.None);
+                    prefabs[go] = LoadPanel.None;
             }
 
             /*  Add prefabs from the upload  */

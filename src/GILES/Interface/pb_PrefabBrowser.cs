@@ -921,24 +921,29 @@ namespace GILES.Interface
         }
 
         /// <summary>
-        /// Remove all children from the panel.
+        /// Remove all children from the panel, or with global only the buttons of entries that are
+        /// not local.
         /// </summary>
 
         private void ClearPanel(bool global = false)
         {
             if (global)
             {
-                foreach (object o in Models.transform)
-                    Destroy(((Transform)o).gameObject);
+                foreach (Transform t in Models.transform)
+                    if (!prefabs.ContainsKey(t.GetComponent<pb_PrefabBrowserItemButton>().asset))
+                        Destroy(t.gameObject);
 
-                foreach (object o in Pictures.transform)
-                    Destroy(((Transform)o).gameObject);
+                foreach (Transform t in Pictures.transform)
+                    if (!prefabs.ContainsKey(t.GetComponent<pb_PrefabBrowserItemButton>().asset))
+                        Destroy(t.gameObject);
 
-                foreach (object o in Sounds.transform)
-                    Destroy(((Transform)o).gameObject);
+                foreach (Transform t in Sounds.transform)
+                    if (!prefabs.ContainsKey(t.GetComponent<pb_PrefabBrowserItemButton>().asset))
+                        Destroy(t.gameObject);
 
-                foreach (object o in Videos.transform)
-                    Destroy(((Transform)o).gameObject);
+                foreach (Transform t in Videos.transform)
+                    if (!prefabs.ContainsKey(t.GetComponent<pb_PrefabBrowserItemButton>().asset))
+                        Destroy(t.gameObject);
 
                 foreach (Transform t in Helps.transform)
                 {
@@ -947,14 +952,17 @@ namespace GILES.Interface
                         continue;
                     }
 
-                    Destroy(t.gameObject);
+                    if (!prefabs.ContainsKey(t.GetComponent<pb_PrefabBrowserItemButton>().asset))
+                        Destroy(t.gameObject);
                 }
 
-                foreach (object o in Scripts.transform)
-                    Destroy(((Transform)o).gameObject);
+                foreach (Transform t in Scripts.transform)
+                    if (!prefabs.ContainsKey(t.GetComponent<pb_PrefabBrowserItemButton>().asset))
+                        Destroy(t.gameObject);
 
-                foreach (object o in Unknown.transform)
-                    Destroy(((Transform)o).gameObject);
+                foreach (Transform t in Unknown.transform)
+                    if (!prefabs.ContainsKey(t.GetComponent<pb_PrefabBrowserItemButton>().asset))
+                        Destroy(t.gameObject);
             }
             else
             {

@@ -770,8 +770,8 @@ namespace GILES.Interface
 
         /// <summary>
         /// Adds the bundle's GameObjects as local entries and rebuilds buttons for every local
-        /// entry. The bundle stays referenced so OnDestroy can unload it. Only the direct children
-        /// of this transform are destroyed first.
+        /// entry. The bundle stays referenced so OnDestroy can unload it. Only the buttons of local
+        /// entries are destroyed first.
         /// </summary>
         public void AddBundle(AssetBundle ab)
         {
@@ -785,8 +785,10 @@ namespace GILES.Interface
             foreach (string n in ab.GetAllAssetNames())
                 Debug.Log(n);
 
-            foreach (Transform child in transform)
-                Destroy(child.gameObject);
+            foreach (GameObject panel in new[] { Models, Videos, Pictures, Sounds, Helps, Scripts, Unknown })
+                foreach (Transform child in panel.transform)
+                    if (child.name != "AddNewPOI" && prefabs.ContainsKey(child.GetComponent<pb_PrefabBrowserItemButton>().asset))
+                        Destroy(child.gameObject);
 
             foreach (KeyValuePair<GameObject, LoadPanel> keyPair in prefabs)
             {

@@ -554,6 +554,7 @@ namespace GILES.Interface
             Vector2 gridSizeDelta = button.GetComponentInParent<pb_GridLayoutGroup>().cellSize;
             topLeft(text.gameObject);
             GameObject sub = Instantiate(baseGameobject, text.transform);
+            Destroy(baseGameobject);
             text.fontSize = 14;
             sub.AddComponent<RectTransform>();
             sub.AddComponent<CanvasRenderer>();

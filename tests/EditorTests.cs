@@ -236,6 +236,25 @@ public class EditorTests : EngineTest
         Assert.Empty(Buttons(browser.Pictures));
         Assert.Null(browser.GetPrefabFromName("crate.png"));
         Assert.Contains(Buttons(browser.Unknown), b => b.asset.name == "Chair");
+
+        // With name labels, a later upload keeps its own path; a bundle upload and a reload of the
+        // shared or the local entries list each entry once and leave no label template behind.
+        Ui("Label", browser.PrefabFileNameBadge = Ui("Name Badge", null), typeof(Text));
+        browser.gameObject.AddComponent<pb_GridLayoutGroup>();
+        Import(Path.Combine(dir, "board.png"), Png());
+        Assert.Equal(Path.Combine(Application.streamingAssetsPath, "board.png"), Buttons(browser.Pictures).Single().fullFilePath);
+        new GameObject("Upload").AddComponent<WebGLFileUploaderExample.Texture2DToMatExample>().prefabBrowser = browser;
+        EngineLoop.Frames(2);
+        File.WriteAllBytes(Path.Combine(dir, "pack.assetbundle"), new byte[] { 1 });
+        WebGLFileUploader.WebGLFileUploadManager.Upload(Path.Combine(dir, "pack.assetbundle"));
+        EngineLoop.Frames(2);
+        browser.Reload(true);
+        EngineLoop.Frames(2);
+        Assert.Equal(new[] { "board.png", "Chair" }, new[] { browser.Pictures, browser.Unknown }.SelectMany(Buttons).Select(b => b.asset.name));
+        browser.Reload(false);
+        EngineLoop.Frames(2);
+        Assert.Equal("board.png", Buttons(browser.Pictures).Single().asset.name);
+        Assert.DoesNotContain(SceneManager.GetActiveScene().GetRootGameObjects(), g => g.name == "New Game Object");
     }
 
     // In the web build a picture dropped on the page's upload area comes into the browser.

@@ -426,7 +426,8 @@ namespace GILES.Interface
         public void Reload(bool global = false)
         {
             // Only the dictionary that matches the flag is cleared. Resource prefabs are always
-            // put in globalPrefabs, so with global == false they replace their own entries.
+            // put in globalPrefabs and bundle assets in prefabs, so in the other case they replace
+            // their own entries.
             if (global)
             {
                 globalPrefabs.Clear();
@@ -449,7 +450,7 @@ namespace GILES.Interface
                 IEnumerable<GameObject> assets = ab.LoadAllAssets<GameObject>();
 
                 foreach (GameObject go in assets)
-                    prefabs.Add(go, LoadPanel.None);
+                    prefabs[go] = LoadPanel.None;
             }
 
             /*  Add prefabs from the upload  */
@@ -553,6 +554,7 @@ namespace GILES.Interface
             Vector2 gridSizeDelta = button.GetComponentInParent<pb_GridLayoutGroup>().cellSize;
             topLeft(text.gameObject);
             GameObject sub = Instantiate(baseGameobject, text.transform);
+            Destroy(baseGameobject);
             text.fontSize = 14;
             sub.AddComponent<RectTransform>();
             sub.AddComponent<CanvasRenderer>();
@@ -769,8 +771,8 @@ namespace GILES.Interface
 
         /// <summary>
         /// Adds the bundle's GameObjects as local entries and rebuilds buttons for every local
-        /// entry. The bundle stays referenced so OnDestroy can unload it. Only the direct children
-        /// of this transform are destroyed first.
+        /// entry. The bundle stays referenced so OnDestroy can unload it. Only the buttons of local
+        /// entries are destroyed first.
         /// </summary>
         public void AddBundle(AssetBundle ab)
         {
@@ -784,8 +786,10 @@ namespace GILES.Interface
             foreach (string n in ab.GetAllAssetNames())
                 Debug.Log(n);
 
-            foreach (Transform child in transform)
-                Destroy(child.gameObject);
+            foreach (GameObject panel in new[] { Models, Videos, Pictures, Sounds, Helps, Scripts, Unknown })
+                foreach (Transform child in panel.transform)
+                    if (child.name != "AddNewPOI" && prefabs.ContainsKey(child.GetComponent<pb_PrefabBrowserItemButton>().asset))
+                        Destroy(child.gameObject);
 
             foreach (KeyValuePair<GameObject, LoadPanel> keyPair in prefabs)
             {
@@ -920,24 +924,29 @@ namespace GILES.Interface
         }
 
         /// <summary>
-        /// Remove all children from the panel.
+        /// Remove all children from the panel, or with global only the buttons of entries that are
+        /// not local.
         /// </summary>
 
         private void ClearPanel(bool global = false)
         {
             if (global)
             {
-                foreach (object o in Models.transform)
-                    Destroy(((Transform)o).gameObject);
+                foreach (Transform t in Models.transform)
+                    if (!prefabs.ContainsKey(t.GetComponent<pb_PrefabBrowserItemButton>().asset))
+                        Destroy(t.gameObject);
 
-                foreach (object o in Pictures.transform)
-                    Destroy(((Transform)o).gameObject);
+                foreach (Transform t in Pictures.transform)
+                    if (!prefabs.ContainsKey(t.GetComponent<pb_PrefabBrowserItemButton>().asset))
+                        Destroy(t.gameObject);
 
-                foreach (object o in Sounds.transform)
-                    Destroy(((Transform)o).gameObject);
+                foreach (Transform t in Sounds.transform)
+                    if (!prefabs.ContainsKey(t.GetComponent<pb_PrefabBrowserItemButton>().asset))
+                        Destroy(t.gameObject);
 
-                foreach (object o in Videos.transform)
-                    Destroy(((Transform)o).gameObject);
+                foreach (Transform t in Videos.transform)
+                    if (!prefabs.ContainsKey(t.GetComponent<pb_PrefabBrowserItemButton>().asset))
+                        Destroy(t.gameObject);
 
                 foreach (Transform t in Helps.transform)
                 {
@@ -946,14 +955,17 @@ namespace GILES.Interface
                         continue;
                     }
 
-                    Destroy(t.gameObject);
+                    if (!prefabs.ContainsKey(t.GetComponent<pb_PrefabBrowserItemButton>().asset))
+                        Destroy(t.gameObject);
                 }
 
-                foreach (object o in Scripts.transform)
-                    Destroy(((Transform)o).gameObject);
+                foreach (Transform t in Scripts.transform)
+                    if (!prefabs.ContainsKey(t.GetComponent<pb_PrefabBrowserItemButton>().asset))
+                        Destroy(t.gameObject);
 
-                foreach (object o in Unknown.transform)
-                    Destroy(((Transform)o).gameObject);
+                foreach (Transform t in Unknown.transform)
+                    if (!prefabs.ContainsKey(t.GetComponent<pb_PrefabBrowserItemButton>().asset))
+                        Destroy(t.gameObject);
             }
             else
             {

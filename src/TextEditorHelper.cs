@@ -88,13 +88,15 @@ public class TextEditorHelper : MonoBehaviour
         // Only an opener inside: drop it and the first closer after the selection.
         if (textTagStartsWith && !textTagEndsWith)
         {
+            int closer = whole.Remove(0, end).IndexOf("</b>");
             inField.text = whole.Remove(start)//BORDER
-                + (valueCut.Replace("<b>", "")) + whole.Remove(0, end).Remove(whole.Remove(0, end).IndexOf("</b>"), 4); //EXCESS BORDER
+                + (valueCut.Replace("<b>", "")) + (closer < 0 ? whole.Remove(0, end) : whole.Remove(0, end).Remove(closer, 4)); //EXCESS BORDER
         }
         // Only a closer inside: drop it and the last opener before the selection end.
         if (textTagEndsWith && !textTagStartsWith)//BORDER</b>---TIGHT---<b>BORDER
         {
-            inField.text = whole.Remove(start).Remove(whole.Remove(end).LastIndexOf("<b>"), 3)
+            int opener = whole.Substring(0, end).LastIndexOf("<b>");
+            inField.text = (opener < 0 ? whole.Remove(start) : whole.Remove(start).Remove(opener, 3))
                 + (valueCut.Replace("</b>", "")) + whole.Remove(0, end);
         }
         if (!textTagEndsWith && !textTagStartsWith)
@@ -163,12 +165,14 @@ public class TextEditorHelper : MonoBehaviour
         }
         if (textTagStartsWith && !textTagEndsWith)
         {
+            int closer = whole.Remove(0, end).IndexOf("</i>");
             inField.text = whole.Remove(start)//BORDER
-                + (valueCut.Replace("<i>", "")) + whole.Remove(0, end).Remove(whole.Remove(0, end).IndexOf("</i>"), 4); //EXCESS BORDER
+                + (valueCut.Replace("<i>", "")) + (closer < 0 ? whole.Remove(0, end) : whole.Remove(0, end).Remove(closer, 4)); //EXCESS BORDER
         }
         if (textTagEndsWith && !textTagStartsWith)//BORDER</i>---TIGHT---<i>BORDER
         {
-            inField.text = whole.Remove(start).Remove(whole.Remove(end).LastIndexOf("<i>"), 3)
+            int opener = whole.Substring(0, end).LastIndexOf("<i>");
+            inField.text = (opener < 0 ? whole.Remove(start) : whole.Remove(start).Remove(opener, 3))
                 + (valueCut.Replace("</i>", "")) + whole.Remove(0, end);
         }
         if (!textTagEndsWith && !textTagStartsWith)
@@ -234,12 +238,14 @@ public class TextEditorHelper : MonoBehaviour
         }
         if (textTagStartsWith && !textTagEndsWith)
         {
+            int closer = whole.Remove(0, end).IndexOf("</u>");
             inField.text = whole.Remove(start)//BORDER
-                + (valueCut.Replace("<u>", "")) + whole.Remove(0, end).Remove(whole.Remove(0, end).IndexOf("</u>"), 4); //EXCESS BORDER
+                + (valueCut.Replace("<u>", "")) + (closer < 0 ? whole.Remove(0, end) : whole.Remove(0, end).Remove(closer, 4)); //EXCESS BORDER
         }
         if (textTagEndsWith && !textTagStartsWith)//BORDER</u>---TIGHT---<u>BORDER
         {
-            inField.text = whole.Remove(start).Remove(whole.Remove(end).LastIndexOf("<u>"), 3)
+            int opener = whole.Substring(0, end).LastIndexOf("<u>");
+            inField.text = (opener < 0 ? whole.Remove(start) : whole.Remove(start).Remove(opener, 3))
                 + (valueCut.Replace("</u>", "")) + whole.Remove(0, end);
         }
         if (!textTagEndsWith && !textTagStartsWith)

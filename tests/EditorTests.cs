@@ -488,6 +488,14 @@ public class EditorTests : EngineTest
         Select(field, 13, 23);
         helper.BUTTON_Bold();
         Assert.Equal("Press the red button", field.text);
+        // A stray closing tag at the end of the text is dropped by its button.
+        foreach ((string tag, Action press) in new (string, Action)[] { ("b", helper.BUTTON_Bold), ("i", helper.BUTTON_Italic), ("u", helper.BUTTON_Underline) })
+        {
+            field.text = "Press the red button</" + tag + ">";
+            Select(field, 24, 10);
+            press();
+            Assert.Equal("Press the red button", field.text);
+        }
         Select(field, 5, 0);
         helper.BUTTON_Italic();
         Assert.Equal("<i>Press</i> the red button", field.text);

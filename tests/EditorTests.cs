@@ -266,6 +266,11 @@ public class EditorTests : EngineTest
         GameObject table = Level("Table"), box = Level("Table/Box"), lamp = Level("Lamp");
         Assert.Equal(new[] { "TABLE", "LAMP" }, hierarchy.inspectorScrollPanel.transform.Cast<Transform>().Select(t => t.name));
         Assert.False(Entry(box).activeSelf);
+        // An entry opened by a click stays open when the list is rebuilt.
+        Entry(table).GetComponent<ClickAction>().OnPointerClick(new PointerEventData(null) { clickCount = 1 });
+        hierarchy.RebuildInspector();
+        EngineLoop.Frames(30);
+        Assert.True(Entry(box).activeSelf);
 
         hierarchy.Search("BOX");
         EngineLoop.Frame();
@@ -448,6 +453,10 @@ public class EditorTests : EngineTest
         QuizAction step = AddNode<QuizAction>();
 
         save.OpenSavePanel();
+        SaveInDialog("missing/weights");
+        Assert.False(LoadingManager.instance.isLoading);
+        save.OpenSavePanel();
+        EngineLoop.Frame();
         SaveInDialog("weights");
         Assert.False(LoadingManager.instance.isLoading);
         Assert.Equal("weights", step.drop.options.Single().text);

@@ -76,7 +76,7 @@ namespace GILES.Interface
 			panel.transform.SetAsLastSibling();
 
 			var cb = selectable.colors;
-			cb.normalColor = panel.activeInHierarchy ? onColor : offColor;
+			cb.normalColor = panel.transform.Find("Window Title Bar").gameObject.activeInHierarchy ? offColor : onColor;
 			selectable.colors = cb;
 		}
 		IEnumerator showHidePanel(bool show)

@@ -16,6 +16,8 @@ namespace GILES.Interface
 		/// type.
 		/// </summary>
 		private pb_StringInspector si;
+		// The Apply label's font, made once and shared by every rebuild of this editor.
+		private static Font applyFont;
 
 		protected override void InitializeGUI()
 		{
@@ -49,7 +51,7 @@ namespace GILES.Interface
 			GameObject go1 = new GameObject("LabelGO");
 			Text t1 = go1.AddComponent<Text>();
 			go1.GetComponent<RectTransform>().sizeDelta = new Vector2(65f, 14f);
-			t1.font = Font.CreateDynamicFontFromOSFont("Arial", 24);
+			t1.font = applyFont ? applyFont : (applyFont = Font.CreateDynamicFontFromOSFont("Arial", 24));
 			t1.alignment = TextAnchor.MiddleCenter;
 			t1.text = "Apply";
 			t1.color = Color.white;

@@ -288,6 +288,11 @@ public class EditorTests : EngineTest
         GameObject table = Level("Table"), box = Level("Table/Box"), lamp = Level("Lamp");
         Assert.Equal(new[] { "TABLE", "LAMP" }, hierarchy.inspectorScrollPanel.transform.Cast<Transform>().Select(t => t.name));
         Assert.False(Entry(box).activeSelf);
+        // An entry opened by a click stays open when the list is rebuilt.
+        Entry(table).GetComponent<ClickAction>().OnPointerClick(new PointerEventData(null) { clickCount = 1 });
+        hierarchy.RebuildInspector();
+        EngineLoop.Frames(30);
+        Assert.True(Entry(box).activeSelf);
 
         hierarchy.Search("BOX");
         EngineLoop.Frame();
@@ -470,6 +475,10 @@ public class EditorTests : EngineTest
         QuizAction step = AddNode<QuizAction>();
 
         save.OpenSavePanel();
+        SaveInDialog("missing/weights");
+        Assert.False(LoadingManager.instance.isLoading);
+        save.OpenSavePanel();
+        EngineLoop.Frame();
         SaveInDialog("weights");
         Assert.False(LoadingManager.instance.isLoading);
         Assert.Equal("weights", step.drop.options.Single().text);
@@ -510,6 +519,14 @@ public class EditorTests : EngineTest
         Select(field, 13, 23);
         helper.BUTTON_Bold();
         Assert.Equal("Press the red button", field.text);
+        // A stray closing tag at the end of the text is dropped by its button.
+        foreach ((string tag, Action press) in new (string, Action)[] { ("b", helper.BUTTON_Bold), ("i", helper.BUTTON_Italic), ("u", helper.BUTTON_Underline) })
+        {
+            field.text = "Press the red button</" + tag + ">";
+            Select(field, 24, 10);
+            press();
+            Assert.Equal("Press the red button", field.text);
+        }
         Select(field, 5, 0);
         helper.BUTTON_Italic();
         Assert.Equal("<i>Press</i> the red button", field.text);

@@ -6,7 +6,7 @@ using GILES;
 
 public class GroundItemResetter : MonoBehaviour
 {
-	private void Start()
+	private void OnEnable()
 	{
 		StartCoroutine(SlowUpdate());
 	}

@@ -236,6 +236,13 @@ public class RuntimeTests : EngineTest
         hook.onFinished.AddListener(() => placed++);
         EngineLoop.Frame();
         Assert.Same(hammer.gameObject, gaze.target);
+        // A finger bone jittering about its rest pose is copied at rest.
+        foreach (float z in new[] { -2f, 2f, -2f, 2f })
+        {
+            copy.from[0].transform.localEulerAngles = new Vector3(0, 0, z);
+            EngineLoop.Frame();
+        }
+        Assert.True(Quaternion.Angle(Quaternion.identity, copy.to[0].transform.localRotation) < 1);
 
         colorer.ChangeColor(Color.green);
         shelf.GetComponent<EnableMovingChildren>().DisableChildren();
@@ -290,6 +297,14 @@ public class RuntimeTests : EngineTest
         Assert.True(cup.GetComponent<Rigidbody>().isKinematic);
         Assert.Same(hand.objectAttachmentPoint, bolt.transform.parent);
         Assert.True(bolt.transform.position == new Vector3(1, 0.1f, 0));
+
+        // The floor turned off and on again still resets what falls on it.
+        floor.GetComponent<GroundItemResetter>().enabled = false;
+        EngineLoop.Frame();
+        floor.GetComponent<GroundItemResetter>().enabled = true;
+        cup.transform.position = new Vector3(0, 0.1f, 0);
+        EngineLoop.Frames(40);
+        Assert.True(cup.transform.position == new Vector3(0, 0.9f, 0));
     }
 
     [Fact]
@@ -602,7 +617,8 @@ public class RuntimeTests : EngineTest
     [Fact]
     public void ATwoHandToolFollowsBothHandsUntilOneLetsGo()
     {
-        ThrowableCanDisable tool = TwoHandTool(out HackedHand right, out HackedHand left);
+        // The tool lies on a raised bench.
+        ThrowableCanDisable tool = TwoHandTool(out HackedHand right, out HackedHand left, new Vector3(0, 0.5f, 0));
         left.transform.position = new Vector3(-0.1f, 1, -0.1f);
         // Hands around a bar: their right axis points up.
         right.transform.rotation = left.transform.rotation = Quaternion.Euler(0, 0, 90);
@@ -665,14 +681,17 @@ public class RuntimeTests : EngineTest
     }
 
     /// <summary>
-    /// A two-hand drill at (0, 1, 0), 0.3 long, with its grips 0.1 to either side; the right hand
+    /// A two-hand drill at (0, 1, 0) on a bench at the given point, 0.3 long, with its grips 0.1 to either side; the right hand
     /// 0.1 behind its grip, the left one 0.4 further out.
     /// </summary>
-    static ThrowableCanDisable TwoHandTool(out HackedHand right, out HackedHand left)
+    static ThrowableCanDisable TwoHandTool(out HackedHand right, out HackedHand left, Vector3 bench = default)
     {
         PreviewHand preview = new GameObject("Preview Hands").AddComponent<PreviewHand>();
         (preview.rightHand, preview.leftHand) = (PreviewModel("Preview Right"), PreviewModel("Preview Left"));
         ThrowableCanDisable tool = Item("drill", new Vector3(0, 1, 0));
+        tool.transform.SetParent(new GameObject("Bench").transform);
+        tool.transform.parent.position = bench;
+        tool.transform.position = new Vector3(0, 1, 0);
         tool.gameObject.AddComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { new Vector3(-0.15f, -0.05f, -0.05f), new Vector3(0.15f, 0.05f, 0.05f) } };
         tool.gameObject.AddComponent<MeshRenderer>();
         GILES.OffsetHolder grips = tool.gameObject.AddComponent<GILES.OffsetHolder>();

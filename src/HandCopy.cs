@@ -41,8 +41,8 @@ public class HandCopy : MonoBehaviour
             // clampFingers, z is capped at 20 degrees and -x is held to the range -10 to 10.
             fromQueue[i].Enqueue(new Vector3(
                 Macro.ClampAngle(from[i].transform.localEulerAngles.y),
-                clampFingers ? Mathf.Min(Macro.ClampAngle(from[i].transform.localEulerAngles.z), 20f) : from[i].transform.localEulerAngles.z,
-                clampFingers ? Mathf.Min(10f,Mathf.Max(-10f,Macro.ClampAngle(-from[i].transform.localEulerAngles.x))): -from[i].transform.localEulerAngles.x
+                clampFingers ? Mathf.Min(Macro.ClampAngle(from[i].transform.localEulerAngles.z), 20f) : Macro.ClampAngle(from[i].transform.localEulerAngles.z),
+                clampFingers ? Mathf.Min(10f,Mathf.Max(-10f,Macro.ClampAngle(-from[i].transform.localEulerAngles.x))): Macro.ClampAngle(-from[i].transform.localEulerAngles.x)
             ));
             while (fromQueue[i].Count > AvgClamp)
             {
@@ -57,8 +57,7 @@ public class HandCopy : MonoBehaviour
             {
                 avgV += d;
             }
-            // Plain average of Euler angles; this is only sound while the stored angles stay on
-            // one side of the wrap, for example 350 and 10 average to 180.
+            // Plain average of the angles folded to -180..180, so 350 and 10 average to 0.
             avgV /= (float)fromQueue[i].Count;
             to[i].transform.localEulerAngles = avgV;
         }

@@ -126,9 +126,8 @@ public class TwoHandGrab : MonoBehaviour
                 }
 
                 helper.transform.LookAt(rightHandPos, Vector3.ProjectOnPlane(rightHand.transform.right, -helper.transform.forward));
-                // The middle point is in world space but is written as a local position, so it
-                // matches only when OriginalParent sits at the origin without rotation or scale.
-                helper.transform.localPosition = middlePoint;
+                // The middle point is in world space.
+                helper.transform.position = middlePoint;
             }
 
             yield return null;

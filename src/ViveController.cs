@@ -172,7 +172,7 @@ public class ViveController : MonoBehaviour
                 }
                 else
                 {
-                    chosedController.hitVC.collider.gameObject.GetComponent<VivePointerTarget>().OnPointerClick();
+                    chosedController.hitVC.collider.gameObject.GetComponent<VivePointerTarget>()?.OnPointerClick();
                 }
             }
 
@@ -291,9 +291,8 @@ public class ViveController : MonoBehaviour
         }
         catch (Exception e)
         {
-            // Any exception removes this component, so controller input stops for the rest of the
-            // scene.
-            Destroy(this);
+            // The error is logged and the next frame polls the input again.
+            Debug.LogException(e);
         }
 
 

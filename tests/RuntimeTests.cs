@@ -435,6 +435,19 @@ public class RuntimeTests : EngineTest
         Press(SteamVR_Actions._default.Menu, SteamVR_Input_Sources.RightHand);
         Assert.True(controller.HandMenu.activeSelf);
         Assert.True(controller);
+
+        // A pinch of the hand that points at nothing, then one let go on a wall with the menu
+        // button, leave the controller working.
+        Press(SteamVR_Actions._default.GrabPinch, SteamVR_Input_Sources.LeftHand);
+        new GameObject("Wall", typeof(BoxCollider)).transform.position = new Vector3(-1, 0, -2);
+        SteamVR_Actions._default.GrabPinch.SetState(SteamVR_Input_Sources.LeftHand, true);
+        SteamVR_Actions._default.Menu.SetState(SteamVR_Input_Sources.RightHand, true);
+        EngineLoop.Frame();
+        SteamVR_Actions._default.GrabPinch.SetState(SteamVR_Input_Sources.LeftHand, false);
+        SteamVR_Actions._default.Menu.SetState(SteamVR_Input_Sources.RightHand, false);
+        EngineLoop.Frame();
+        Assert.False(controller.HandMenu.activeSelf);
+        Assert.Equal(1, clicks);
     }
 
     [Fact]

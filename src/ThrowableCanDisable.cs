@@ -45,6 +45,7 @@ public class ThrowableCanDisable : Throwable
 	internal bool hoveringRN = false;
 
 	private bool isInDelayedAction;
+	private Coroutine delayedPickup;
 
 	/// <summary>
 	/// Start pose is taken here and again in Start, so a move between the two is kept as the reset
@@ -196,7 +197,7 @@ public class ThrowableCanDisable : Throwable
 
 	private void DelayedPickup()
 	{
-		StartCoroutine(DelayedPickupEvent());
+		delayedPickup = StartCoroutine(DelayedPickupEvent());
 	}
 
 	private IEnumerator DelayedPickupEvent()
@@ -208,13 +209,15 @@ public class ThrowableCanDisable : Throwable
 	}
 
 	/// <summary>
-	/// If the object is disabled mid-delay, the coroutine stops, so the pending event is fired here
-	/// to keep it from being lost.
+	/// If the object is disabled mid-delay, the pending event is fired here instead of by the
+	/// coroutine, which is stopped, so it is neither lost nor fired twice.
 	/// </summary>
 	private void OnDisable()
 	{
 		if (isInDelayedAction)
 		{
+			StopCoroutine(delayedPickup);
+			isInDelayedAction = false;
 			DelayedOnPickUp?.Invoke();
 		}
 	}

@@ -30,11 +30,12 @@ public class TutorialStart : MonoBehaviour
             return;
         }
         Color c = HandLoader.color;
+        bool wasFull = c.a >= 1f;
         c.a += 0.05f;
         c.a = Mathf.Min(1, c.a);
         HandLoader.color = c;
-        // Fires every frame while held at full alpha.
-        if (c.a >= 1f) { onSelected?.Invoke(); hudCanvas.SetActive(true); }
+        // Fires once, on the frame the loader fills.
+        if (c.a >= 1f && !wasFull) { onSelected?.Invoke(); hudCanvas.SetActive(true); }
     }
     void OnTriggerExit(Collider other)
     {

@@ -654,6 +654,48 @@ public class RuntimeTests : EngineTest
         Assert.True(tool.transform.position == new Vector3(0, 1.05f, 0));
     }
 
+    [Fact]
+    public void AnItemPlacedOnAHookBeforeItsDelayedPickupTellsThePickupOnce()
+    {
+        new GameObject("ControllerToIris").AddComponent<ControllerToIris>();
+        ThrowableCanDisable cup = Item("cup", new Vector3(0, 1, 0));
+        cup.autoDisableEnableOnDrop = true;
+        int delayed = 0;
+        cup.DelayedOnPickUp = new UnityEvent();
+        cup.DelayedOnPickUp.AddListener(() => delayed++);
+        LerpToMe hook = new GameObject("Hook").AddComponent<LerpToMe>();
+        (hook.skipDestroy, hook.onFinished) = (true, new UnityEvent());
+        HackedHand hand = Hand("RightHand", SteamVR_Input_Sources.RightHand, new Vector3(0, 1, 0));
+        EngineLoop.Frame();
+        Grab(hand, cup.gameObject);
+
+        hook.DoTheLerp(cup.gameObject);
+        EngineLoop.Frames(90);
+        Assert.Equal(1, delayed);
+        Assert.True(cup.enabled);
+    }
+
+    [Fact]
+    public void TheTutorialStartsOnceWhileTheHandStaysOnIt()
+    {
+        GameObject hand = new GameObject("Hand", typeof(BoxCollider), typeof(Rigidbody));
+        hand.transform.position = new Vector3(0, 0, 5);
+        TutorialStart start = new GameObject("Tutorial Start", typeof(BoxCollider)).AddComponent<TutorialStart>();
+        start.GetComponent<BoxCollider>().isTrigger = true;
+        (start.selector, start.hudCanvas) = (hand, new GameObject("HUD"));
+        start.HandLoader = Add<Image>("Loader", start.gameObject);
+        start.HandLoader.color = new Color(1, 1, 1, 0);
+        int selected = 0;
+        start.onSelected = new UnityEvent();
+        start.onSelected.AddListener(() => selected++);
+        EngineLoop.Frame();
+
+        hand.transform.position = Vector3.zero;
+        EngineLoop.Frames(40);
+        Assert.Equal(1, selected);
+        Assert.True(start.hudCanvas.activeSelf);
+    }
+
     static HackedHand Hand(string name, SteamVR_Input_Sources type, Vector3 position)
     {
         HackedHand hand = new GameObject(name).AddComponent<HackedHand>();

@@ -92,6 +92,7 @@ public class ViveController : MonoBehaviour
                     // Finds the action entry whose object is the one held, and remembers its
                     // output action so its transform can be captured on release.
                     GameObjectAction = Content.GetComponentsInChildren<GameObjectAction>();
+                    ConnectedAction = null;
                     foreach (var g in GameObjectAction)
                     {
                         Debug.Log(g.selectedHash);

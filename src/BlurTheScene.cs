@@ -23,6 +23,7 @@ public class BlurTheScene : MonoBehaviour
 
     public static BlurTheScene Instance;
     public Text Command;
+    private Coroutine fade;
     
     // Start is called before the first frame update
     public void Start()
@@ -56,7 +57,8 @@ public class BlurTheScene : MonoBehaviour
     {
         canvas.SetActive(true);
         OtherElements.SetActive(true);
-        StartCoroutine(SetAlpha(0,1f, false));
+        if (fade != null) StopCoroutine(fade);
+        fade = StartCoroutine(SetAlpha(0,1f, false));
         StartCoroutine(Speaker(p));
         Command.text = text;
     }
@@ -67,7 +69,8 @@ public class BlurTheScene : MonoBehaviour
     public void hideBlur()
     {
         OtherElements.SetActive(false);
-        StartCoroutine(SetAlpha(1,0f,true));
+        if (fade != null) StopCoroutine(fade);
+        fade = StartCoroutine(SetAlpha(1,0f,true));
     }
 
     private IEnumerator SetAlpha(float startAlpha, float endAlpha, bool hide)
@@ -89,9 +92,9 @@ public class BlurTheScene : MonoBehaviour
             // The blur material is shared, so setting _BumpAmt changes every Image that uses it,
             // not only this one.
             blurgo.SetFloat("_BumpAmt",cggo.alpha * 10f);
-            // color is a local copy that is never written back, so it does not change the
-            // material.
-            color.a = cggo.alpha * 155f;
+            // Up to 155 of 255, written back to the second image's material.
+            color.a = cggo.alpha * 155f / 255f;
+            blurImage2.GetComponent<Image>().material.SetColor("_Color", color);
             yield return null;
         }
 

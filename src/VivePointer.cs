@@ -105,6 +105,7 @@ public class VivePointer: MonoBehaviour
             } 
 
 
+            currentObject = hit.collider.gameObject;
             UpdatePointerStatus(hit.point);
 
             // The hit point is stored in the local space of the hit object's first child, so that
@@ -151,6 +152,13 @@ public class VivePointer: MonoBehaviour
 
 
             }
+        }
+        else
+        {
+            // A hit on anything else hides them as a miss does.
+            line.enabled = false;
+            line.gameObject.SetActive(false);
+            reticleVive.GetComponent<SpriteRenderer>().enabled = false;
         }
     }
 

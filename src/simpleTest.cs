@@ -10,17 +10,16 @@ public class simpleTest : MonoBehaviour
 
     void FixedUpdate()
     {
-        // Runs only on objects with a CapsuleCollider. The next line also needs a parent
-        // transform.
+        // Runs only on objects with a CapsuleCollider.
         if (gameObject.GetComponent<CapsuleCollider>()) {
             bool ok = false;
 
-            Vector3 p2 = gameObject.transform.parent.TransformPoint(gameObject.transform.position);
+            Vector3 p2 = gameObject.transform.position;
 
             int lifeTime = 9999;
 
             // The sphere radius is lifeTime, which is 9999 units.
-            if (Physics.CheckSphere(p2, lifeTime,0))
+            if (Physics.CheckSphere(p2, lifeTime,Physics.DefaultRaycastLayers))
             { // Object is colliding?
                 if (!ok)
                 {

@@ -92,6 +92,7 @@ public class ViveController : MonoBehaviour
                     // Finds the action entry whose object is the one held, and remembers its
                     // output action so its transform can be captured on release.
                     GameObjectAction = Content.GetComponentsInChildren<GameObjectAction>();
+                    ConnectedAction = null;
                     foreach (var g in GameObjectAction)
                     {
                         Debug.Log(g.selectedHash);
@@ -172,7 +173,7 @@ public class ViveController : MonoBehaviour
                 }
                 else
                 {
-                    chosedController.hitVC.collider.gameObject.GetComponent<VivePointerTarget>().OnPointerClick();
+                    chosedController.hitVC.collider.gameObject.GetComponent<VivePointerTarget>()?.OnPointerClick();
                 }
             }
 
@@ -291,9 +292,8 @@ public class ViveController : MonoBehaviour
         }
         catch (Exception e)
         {
-            // Any exception removes this component, so controller input stops for the rest of the
-            // scene.
-            Destroy(this);
+            // The error is logged and the next frame polls the input again.
+            Debug.LogException(e);
         }
 
 

@@ -245,6 +245,13 @@ public class RuntimeTests : EngineTest
         hook.onFinished.AddListener(() => placed++);
         EngineLoop.Frame();
         Assert.Same(hammer.gameObject, gaze.target);
+        // A finger bone jittering about its rest pose is copied at rest.
+        foreach (float z in new[] { -2f, 2f, -2f, 2f })
+        {
+            copy.from[0].transform.localEulerAngles = new Vector3(0, 0, z);
+            EngineLoop.Frame();
+        }
+        Assert.True(Quaternion.Angle(Quaternion.identity, copy.to[0].transform.localRotation) < 1);
 
         colorer.ChangeColor(Color.green);
         shelf.GetComponent<EnableMovingChildren>().DisableChildren();
@@ -299,6 +306,14 @@ public class RuntimeTests : EngineTest
         Assert.True(cup.GetComponent<Rigidbody>().isKinematic);
         Assert.Same(hand.objectAttachmentPoint, bolt.transform.parent);
         Assert.True(bolt.transform.position == new Vector3(1, 0.1f, 0));
+
+        // The floor turned off and on again still resets what falls on it.
+        floor.GetComponent<GroundItemResetter>().enabled = false;
+        EngineLoop.Frame();
+        floor.GetComponent<GroundItemResetter>().enabled = true;
+        cup.transform.position = new Vector3(0, 0.1f, 0);
+        EngineLoop.Frames(40);
+        Assert.True(cup.transform.position == new Vector3(0, 0.9f, 0));
     }
 
     [Fact]
@@ -429,6 +444,19 @@ public class RuntimeTests : EngineTest
         Press(SteamVR_Actions._default.Menu, SteamVR_Input_Sources.RightHand);
         Assert.True(controller.HandMenu.activeSelf);
         Assert.True(controller);
+
+        // A pinch of the hand that points at nothing, then one let go on a wall with the menu
+        // button, leave the controller working.
+        Press(SteamVR_Actions._default.GrabPinch, SteamVR_Input_Sources.LeftHand);
+        new GameObject("Wall", typeof(BoxCollider)).transform.position = new Vector3(-1, 0, -2);
+        SteamVR_Actions._default.GrabPinch.SetState(SteamVR_Input_Sources.LeftHand, true);
+        SteamVR_Actions._default.Menu.SetState(SteamVR_Input_Sources.RightHand, true);
+        EngineLoop.Frame();
+        SteamVR_Actions._default.GrabPinch.SetState(SteamVR_Input_Sources.LeftHand, false);
+        SteamVR_Actions._default.Menu.SetState(SteamVR_Input_Sources.RightHand, false);
+        EngineLoop.Frame();
+        Assert.False(controller.HandMenu.activeSelf);
+        Assert.Equal(1, clicks);
     }
 
     [Fact]
@@ -611,7 +639,8 @@ public class RuntimeTests : EngineTest
     [Fact]
     public void ATwoHandToolFollowsBothHandsUntilOneLetsGo()
     {
-        ThrowableCanDisable tool = TwoHandTool(out HackedHand right, out HackedHand left);
+        // The tool lies on a raised bench.
+        ThrowableCanDisable tool = TwoHandTool(out HackedHand right, out HackedHand left, new Vector3(0, 0.5f, 0));
         left.transform.position = new Vector3(-0.1f, 1, -0.1f);
         // Hands around a bar: their right axis points up.
         right.transform.rotation = left.transform.rotation = Quaternion.Euler(0, 0, 90);
@@ -632,6 +661,48 @@ public class RuntimeTests : EngineTest
         left.transform.position += new Vector3(0, 0.02f, 0);
         EngineLoop.Frame();
         Assert.True(tool.transform.position == new Vector3(0, 1.05f, 0));
+    }
+
+    [Fact]
+    public void AnItemPlacedOnAHookBeforeItsDelayedPickupTellsThePickupOnce()
+    {
+        new GameObject("ControllerToIris").AddComponent<ControllerToIris>();
+        ThrowableCanDisable cup = Item("cup", new Vector3(0, 1, 0));
+        cup.autoDisableEnableOnDrop = true;
+        int delayed = 0;
+        cup.DelayedOnPickUp = new UnityEvent();
+        cup.DelayedOnPickUp.AddListener(() => delayed++);
+        LerpToMe hook = new GameObject("Hook").AddComponent<LerpToMe>();
+        (hook.skipDestroy, hook.onFinished) = (true, new UnityEvent());
+        HackedHand hand = Hand("RightHand", SteamVR_Input_Sources.RightHand, new Vector3(0, 1, 0));
+        EngineLoop.Frame();
+        Grab(hand, cup.gameObject);
+
+        hook.DoTheLerp(cup.gameObject);
+        EngineLoop.Frames(90);
+        Assert.Equal(1, delayed);
+        Assert.True(cup.enabled);
+    }
+
+    [Fact]
+    public void TheTutorialStartsOnceWhileTheHandStaysOnIt()
+    {
+        GameObject hand = new GameObject("Hand", typeof(BoxCollider), typeof(Rigidbody));
+        hand.transform.position = new Vector3(0, 0, 5);
+        TutorialStart start = new GameObject("Tutorial Start", typeof(BoxCollider)).AddComponent<TutorialStart>();
+        start.GetComponent<BoxCollider>().isTrigger = true;
+        (start.selector, start.hudCanvas) = (hand, new GameObject("HUD"));
+        start.HandLoader = Add<Image>("Loader", start.gameObject);
+        start.HandLoader.color = new Color(1, 1, 1, 0);
+        int selected = 0;
+        start.onSelected = new UnityEvent();
+        start.onSelected.AddListener(() => selected++);
+        EngineLoop.Frame();
+
+        hand.transform.position = Vector3.zero;
+        EngineLoop.Frames(40);
+        Assert.Equal(1, selected);
+        Assert.True(start.hudCanvas.activeSelf);
     }
 
     static HackedHand Hand(string name, SteamVR_Input_Sources type, Vector3 position)
@@ -674,14 +745,17 @@ public class RuntimeTests : EngineTest
     }
 
     /// <summary>
-    /// A two-hand drill at (0, 1, 0), 0.3 long, with its grips 0.1 to either side; the right hand
+    /// A two-hand drill at (0, 1, 0) on a bench at the given point, 0.3 long, with its grips 0.1 to either side; the right hand
     /// 0.1 behind its grip, the left one 0.4 further out.
     /// </summary>
-    static ThrowableCanDisable TwoHandTool(out HackedHand right, out HackedHand left)
+    static ThrowableCanDisable TwoHandTool(out HackedHand right, out HackedHand left, Vector3 bench = default)
     {
         PreviewHand preview = new GameObject("Preview Hands").AddComponent<PreviewHand>();
         (preview.rightHand, preview.leftHand) = (PreviewModel("Preview Right"), PreviewModel("Preview Left"));
         ThrowableCanDisable tool = Item("drill", new Vector3(0, 1, 0));
+        tool.transform.SetParent(new GameObject("Bench").transform);
+        tool.transform.parent.position = bench;
+        tool.transform.position = new Vector3(0, 1, 0);
         tool.gameObject.AddComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { new Vector3(-0.15f, -0.05f, -0.05f), new Vector3(0.15f, 0.05f, 0.05f) } };
         tool.gameObject.AddComponent<MeshRenderer>();
         GILES.OffsetHolder grips = tool.gameObject.AddComponent<GILES.OffsetHolder>();

@@ -424,11 +424,12 @@ public class TriggerEventGenerator : MonoBehaviour
         }
 
         this.transform.localScale = initialScaleMemo;
-        // The editor button runs this in edit mode too, where only DestroyImmediate is allowed.
-        if (Application.isPlaying) Destroy(meshCollider); else DestroyImmediate(meshCollider);
+        // The editor button runs this in edit mode too, where only DestroyImmediate is allowed;
+        // pb_ObjectUtility.Destroy picks the one the mode allows.
+        GILES.pb_ObjectUtility.Destroy(meshCollider);
         if (scalemeshCollider != null)
         {
-            if (Application.isPlaying) Destroy(scalemeshCollider); else DestroyImmediate(scalemeshCollider);
+            GILES.pb_ObjectUtility.Destroy(scalemeshCollider);
         }
 
         return colliderObjects.ToArray();
@@ -469,7 +470,7 @@ public class TriggerEventGenerator : MonoBehaviour
         var transform = this.transform.Find(colliderObjectName);
         if (transform != null)
         {
-            if (Application.isPlaying) Destroy(transform.gameObject); else DestroyImmediate(transform.gameObject);
+            GILES.pb_ObjectUtility.Destroy(transform.gameObject);
         }
 
         var i = 2;
@@ -478,7 +479,7 @@ public class TriggerEventGenerator : MonoBehaviour
             transform = this.transform.Find(colliderObjectName + "_" + i++);
             if (transform != null)
             {
-                if (Application.isPlaying) Destroy(transform.gameObject); else DestroyImmediate(transform.gameObject);
+                GILES.pb_ObjectUtility.Destroy(transform.gameObject);
             }
             else
             {

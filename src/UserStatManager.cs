@@ -178,15 +178,7 @@ public class UserStatManager : pb_MonoBehaviourSingleton<UserStatManager>
         {
             var newList = new List<Collector>();
             if (c == null || c.Count == 0) return newList;
-            foreach (var quiz in c)
-                if (newList.All(x => x.Name != quiz.Name))
-                    newList.Add(new Collector
-                    {
-                        Name = quiz.Name, successes = new List<bool> { quiz.Success },
-                        times = new List<float> { quiz.Time }
-                    });
-                else
-                    newList.AddQuizList(new List<UserManager.Quiz> { quiz });
+            newList.AddQuizList(c);
             return newList;
         }
     }

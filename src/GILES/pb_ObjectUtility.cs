@@ -14,9 +14,12 @@ namespace GILES
             return go;
         }
 
+        /// <summary>
+        /// Destroy while playing; in the editor's edit mode, where Destroy is not allowed, DestroyImmediate.
+        /// </summary>
         public static void Destroy<T>(T obj) where T : Object
         {
-            Object.Destroy(obj);
+            if (Application.isPlaying) Object.Destroy(obj); else Object.DestroyImmediate(obj);
         }
     }
 }

@@ -786,10 +786,7 @@ namespace GILES.Interface
             foreach (string n in ab.GetAllAssetNames())
                 Debug.Log(n);
 
-            foreach (GameObject panel in new[] { Models, Videos, Pictures, Sounds, Helps, Scripts, Unknown })
-                foreach (Transform child in panel.transform)
-                    if (child.name != "AddNewPOI" && prefabs.ContainsKey(child.GetComponent<pb_PrefabBrowserItemButton>().asset))
-                        Destroy(child.gameObject);
+            DestroyButtons(true);
 
             foreach (KeyValuePair<GameObject, LoadPanel> keyPair in prefabs)
             {
@@ -924,6 +921,18 @@ namespace GILES.Interface
         }
 
         /// <summary>
+        /// Destroys, in every category container, the buttons of the local entries, or of the
+        /// entries that are not local.
+        /// </summary>
+        private void DestroyButtons(bool local)
+        {
+            foreach (GameObject panel in new[] { Models, Videos, Pictures, Sounds, Helps, Scripts, Unknown })
+                foreach (Transform t in panel.transform)
+                    if (t.name != "AddNewPOI" && prefabs.ContainsKey(t.GetComponent<pb_PrefabBrowserItemButton>().asset) == local)
+                        Destroy(t.gameObject);
+        }
+
+        /// <summary>
         /// Remove all children from the panel, or with global only the buttons of entries that are
         /// not local.
         /// </summary>
@@ -932,40 +941,7 @@ namespace GILES.Interface
         {
             if (global)
             {
-                foreach (Transform t in Models.transform)
-                    if (!prefabs.ContainsKey(t.GetComponent<pb_PrefabBrowserItemButton>().asset))
-                        Destroy(t.gameObject);
-
-                foreach (Transform t in Pictures.transform)
-                    if (!prefabs.ContainsKey(t.GetComponent<pb_PrefabBrowserItemButton>().asset))
-                        Destroy(t.gameObject);
-
-                foreach (Transform t in Sounds.transform)
-                    if (!prefabs.ContainsKey(t.GetComponent<pb_PrefabBrowserItemButton>().asset))
-                        Destroy(t.gameObject);
-
-                foreach (Transform t in Videos.transform)
-                    if (!prefabs.ContainsKey(t.GetComponent<pb_PrefabBrowserItemButton>().asset))
-                        Destroy(t.gameObject);
-
-                foreach (Transform t in Helps.transform)
-                {
-                    if (t.name == "AddNewPOI")
-                    {
-                        continue;
-                    }
-
-                    if (!prefabs.ContainsKey(t.GetComponent<pb_PrefabBrowserItemButton>().asset))
-                        Destroy(t.gameObject);
-                }
-
-                foreach (Transform t in Scripts.transform)
-                    if (!prefabs.ContainsKey(t.GetComponent<pb_PrefabBrowserItemButton>().asset))
-                        Destroy(t.gameObject);
-
-                foreach (Transform t in Unknown.transform)
-                    if (!prefabs.ContainsKey(t.GetComponent<pb_PrefabBrowserItemButton>().asset))
-                        Destroy(t.gameObject);
+                DestroyButtons(false);
             }
             else
             {

@@ -36,8 +36,8 @@ public class CollectorAction : ActionObject, ISerializable
 
     private string line;
 
-    private int a;
-    private int i;
+    private int startedCount;
+    private int finishedCount;
     private float width;
     private float height;
     public Toggle toggle;
@@ -55,8 +55,8 @@ public class CollectorAction : ActionObject, ISerializable
         _Instance = this;
         inputsList = new List<GameObject>();
         firstTriggered = true;
-        a = 0;
-        i = -1;
+        startedCount = 0;
+        finishedCount = -1;
     }
 
     public void Order(bool newValue)
@@ -105,21 +105,21 @@ public class CollectorAction : ActionObject, ISerializable
                 firstTriggered = false;
             }
 
-            if (a < childCount)
+            if (startedCount < childCount)
             {
                 // In order mode, each call starts the next non-GameObject child through its second
-                // input; a counts how many have been started, so calls beyond childCount only
-                // record status and advance i.
-                Controller.Instance.DirektTrigger(ActionSlotChildren[a].inPuts[1].name);
-                a++;
+                // input; startedCount counts how many have been started, so calls beyond childCount only
+                // record status and advance finishedCount.
+                Controller.Instance.DirektTrigger(ActionSlotChildren[startedCount].inPuts[1].name);
+                startedCount++;
             }
             inputStatus[id] = true;
 
-            i++;
-            // i starts at -1, so the output fires on call number childCount + 1: one call for
+            finishedCount++;
+            // finishedCount starts at -1, so the output fires on call number childCount + 1: one call for
             // the collector's own input plus one per started child. With 3 children, the fourth
-            // increment (i = 3) fires.
-            if (i == childCount)
+            // increment (finishedCount = 3) fires.
+            if (finishedCount == childCount)
             {
                 TriggerOutput(outPuts[0].name);
 
@@ -149,8 +149,8 @@ public class CollectorAction : ActionObject, ISerializable
             }
             inputStatus[id] = true;
 
-            i++;
-            if (i == inputsList.Count)
+            finishedCount++;
+            if (finishedCount == inputsList.Count)
             {
                 TriggerOutput(outPuts[0].name);
 
@@ -241,15 +241,15 @@ public class CollectorAction : ActionObject, ISerializable
     /// </summary>
     private int CountChildWithComponent()
     {
-        int a = 0;
+        int count = 0;
         ActionSlotChildren = ActionSlot.GetComponentsInChildren<ActionObject>();
         foreach (ActionObject actionObject in ActionSlotChildren)
             if (!actionObject.action.Contains("GameObject"))
             {
-                a++;
+                count++;
             }
 
-        return a;
+        return count;
     }
 
     public override void Reset()
@@ -264,8 +264,8 @@ public class CollectorAction : ActionObject, ISerializable
         // The next trigger starts a new run, as after Start.
         inputsList.Clear();
         firstTriggered = true;
-        a = 0;
-        i = -1;
+        startedCount = 0;
+        finishedCount = -1;
     }
 
     //For loading a save
@@ -309,7 +309,7 @@ public class CollectorAction : ActionObject, ISerializable
     private List<string> GameObjectConnectionList = new List<string>();
     private List<string> ActionConnectionList = new List<string>();
 
-    private IEnumerator Parenting(int Value)
+    private IEnumerator Parenting(int slotIndex)
     {
         // Five frames are waited out, and in each of them the coroutine also waits while the
         // loading screen is up, so the restored actions exist before they are looked up by id.
@@ -325,17 +325,17 @@ public class CollectorAction : ActionObject, ISerializable
         yield return null;
 
 
-        Debug.Log(Value);
-        Transform Child = ActionSlot.transform.GetChild(Value);
+        Debug.Log(slotIndex);
+        Transform Child = ActionSlot.transform.GetChild(slotIndex);
         ReferenceSaver Parent = Child.GetComponent<ReferenceSaver>();
 
         // An empty string marks a slot that held no action when saved; the list comes from the
         // save, so its length must match the slots now under ActionSlot.
-        if (ActionChildrenList[Value] != "")
+        if (ActionChildrenList[slotIndex] != "")
         {
-            GameObject ActionGO = Controller.Instance.GetActionById(ActionChildrenList[Value]).gameObject;
+            GameObject ActionGO = Controller.Instance.GetActionById(ActionChildrenList[slotIndex]).gameObject;
             var outPutAction = ActionGO.GetComponent<MouseDragBehaviour>();
-            DropArea ActionDropArea = ActionSlot.transform.GetChild(Value).GetComponentInChildren<DropArea>();
+            DropArea ActionDropArea = ActionSlot.transform.GetChild(slotIndex).GetComponentInChildren<DropArea>();
             ActionDropArea.Drop(outPutAction);
 
 
@@ -356,11 +356,11 @@ public class CollectorAction : ActionObject, ISerializable
             ActionGO.transform.localScale = Vector3.one;
         }
 
-        if (GameObjectChildrenList[Value] != "")
+        if (GameObjectChildrenList[slotIndex] != "")
         {
             // The ExtendGO part is shown before the GameObject is dropped into it.
             Child.transform.Find("ExtendGO").gameObject.SetActive(true);
-            GameObject GameObjectGO = Controller.Instance.GetActionById(GameObjectChildrenList[Value]).gameObject;
+            GameObject GameObjectGO = Controller.Instance.GetActionById(GameObjectChildrenList[slotIndex]).gameObject;
             GameObjectConnectionList = new List<string>();
             GameObjectConnectionList = Controller.Instance.GetOutputConnectionsToObject(GameObjectGO.name);
             GameObject GameObjectTargetAction = GameObjectGO.transform.parent.Find(GameObjectConnectionList[0]).gameObject;

@@ -354,12 +354,12 @@ public class Controller : MonoBehaviour, ISerializable
         //Connect based on ID.
         CleanupV2();
 
-        // The four lists run in parallel, one entry per connection. start1 and end1 hold endpoint
-        // names, and start2 and end2 hold action IDs.
-        var start1 = new List<string>();
-        var start2 = new List<string>();
-        var end1 = new List<string>();
-        var end2 = new List<string>();
+        // The four lists run in parallel, one entry per connection. startEndpoints and endEndpoints
+        // hold endpoint names, and startActionIds and endActionIds hold action IDs.
+        var startEndpoints = new List<string>();
+        var startActionIds = new List<string>();
+        var endEndpoints = new List<string>();
+        var endActionIds = new List<string>();
 
         foreach (var outerConn in controller.connections) {
             try {
@@ -367,13 +367,13 @@ public class Controller : MonoBehaviour, ISerializable
                 // Finds the saved action that owns each endpoint, then translates it to the new
                 // action's ID. Any connection whose action or endpoint cannot be translated is
                 // dropped silently.
-                var go = translationTable[controller.actions.First(x => x.Value.GetOutputs().Any(y => y.Equals(conn.fromId)) || x.Value.GetInputs().Any(y => y.Equals(conn.fromId))).Key];
-                var id = translationTable[controller.actions.First(x => x.Value.GetOutputs().Any(y => y.Equals(conn.toId)) || x.Value.GetInputs().Any(y => y.Equals(conn.toId))).Key];
+                var startActionId = translationTable[controller.actions.First(x => x.Value.GetOutputs().Any(y => y.Equals(conn.fromId)) || x.Value.GetInputs().Any(y => y.Equals(conn.fromId))).Key];
+                var endActionId = translationTable[controller.actions.First(x => x.Value.GetOutputs().Any(y => y.Equals(conn.toId)) || x.Value.GetInputs().Any(y => y.Equals(conn.toId))).Key];
 
-                start1.Add(translationTableInOutputs[conn.fromId]);
-                start2.Add(go);
-                end1.Add(translationTableInOutputs[conn.toId]);
-                end2.Add(id);
+                startEndpoints.Add(translationTableInOutputs[conn.fromId]);
+                startActionIds.Add(startActionId);
+                endEndpoints.Add(translationTableInOutputs[conn.toId]);
+                endActionIds.Add(endActionId);
             }
             catch (Exception) {
             }
@@ -393,10 +393,10 @@ public class Controller : MonoBehaviour, ISerializable
         // The connections are rebuilt through the same StartConnection and EndConnection path used
         // for mouse input. The frame between the two calls lets LineDrawer register the started
         // line.
-        for (var i = 0; i < start1.Count; i++) {
-            StartConnection(start1[i], start2[i]);
+        for (var i = 0; i < startEndpoints.Count; i++) {
+            StartConnection(startEndpoints[i], startActionIds[i]);
             yield return null;
-            EndConnection(end1[i], end2[i]);
+            EndConnection(endEndpoints[i], endActionIds[i]);
         }
 
         //Cleanup unused inputs

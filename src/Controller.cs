@@ -400,13 +400,13 @@ public class Controller : MonoBehaviour, ISerializable
         }
 
         //Cleanup unused inputs
-        foreach (var actt in translationTableInOutputs) {
+        foreach (var endpointKv in translationTableInOutputs) {
             // Destroys every remaining object whose name is a saved endpoint ID. This is repeated
             // because several objects may share the name and Find returns only one at a time.
-            var inputGo = GameObject.Find(actt.Key);
+            var inputGo = GameObject.Find(endpointKv.Key);
             while (inputGo != null) {
-                DestroyImmediate(GameObject.Find(actt.Key));
-                inputGo = GameObject.Find(actt.Key);
+                DestroyImmediate(GameObject.Find(endpointKv.Key));
+                inputGo = GameObject.Find(endpointKv.Key);
             }
         }
 
@@ -649,17 +649,17 @@ public class Controller : MonoBehaviour, ISerializable
 
         if (actions[actionID].LimitInputTypes())
         {
-            List<Type> test = actions[actionID].GetAcceptedInputTypes();
+            List<Type> acceptedTypes = actions[actionID].GetAcceptedInputTypes();
             var currentAction = actions[currentOutput].GetComponent<ActionObject>();
             var weHaveConnection = false;
-            foreach (Type t in test) {
+            foreach (Type t in acceptedTypes) {
                 if (t == currentAction.GetType()) {
                     weHaveConnection = true;
                     var weld = actions[actionID] is WeldAction;
-                    var is2 = actions[actionID].GetInput(inputID);
+                    var targetInput = actions[actionID].GetInput(inputID);
                     // For a weld target, the timer flag is set only when the connection goes to
                     // the first input and that input has no connection yet.
-                    var timer = weld && !HasConnectionByEndpoint(actions[actionID].inPuts[0].name) && (actions[actionID].inPuts[0] == is2);
+                    var timer = weld && !HasConnectionByEndpoint(actions[actionID].inPuts[0].name) && (actions[actionID].inPuts[0] == targetInput);
                     AddConnection(LineDrawer.Instance.EndConnection(actions[actionID].GetInput(inputID).GetComponent<RectTransform>(), inputID, timer));
                     break;
                 }
@@ -676,8 +676,8 @@ public class Controller : MonoBehaviour, ISerializable
         else
         {
             var weld = actions[actionID] is WeldAction;
-            var is2 = actions[actionID].GetInput(inputID);
-            var timer = weld && !HasConnectionByEndpoint(actions[actionID].inPuts[0].name) && (actions[actionID].inPuts[0] == is2);
+            var targetInput = actions[actionID].GetInput(inputID);
+            var timer = weld && !HasConnectionByEndpoint(actions[actionID].inPuts[0].name) && (actions[actionID].inPuts[0] == targetInput);
             if (overRideConnectionInputCheck)
             {
                 timer = true;
@@ -1043,10 +1043,10 @@ public class Controller : MonoBehaviour, ISerializable
         actionList.Reverse();
 
         //First disable all
-        var allPositionAction = FindObjectsOfType<ActionObject>();
+        var allActions = FindObjectsOfType<ActionObject>();
         // Every action is first reset to its start state, so steps after the clicked one are
         // undone. A weld restore waits a frame after each weld.
-        foreach (var action in allPositionAction) {
+        foreach (var action in allActions) {
             if (action is HoldPositionAction holdTemp) {
                 holdTemp.StartPosition();
             } else if (action is PositionAction posTemp) {
@@ -1127,16 +1127,16 @@ public class Controller : MonoBehaviour, ISerializable
 
             // Holds the action reached last. A run of connections that lead to the same action is
             // handled only once, but duplicates that are not adjacent still get through.
-            var cheatCode = (ActionObject)null;
+            ActionObject lastReached = null;
             foreach (var inPut in currentAction.inPuts) {
                 if (HasConnectionByEndpoint(inPut.name)) {
                     foreach (var connection in GetConnectionsByEndPointId(inPut.name)) {
                         var newAction = GetActionByInOut(connection.fromId);
-                        if (cheatCode == newAction) {
+                        if (lastReached == newAction) {
                             continue;
                         }
 
-                        cheatCode = newAction;
+                        lastReached = newAction;
 
                         // A weld already in the list is neither added nor walked again. Other
                         // types can be added more than once.
@@ -1171,11 +1171,11 @@ public class Controller : MonoBehaviour, ISerializable
                 if (HasConnectionByEndpoint(outPut.name)) {
                     foreach (var connection in GetConnectionsByEndPointId(outPut.name)) {
                         var newAction = GetActionByInOut(connection.toId);
-                        if (cheatCode == newAction) {
+                        if (lastReached == newAction) {
                             continue;
                         }
 
-                        cheatCode = newAction;
+                        lastReached = newAction;
                         if (retval.Contains(newAction) && newAction is WeldAction) {
                             continue;
                         }

@@ -132,7 +132,7 @@ public class Controller : MonoBehaviour, ISerializable
                         actNewWaiter.InputEnded();
                         actNewWaiter.taktTime = ((WaiterAction)actionKv.Value).taktTime;
                         actNew.inPuts.Clear();
-                        foreach (KeyValuePair<string, GameObject> value in ((WaiterAction)actNew).inIDs) {
+                        foreach (KeyValuePair<string, GameObject> value in actNew.inIDs) {
                             actNew.inPuts.Add(value.Value);
                         }
 

@@ -43,7 +43,7 @@ public class DummyControlUnit : MonoBehaviour
    /// </summary>
    public void AddItemInFreeCell(DragAndDropItem item)
    {
-      var cells = GetComponentsInChildren<DragAndDropCell>() as DragAndDropCell[];
+      var cells = GetComponentsInChildren<DragAndDropCell>();
       foreach(var cell in cells)
       {
          if(cell != null && cell.GetItem() == null)
@@ -60,7 +60,7 @@ public class DummyControlUnit : MonoBehaviour
    /// </summary>
    public void RemoveFirstItem()
    {
-      var cells = GetComponentsInChildren<DragAndDropCell>() as DragAndDropCell[];
+      var cells = GetComponentsInChildren<DragAndDropCell>();
       foreach(var cell in cells)
       {
          if(cell != null && cell.GetItem() != null)

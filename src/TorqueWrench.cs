@@ -118,22 +118,22 @@ public class TorqueWrench : MonoBehaviour
 			helper2.transform.localPosition = new Vector3(x: localPosition.x, y: 0, z: localPosition.z);
 			Vector3 eulerAngles = ConvertQuant2Euler(helper.transform.localRotation);
 			helper.transform.LookAt(helper2.transform, helper.transform.up);
-			Vector3 vector = eulerAngles - ConvertQuant2Euler(helper.transform.localRotation);
+			Vector3 moveDelta = eulerAngles - ConvertQuant2Euler(helper.transform.localRotation);
 			
 			// A backward turn plays the sound; only forward turns count toward the angle.
-			if (vector.z < -0.01f && !audio.isPlaying){
+			if (moveDelta.z < -0.01f && !audio.isPlaying){
 				audio.Play();
 			}
 
-			if (vector.z > 0.01f)
+			if (moveDelta.z > 0.01f)
 			{
 				// Deltas over 180 degrees are skipped as a wrap past 0/360, not a real turn.
-				if (vector.z > 180)
+				if (moveDelta.z > 180)
 				{
-					Debug.Log("!!!!! moveDelta.z > 180  : " + vector.z);
+					Debug.Log("!!!!! moveDelta.z > 180  : " + moveDelta.z);
 					return;
 				}
-				currentAngle += vector.z;
+				currentAngle += moveDelta.z;
 				// With 360 needed, 36 frames of 10 degrees finish the bolt.
 				if (currentAngle >= neededScrewInAngle)
 				{
@@ -151,40 +151,40 @@ public class TorqueWrench : MonoBehaviour
 	/// </summary>
 	public static Vector3 ConvertQuant2Euler(Quaternion quaternion)
 	{
-		float num;
-		float[] array = new float[3];
-		float[] array2 = new float[3];
-		num = Mathf.Atan2(2f * quaternion.x * quaternion.w + 2f * quaternion.y * quaternion.z, 1f - 2f * quaternion.x * quaternion.x - 2f * quaternion.z * quaternion.z);
-		array[0] = num * 180f / 3.14159274f;
-		if (array[0] < 0f)
+		float radians;
+		float[] degrees = new float[3];
+		float[] wrapped = new float[3];
+		radians = Mathf.Atan2(2f * quaternion.x * quaternion.w + 2f * quaternion.y * quaternion.z, 1f - 2f * quaternion.x * quaternion.x - 2f * quaternion.z * quaternion.z);
+		degrees[0] = radians * 180f / 3.14159274f;
+		if (degrees[0] < 0f)
 		{
-			array2[0] = 180f + (180f + array[0]);
+			wrapped[0] = 180f + (180f + degrees[0]);
 		}
-		if (array[0] > 0f)
+		if (degrees[0] > 0f)
 		{
-			array2[0] = array[0];
+			wrapped[0] = degrees[0];
 		}
 		
-		num = Mathf.Asin(2f * quaternion.x * quaternion.y + 2f * quaternion.z * quaternion.w);
-		array[1] = num * 180f / 3.14159274f;
-		if (array[1] < 0f)
+		radians = Mathf.Asin(2f * quaternion.x * quaternion.y + 2f * quaternion.z * quaternion.w);
+		degrees[1] = radians * 180f / 3.14159274f;
+		if (degrees[1] < 0f)
 		{
-			array2[1] = 180f + (180f + array[1]);
+			wrapped[1] = 180f + (180f + degrees[1]);
 		}
-		if (array[1] > 0f)
+		if (degrees[1] > 0f)
 		{
-			array2[1] = array[1];
+			wrapped[1] = degrees[1];
 		}
-		num = Mathf.Atan2(2f * quaternion.y * quaternion.w + 2f * quaternion.x * quaternion.z, 1f - 2f * quaternion.y * quaternion.y - 2f * quaternion.z * quaternion.z);
-		array[2] = num * 180f / 3.14159274f;
-		if (array[2] < 0f)
+		radians = Mathf.Atan2(2f * quaternion.y * quaternion.w + 2f * quaternion.x * quaternion.z, 1f - 2f * quaternion.y * quaternion.y - 2f * quaternion.z * quaternion.z);
+		degrees[2] = radians * 180f / 3.14159274f;
+		if (degrees[2] < 0f)
 		{
-			array2[2] = 180f + (180f + array[2]);
+			wrapped[2] = 180f + (180f + degrees[2]);
 		}
-		if (array[2] > 0f)
+		if (degrees[2] > 0f)
 		{
-			array2[2] = array[2];
+			wrapped[2] = degrees[2];
 		}
-		return new Vector3(array2[0], array2[1], array2[2]);
+		return new Vector3(wrapped[0], wrapped[1], wrapped[2]);
 	}
 }

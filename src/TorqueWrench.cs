@@ -155,7 +155,7 @@ public class TorqueWrench : MonoBehaviour
 		float[] degrees = new float[3];
 		float[] wrapped = new float[3];
 		radians = Mathf.Atan2(2f * quaternion.x * quaternion.w + 2f * quaternion.y * quaternion.z, 1f - 2f * quaternion.x * quaternion.x - 2f * quaternion.z * quaternion.z);
-		degrees[0] = radians * 180f / 3.14159274f;
+		degrees[0] = radians * 180f / Mathf.PI;
 		if (degrees[0] < 0f)
 		{
 			wrapped[0] = 180f + (180f + degrees[0]);
@@ -166,7 +166,7 @@ public class TorqueWrench : MonoBehaviour
 		}
 		
 		radians = Mathf.Asin(2f * quaternion.x * quaternion.y + 2f * quaternion.z * quaternion.w);
-		degrees[1] = radians * 180f / 3.14159274f;
+		degrees[1] = radians * 180f / Mathf.PI;
 		if (degrees[1] < 0f)
 		{
 			wrapped[1] = 180f + (180f + degrees[1]);
@@ -176,7 +176,7 @@ public class TorqueWrench : MonoBehaviour
 			wrapped[1] = degrees[1];
 		}
 		radians = Mathf.Atan2(2f * quaternion.y * quaternion.w + 2f * quaternion.x * quaternion.z, 1f - 2f * quaternion.y * quaternion.y - 2f * quaternion.z * quaternion.z);
-		degrees[2] = radians * 180f / 3.14159274f;
+		degrees[2] = radians * 180f / Mathf.PI;
 		if (degrees[2] < 0f)
 		{
 			wrapped[2] = 180f + (180f + degrees[2]);

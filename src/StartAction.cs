@@ -65,9 +65,9 @@ public class StartAction : ActionObject
 
         // Every FinishAction timer starts at the same moment as the level so the measured times
         // share one origin.
-        foreach (FinishAction var in FindObjectsOfType<FinishAction>())
+        foreach (FinishAction finishAction in FindObjectsOfType<FinishAction>())
         {
-            var.StartTimer();
+            finishAction.StartTimer();
         }
 
         // The belt is flagged as started before InitItems so the items it creates see a running
@@ -152,21 +152,21 @@ public class StartAction : ActionObject
             {
                 ActionObject ao = Controller.Instance.GetActionByInOut(con.fromId);
 
-                GameObject temp = null;
+                GameObject go = null;
 
                 if (ao is GameObjectAction)
                 {
-                    temp = (ao as GameObjectAction).GetGameObject();
+                    go = (ao as GameObjectAction).GetGameObject();
                 }
                 if (ao is WeldAction)
                 {
-                    temp = (ao as WeldAction).GetGameObject();
+                    go = (ao as WeldAction).GetGameObject();
                 }
                 if (ao is ToolAction)
                 {
-                    temp = (ao as ToolAction).GetGameObject();
+                    go = (ao as ToolAction).GetGameObject();
                 }
-                resultgo.Add(temp);
+                resultgo.Add(go);
             }
 
             return resultgo;
@@ -180,9 +180,9 @@ public class StartAction : ActionObject
 
     public void PositionResaver()
     {
-        foreach (PositionAction var in FindObjectsOfType<PositionAction>())
+        foreach (PositionAction positionAction in FindObjectsOfType<PositionAction>())
         {
-            var.GetInputGO();
+            positionAction.GetInputGO();
         }
     }
 

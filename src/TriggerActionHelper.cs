@@ -18,8 +18,8 @@ public class TriggerActionHelper : MonoBehaviour
 	private void OnTriggerEnter(Collider other)
 	{
 		// Only hands trigger; other colliders are ignored.
-		HackedHand componentInParent = other.GetComponentInParent<HackedHand>();
-		if (!componentInParent)
+		HackedHand hand = other.GetComponentInParent<HackedHand>();
+		if (!hand)
 		{
 			return;
 		}

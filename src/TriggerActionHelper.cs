@@ -24,7 +24,7 @@ public class TriggerActionHelper : MonoBehaviour
 			return;
 		}
 
-		if ((bool)ta)
+		if (ta)
 		{
 			ta.TriggerNow();
 		}

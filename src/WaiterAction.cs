@@ -131,10 +131,8 @@ public class WaiterAction : ActionObject, ISerializable {
         }
 
         // 3, update height
-        var pos = inputParent.GetComponent<RectTransform>().localPosition;
         var posY = inputParent.GetComponent<RectTransform>().localPosition.y;
         var posZ = inputParent.GetComponent<RectTransform>().localPosition.z;
-        pos = inputParent.GetComponent<RectTransform>().localPosition;
         inputParent.GetComponent<RectTransform>().localPosition = new Vector3(-115f, posY, posZ);
 
         // Height is 100 plus 55 per input, and never less than 200. Three inputs give 265; one

@@ -172,10 +172,10 @@ public class WaiterAction : ActionObject, ISerializable {
             // Commas and dots both become the culture's decimal separator, so either can be typed.
             taktTimeInput.text = taktTimeInput.text.Replace(',', numberformat.CurrencyDecimalSeparator[0]);
             taktTimeInput.text = taktTimeInput.text.Replace('.', numberformat.CurrencyDecimalSeparator[0]);
-            var value2 = Convert.ToSingle(taktTimeInput.text, currentCulture);
-            taktTimeInput.text = value2.ToString("F2");
+            var newTaktTime = Convert.ToSingle(taktTimeInput.text, currentCulture);
+            taktTimeInput.text = newTaktTime.ToString("F2");
             // taktTime is the value read from the rewritten field text, as shown.
-            taktTime = value2;
+            taktTime = newTaktTime;
         }
         catch (Exception e) {
             Debug.LogWarning("not parsable number(?) in holdTime inputfield!");

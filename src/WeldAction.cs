@@ -118,10 +118,10 @@ public class WeldAction : ActionObject, ISerializable {
         // Returns null when any lookup throws. For example, fewer than two inPuts makes inPuts[1]
         // fail.
         try {
-            var urlsList = Controller.Instance.GetConnectionsToObject(name);
+            var connectionIds = Controller.Instance.GetConnectionsToObject(name);
             var goList = new List<GameObject>();
 
-            foreach (var id in urlsList) {
+            foreach (var id in connectionIds) {
                 var c = Controller.Instance.GetConnectionById(id);
 
                 // Get only not fittingActions connections

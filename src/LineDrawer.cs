@@ -98,14 +98,14 @@ public class LineDrawer : MonoBehaviour
 
                 intersections.Insert(1, i0);
                 int index = 2;
-                bool weldended = false;
+                bool diagonal = false;
                 // If those corners differ in both x and y they are diagonal, so a third corner
                 // (i0.x, i2.y) is added to keep the detour along the edges.
                 if (i0.x != i2.x && i0.y != i2.y)
                 {
                     intersections.Insert(index, new Vector2(i0.x, i2.y));
                     index++;
-                    weldended = true;
+                    diagonal = true;
                 }
                 intersections.Insert(index, i2);
 
@@ -114,7 +114,7 @@ public class LineDrawer : MonoBehaviour
                 // position, so the offset converts them.
                 Vector2 offset = -lr.transform.position;
                 points.Insert(points.Count - 1, i0 + offset);
-                if (weldended)
+                if (diagonal)
                 {
                     points.Insert(points.Count - 1, new Vector2(i0.x, i2.y) + offset);
                 }
@@ -133,8 +133,8 @@ public class LineDrawer : MonoBehaviour
                 }
                 else
                 {
-                    Vector2 am = ClosestPoint(intersections[0], sides);
-                    points.Insert(points.Count - 1, am + offset);
+                    Vector2 corner = ClosestPoint(intersections[0], sides);
+                    points.Insert(points.Count - 1, corner + offset);
                     lr.Points = points.ToArray();
                 }
             }

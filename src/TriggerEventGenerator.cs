@@ -467,19 +467,19 @@ public class TriggerEventGenerator : MonoBehaviour
     /// </summary>
     private void RemoveOldColliders(string colliderObjectName)
     {
-        var transform = this.transform.Find(colliderObjectName);
-        if (transform != null)
+        var holder = this.transform.Find(colliderObjectName);
+        if (holder != null)
         {
-            GILES.pb_ObjectUtility.Destroy(transform.gameObject);
+            GILES.pb_ObjectUtility.Destroy(holder.gameObject);
         }
 
         var i = 2;
         while (true)
         {
-            transform = this.transform.Find(colliderObjectName + "_" + i++);
-            if (transform != null)
+            holder = this.transform.Find(colliderObjectName + "_" + i++);
+            if (holder != null)
             {
-                GILES.pb_ObjectUtility.Destroy(transform.gameObject);
+                GILES.pb_ObjectUtility.Destroy(holder.gameObject);
             }
             else
             {

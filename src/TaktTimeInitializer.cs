@@ -25,11 +25,11 @@ public class TaktTimeInitializer : MonoBehaviour
     public void ShowTaktTimeWindow()
     {
         UserManager.User current = UserManager.instance.GetUserByName(SavedUser.instance.currentUser.Value.Username);
-        string current1 = SavedUser.instance.levelName;
+        string levelName = SavedUser.instance.levelName;
         List<UserManager.Training> unorderedtrainings = new List<Training>();
         foreach (var training in current.trainings ?? new List<Training>())
         {
-            if (training.Name == current1)
+            if (training.Name == levelName)
             {
                 unorderedtrainings.Add(training);
             }
@@ -37,28 +37,28 @@ public class TaktTimeInitializer : MonoBehaviour
         // The last matching entry is taken as the latest run; with no run of this level there is
         // no row to build.
         if (unorderedtrainings.Count == 0) return;
-        UserManager.Training lastest = unorderedtrainings[unorderedtrainings.Count - 1];
+        UserManager.Training latest = unorderedtrainings[unorderedtrainings.Count - 1];
         // The helper is an inactive template; rows are clones placed under the same parent.
-        TaktTimeHelper TTH = FindObjectOfType<TaktTimeHelper>(true);
-        foreach (var action in lastest.Actions)
+        TaktTimeHelper template = FindObjectOfType<TaktTimeHelper>(true);
+        foreach (var action in latest.Actions)
         {
             if (!Blacklisted(action.actionType))
             {
-                ActionObject AO = Controller.Instance.GetActionById(action.actionName);
+                ActionObject actionObject = Controller.Instance.GetActionById(action.actionName);
 
-                Connection[] cons = Controller.Instance.GetConnectionsByEndPointId(AO.outPuts[0].name);
-                bool include = false;
+                Connection[] cons = Controller.Instance.GetConnectionsByEndPointId(actionObject.outPuts[0].name);
+                bool leadsToWaiter = false;
                 foreach (Connection item in cons)
                 {
                     // Actions whose first output leads to a Waiter are left out of the table.
                     if (Controller.Instance.GetActionByInOut(item.toId).action.Contains("Waiter"))
                     {
-                        include = true;
+                        leadsToWaiter = true;
                     }
                 }
 
                 GameObject obj = null;
-                switch (AO)
+                switch (actionObject)
                 {
                     case ToolAction ta:
                         obj = ta.GetToolObject();
@@ -69,47 +69,47 @@ public class TaktTimeInitializer : MonoBehaviour
                     default:
                         break;
                 }
-                if (!include)
+                if (!leadsToWaiter)
                 {
                     // Cloning an inactive template keeps it inactive, so the clone is activated
                     // explicitly.
-                    TaktTimeHelper temp = Instantiate(TTH, TTH.transform.parent);
-                    temp.actionObject = AO;
-                    temp.gameObject.SetActive(true);
+                    TaktTimeHelper row = Instantiate(template, template.transform.parent);
+                    row.actionObject = actionObject;
+                    row.gameObject.SetActive(true);
                     if (obj)
-                        temp.actionName.text = action.actionType + "\n" + obj.name;
+                        row.actionName.text = action.actionType + "\n" + obj.name;
                     else
-                        temp.actionName.text = action.actionType;
-                    temp.GetComponentInChildren<ShowSelection>().actionName = action.actionName;
-                    for (int i = 0; i < lastest.Actions.Count; i++)
+                        row.actionName.text = action.actionType;
+                    row.GetComponentInChildren<ShowSelection>().actionName = action.actionName;
+                    for (int i = 0; i < latest.Actions.Count; i++)
                     {
-                        if (lastest.Actions[i].actionName == AO.name)
+                        if (latest.Actions[i].actionName == actionObject.name)
                         {
-                            temp.takt.text = AO.taktTime.ToString();
-                            temp.spent.text = AO.spentTimeOnAction.ToString();
+                            row.takt.text = actionObject.taktTime.ToString();
+                            row.spent.text = actionObject.spentTimeOnAction.ToString();
                         }
                     }
-                    if (AO.spentTimeOnAction > AO.taktTime)
+                    if (actionObject.spentTimeOnAction > actionObject.taktTime)
                     {
-                        temp.takt.color = Color.red;
-                        temp.spent.color = Color.red;
-                        temp.actionName.color = Color.red;
+                        row.takt.color = Color.red;
+                        row.spent.color = Color.red;
+                        row.actionName.color = Color.red;
                     }
                 }
             }
         }
         // Fewer than 4 children means the template plus at most two rows, so all optimization
         // entries are shown red.
-        if (TTH.transform.parent.childCount < 4)
+        if (template.transform.parent.childCount < 4)
         {
-            foreach (var child in TTH.transform.parent.GetComponentsInChildren<OptimizationHelper>(true))
+            foreach (var child in template.transform.parent.GetComponentsInChildren<OptimizationHelper>(true))
             {
                 child.actionName.color = Color.red;
                 child.time.color = Color.red;
             }
             return;
         }
-        var sortedlist = TTH.transform.parent.GetComponentsInChildren<OptimizationHelper>(true);
+        var sortedlist = template.transform.parent.GetComponentsInChildren<OptimizationHelper>(true);
     }
     /// <summary>
     /// Substring match on the action type name; any type containing one of these words gets no row.

@@ -17,7 +17,7 @@ public class TanodaClient : MonoBehaviour
 
     TcpClient client;
 
-    Thread t;
+    Thread receiveThread;
     public Transform[] MyPlayer;
     public Transform[] RemotePlayer;
     Vector3[] RemotePos, RemoteRot;
@@ -26,7 +26,7 @@ public class TanodaClient : MonoBehaviour
     public Transform[] RemoteLocalPlayer;
     Vector3[] RemoteLocalPos, RemoteLocalRot;
 
-    System.Net.Sockets.Socket s;
+    System.Net.Sockets.Socket socket;
     // Start is called before the first frame update
     System.Collections.IEnumerator Start()
     {
@@ -38,20 +38,20 @@ public class TanodaClient : MonoBehaviour
 
         yield return null; // wait
 
-        s = new System.Net.Sockets.Socket(System.Net.Sockets.AddressFamily.InterNetwork, System.Net.Sockets.SocketType.Stream, System.Net.Sockets.ProtocolType.Tcp);
+        socket = new System.Net.Sockets.Socket(System.Net.Sockets.AddressFamily.InterNetwork, System.Net.Sockets.SocketType.Stream, System.Net.Sockets.ProtocolType.Tcp);
         try
         {
-            s.Connect(serverIp, PORT_NO);
-            if (s.Connected)
+            socket.Connect(serverIp, PORT_NO);
+            if (socket.Connected)
             {
                 // Every message, this greeting included, ends with {EOS}, which the receiver uses
                 // to split the stream.
-                string smth = "helószija!{EOS}";
-                byte[] byteBuffer = Encoding.GetEncoding("iso-8859-1").GetBytes(smth);
-                s.Send(byteBuffer, 0, byteBuffer.Length, System.Net.Sockets.SocketFlags.None);
+                string greeting = "helószija!{EOS}";
+                byte[] byteBuffer = Encoding.GetEncoding("iso-8859-1").GetBytes(greeting);
+                socket.Send(byteBuffer, 0, byteBuffer.Length, System.Net.Sockets.SocketFlags.None);
 
-                t = new Thread(new ThreadStart(StartRecieve));
-                t.Start();
+                receiveThread = new Thread(new ThreadStart(StartRecieve));
+                receiveThread.Start();
             }
         } catch(Exception e)
         {
@@ -82,7 +82,7 @@ public class TanodaClient : MonoBehaviour
     {
         while (true)
         {
-            if (!s.Connected)
+            if (!socket.Connected)
             {
                 yield return null;
                 continue;
@@ -96,16 +96,16 @@ public class TanodaClient : MonoBehaviour
                 Transform tr = MyPlayer[i];
                 // Wire form, e.g. "{POS}2;1.5;0;-3;{EOS}"; the trailing ';' leaves an empty fifth
                 // chunk after splitting.
-                s.Send(Encoding.GetEncoding("iso-8859-1").GetBytes(
+                socket.Send(Encoding.GetEncoding("iso-8859-1").GetBytes(
                    "{POS}" + i + ";" + Macro.FtoS(tr.position.x, '.') + ";" + Macro.FtoS(tr.position.y, '.') + ";" + Macro.FtoS(tr.position.z, '.') + ";{EOS}"));
-                s.Send(Encoding.GetEncoding("iso-8859-1").GetBytes(
+                socket.Send(Encoding.GetEncoding("iso-8859-1").GetBytes(
                    "{ROT}" + i + ";" + Macro.FtoS(tr.eulerAngles.x, '.') + ";" + Macro.FtoS(tr.eulerAngles.y, '.') + ";" + Macro.FtoS(tr.eulerAngles.z, '.') + ";{EOS}"));
 
             }
             for (int i = 0; i < MyLocalPlayer.Length; ++i)
             {
                 Transform tr = MyLocalPlayer[i];
-                s.Send(Encoding.GetEncoding("iso-8859-1").GetBytes(
+                socket.Send(Encoding.GetEncoding("iso-8859-1").GetBytes(
                    "{ROTL}" + i + ";" + Macro.FtoS(tr.localEulerAngles.x, '.') + ";" + Macro.FtoS(tr.localEulerAngles.y, '.') + ";" + Macro.FtoS(tr.localEulerAngles.z, '.') + ";{EOS}"));
 
             }
@@ -123,12 +123,12 @@ public class TanodaClient : MonoBehaviour
     }
     public void RequestGO(string goname)
     {
-        if (!s.Connected)
+        if (!socket.Connected)
         {
             return;
         }
         // goname must not contain "{EOS}", or the receiver splits it into two messages.
-        s.Send(Encoding.GetEncoding("iso-8859-1").GetBytes(
+        socket.Send(Encoding.GetEncoding("iso-8859-1").GetBytes(
            "{REQ}" + goname + "{EOS}"));
     }
 
@@ -206,30 +206,30 @@ public class TanodaClient : MonoBehaviour
 
     void StartRecieve()
     {
-        string message = "";
+        string eosMatch = "";
         List<byte> currentMessage = new List<byte>();
         while (true)
         {
             try
             {
                 byte[] byteBuffer = new byte[1];
-                if (s.Receive(byteBuffer, 1, System.Net.Sockets.SocketFlags.None) > 0)
+                if (socket.Receive(byteBuffer, 1, System.Net.Sockets.SocketFlags.None) > 0)
                 {
                     string readbyte = Encoding.GetEncoding("iso-8859-1").GetString(byteBuffer);
-                    // message holds how much of "{EOS}" has matched so far; those bytes stay out
+                    // eosMatch holds how much of "{EOS}" has matched so far; those bytes stay out
                     // of the payload until the match completes or fails.
-                    if ((readbyte == "{" && message == "") ||
-                       (readbyte == "E" && message == "{") ||
-                       (readbyte == "O" && message == "{E") ||
-                       (readbyte == "S" && message == "{EO") ||
-                       (readbyte == "}" && message == "{EOS"))
+                    if ((readbyte == "{" && eosMatch == "") ||
+                       (readbyte == "E" && eosMatch == "{") ||
+                       (readbyte == "O" && eosMatch == "{E") ||
+                       (readbyte == "S" && eosMatch == "{EO") ||
+                       (readbyte == "}" && eosMatch == "{EOS"))
                     {
-                        message += readbyte;
-                        if (message == "{EOS}")
+                        eosMatch += readbyte;
+                        if (eosMatch == "{EOS}")
                         {
                             string response = Encoding.GetEncoding("ISO-8859-1").GetString(currentMessage.ToArray());
                             currentMessage.Clear();
-                            message = "";
+                            eosMatch = "";
                             ProcessResponse(response);
                         }
                     }
@@ -237,11 +237,11 @@ public class TanodaClient : MonoBehaviour
                     {
                         // On a broken match the partly matched bytes belong to the payload, so
                         // they go in before the current byte.
-                        if (message != "")
+                        if (eosMatch != "")
                         {
-                            currentMessage.AddRange(Encoding.GetEncoding("ISO-8859-1").GetBytes(message));
+                            currentMessage.AddRange(Encoding.GetEncoding("ISO-8859-1").GetBytes(eosMatch));
                         }
-                        message = "";
+                        eosMatch = "";
                         currentMessage.Add(byteBuffer[0]);
                     }
                 }
@@ -254,7 +254,7 @@ public class TanodaClient : MonoBehaviour
             {
                 // Errors are swallowed; the loop ends only once the socket reports it is
                 // disconnected.
-                if (!s.Connected)
+                if (!socket.Connected)
                 {
                     break;
                 }
@@ -265,6 +265,6 @@ public class TanodaClient : MonoBehaviour
 
     private void OnDestroy()
     {
-        s?.Close();
+        socket?.Close();
     }
 }

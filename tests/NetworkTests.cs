@@ -234,7 +234,7 @@ public class NetworkTests : EngineTest
 
             // The device ending its side ends the receive thread; destroying the client closes its side.
             device.Shutdown(SocketShutdown.Send);
-            Assert.True(((Thread)typeof(TanodaClient).GetField("t", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(client)).Join(5000));
+            Assert.True(((Thread)typeof(TanodaClient).GetField("receiveThread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(client)).Join(5000));
             Object.Destroy(client.gameObject);
             EngineLoop.Frame();
             device.ReceiveTimeout = 5000;

@@ -39,21 +39,21 @@ public class RuntimeCADLoader : MonoBehaviour
             ThreeDXMLLoader.ParserFactory.Create()
         });
 
-        var loader = LoaderFactory.CreateStreamLoader(new MemoryStream(bytearray));
+        var streamLoader = LoaderFactory.CreateStreamLoader(new MemoryStream(bytearray));
         var type = CADTypeUtils.FromFileExtension(filename);
 
-        IModel model = _loader.Load(type, loader);
+        IModel model = _loader.Load(type, streamLoader);
 
-        int i = 0;
-        int v = 0;
-        // Any exception while reading the counts is ignored, and then i or v stays 0 and the model
+        int triangleCount = 0;
+        int vertexCount = 0;
+        // Any exception while reading the counts is ignored, and then a count stays 0 and the model
         // counts as empty.
         try
         {
             Debug.Log($"model.Triangles.Count: {model.Triangles.Count}");
-            i = model.Triangles.Count;
+            triangleCount = model.Triangles.Count;
             Debug.Log($"model.Vertices.Count: {model.Vertices.Count}");
-            v = model.Vertices.Count;
+            vertexCount = model.Vertices.Count;
             Debug.Log($"model.Parts.Count: {model.Parts.Count}");
             Debug.Log($"model.Facets.Count: {model.Facets.Count}");
         }
@@ -80,7 +80,7 @@ public class RuntimeCADLoader : MonoBehaviour
             SetupGameObject(modelObject);
             
         }
-        else if (i == 0 || v == 0)
+        else if (triangleCount == 0 || vertexCount == 0)
         {
             PopupManager.instance.ShowPopup("Invalid model", "The model was empty, or not recognizable. Try to save models as ASCII.");
         }
@@ -93,7 +93,7 @@ public class RuntimeCADLoader : MonoBehaviour
         }
 
         // Runs on every path, including the invalid-model popup.
-        loader.Close();
+        streamLoader.Close();
     }
 
     /// <summary>

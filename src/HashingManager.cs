@@ -89,23 +89,23 @@ public class HashingManager : pb_MonoBehaviourSingleton<HashingManager>
     {
         // Inactive objects are searched too.
         HashHolder[] objects = GameObject.FindObjectsOfType<HashHolder>(true);
-        foreach (HashHolder go in objects)
+        foreach (HashHolder holder in objects)
         {
             // A match on the hash loaded earlier wins over a current Hash and is copied into Hash.
-            if (go.oldLoadedHash == hash)
+            if (holder.oldLoadedHash == hash)
             {
-                go.gameObject.GetComponent<HashHolder>().Hash = go.oldLoadedHash;
-                return go.gameObject;
+                holder.gameObject.GetComponent<HashHolder>().Hash = holder.oldLoadedHash;
+                return holder.gameObject;
             }
         }
 
-        foreach (HashHolder go in objects)
+        foreach (HashHolder holder in objects)
         {
-            if (go.Hash == hash)
+            if (holder.Hash == hash)
             {
                 // Objects whose name contains "(Clone)" never match on Hash.
-                if (!go.name.Contains("(Clone)"))
-                    return go.gameObject;
+                if (!holder.name.Contains("(Clone)"))
+                    return holder.gameObject;
             }
         }
 

@@ -19,12 +19,12 @@ public class ResourceDeleter : MonoBehaviour
 
     private void ActualDelete()
     {
-        pb_PrefabBrowserItemButton pb_PBIB = GetComponentInParent<pb_PrefabBrowserItemButton>();
+        pb_PrefabBrowserItemButton itemButton = GetComponentInParent<pb_PrefabBrowserItemButton>();
 
         // An empty path marks an entry with no file behind it, and nothing is deleted then.
-        if (pb_PBIB.fullFilePath != "")
+        if (itemButton.fullFilePath != "")
         {
-            TagCloud tagCloud = pb_PBIB.asset.GetComponent<TagCloud>();
+            TagCloud tagCloud = itemButton.asset.GetComponent<TagCloud>();
             if (tagCloud)
             {
                 // Includes inactive objects, so every tag cloud pointing at the same file is
@@ -40,9 +40,9 @@ public class ResourceDeleter : MonoBehaviour
             }
             // The file is deleted before the browser entry is removed, and the reload at the end
             // rebuilds the list without it.
-            File.Delete(pb_PBIB.fullFilePath);
-            pb_PrefabBrowser.instance.DeleteAsset(pb_PBIB.asset);
-            Destroy(pb_PBIB.asset);
+            File.Delete(itemButton.fullFilePath);
+            pb_PrefabBrowser.instance.DeleteAsset(itemButton.asset);
+            Destroy(itemButton.asset);
             Destroy(transform.parent.gameObject); //Destroy entire bar that the button was associated with
 
             pb_PrefabBrowser.instance.ReloadAll();

@@ -386,7 +386,7 @@ public class NetworkManager : pb_MonoBehaviourSingleton<NetworkManager>
         }
     }
 
-    IEnumerator SaveCourse2(int id, string data,
+    IEnumerator SaveUncompressedCourse(int id, string data,
         System.Action<WSCourse> success)
     {
         if (dontUploadDEV)
@@ -587,17 +587,17 @@ public class NetworkManager : pb_MonoBehaviourSingleton<NetworkManager>
         var form = new WWWForm();
         form.AddField("courseId", selectedLevel.id);
         form.AddField("fileName", fileName);
-        byte[] boundary = null;
+        byte[] formData = null;
 
-        boundary = form.data;
-        if (boundary.Length == 0)
+        formData = form.data;
+        if (formData.Length == 0)
         {
-            boundary = null;
+            formData = null;
         }
 
         using UnityWebRequest www = UnityWebRequest.Delete(url + "files/delete-file");
 
-        www.uploadHandler = new UploadHandlerRaw(boundary);
+        www.uploadHandler = new UploadHandlerRaw(formData);
         www.SetRequestHeader("Authorization", "Bearer " + currentToken);
         foreach (var header in form.headers)
         {
@@ -627,17 +627,17 @@ public class NetworkManager : pb_MonoBehaviourSingleton<NetworkManager>
         var form = new WWWForm();
         form.AddField("courseId", selectedLevel.id);
         form.AddField("fileId", fileId);
-        byte[] boundary = null;
+        byte[] formData = null;
 
-        boundary = form.data;
-        if (boundary.Length == 0)
+        formData = form.data;
+        if (formData.Length == 0)
         {
-            boundary = null;
+            formData = null;
         }
 
         using UnityWebRequest www = UnityWebRequest.Delete(String.Format("{0}files/delete-file-by-id/{1}/{2}",forceDemo ? demoUrl : url, fileId, selectedLevel.id));
 
-        www.uploadHandler = new UploadHandlerRaw(boundary);
+        www.uploadHandler = new UploadHandlerRaw(formData);
         www.SetRequestHeader("Authorization", "Bearer " + currentToken);
         foreach (var header in form.headers)
         {
@@ -668,17 +668,17 @@ public class NetworkManager : pb_MonoBehaviourSingleton<NetworkManager>
 
         var form = new WWWForm();
         form.AddField("fileId", fileId);
-        byte[] boundary = null;
+        byte[] formData = null;
 
-        boundary = form.data;
-        if (boundary.Length == 0)
+        formData = form.data;
+        if (formData.Length == 0)
         {
-            boundary = null;
+            formData = null;
         }
 
         using UnityWebRequest www = UnityWebRequest.Delete(String.Format("{0}files/delete-file-by-id/{1}", url, fileId));
 
-        www.uploadHandler = new UploadHandlerRaw(boundary);
+        www.uploadHandler = new UploadHandlerRaw(formData);
         www.SetRequestHeader("Authorization", "Bearer " + currentToken);
         foreach (var header in form.headers)
         {
@@ -905,10 +905,10 @@ public class NetworkManager : pb_MonoBehaviourSingleton<NetworkManager>
         form.AddField("courseId", selectedLevel.id);
         form.AddField("userId", wsActions.userId);
         form.AddField("savedActions", wsActions.ActionsToArray());
-        string tt = JsonUtility.ToJson(wsActions);
-        using UnityWebRequest www = UnityWebRequest.Post(url + "statistics/create-tact-statistics", tt);
+        string json = JsonUtility.ToJson(wsActions);
+        using UnityWebRequest www = UnityWebRequest.Post(url + "statistics/create-tact-statistics", json);
 
-        www.uploadHandler = new UploadHandlerRaw(System.Text.Encoding.UTF8.GetBytes(tt));
+        www.uploadHandler = new UploadHandlerRaw(System.Text.Encoding.UTF8.GetBytes(json));
 
         www.SetRequestHeader("Authorization", "Bearer " + currentToken);
         www.SetRequestHeader("Content-Type", "application/json");
@@ -972,8 +972,8 @@ public class NetworkManager : pb_MonoBehaviourSingleton<NetworkManager>
         }
         Debug.Log("setfiles: " + filelist);
 
-        string r = String.Format("{{\"courseId\":{0},\"fileIds\" :{1}}}", courseId, filelist);
-        using UnityWebRequest www = UnityWebRequest.Put(url + "course/set-file-to-course", r);
+        string body = String.Format("{{\"courseId\":{0},\"fileIds\" :{1}}}", courseId, filelist);
+        using UnityWebRequest www = UnityWebRequest.Put(url + "course/set-file-to-course", body);
         www.SetRequestHeader("Authorization", "Bearer " + currentToken);
         www.SetRequestHeader("Content-Type", "application/json");
         yield return www.SendWebRequest();
@@ -1032,20 +1032,20 @@ public class NetworkManager : pb_MonoBehaviourSingleton<NetworkManager>
         form.AddField("courseId", courseId);
         form.AddBinaryData("file", file, filename);
         form.AddField("isGlobal", global ? "true" : "false");
-        byte[] boundary = null;
+        byte[] formData = null;
 
-        boundary = form.data;
-        if (boundary.Length == 0)
+        formData = form.data;
+        if (formData.Length == 0)
         {
-            boundary = null;
+            formData = null;
         }
 
-        Debug.Log("Uploading file: " + filename + " size: " + GetSizeInMemory(boundary.Length));
+        Debug.Log("Uploading file: " + filename + " size: " + GetSizeInMemory(formData.Length));
 
         using UnityWebRequest www = UnityWebRequest.Post(url + "files/upload-file/" + courseId, form);
 
         www.SetRequestHeader("Authorization", "Bearer " + currentToken);
-        www.uploadHandler = new UploadHandlerRaw(boundary);
+        www.uploadHandler = new UploadHandlerRaw(formData);
         yield return www.SendWebRequest();
 
         if (www.isNetworkError || www.isHttpError)
@@ -1083,18 +1083,18 @@ public class NetworkManager : pb_MonoBehaviourSingleton<NetworkManager>
         form.AddField("isSuccess", isSuccess.ToString());
         form.AddField("isFinished", isFinished.ToString());
         form.AddField("timeSpent", timeSpent.ToString(System.Globalization.CultureInfo.InvariantCulture));
-        byte[] boundary = null;
+        byte[] formData = null;
 
-        boundary = form.data;
-        if (boundary.Length == 0)
+        formData = form.data;
+        if (formData.Length == 0)
         {
-            boundary = null;
+            formData = null;
         }
 
         using UnityWebRequest www = UnityWebRequest.Post(url + "course/set-user-course-status", form);
 
         www.SetRequestHeader("Authorization", "Bearer " + currentToken);
-        www.uploadHandler = new UploadHandlerRaw(boundary);
+        www.uploadHandler = new UploadHandlerRaw(formData);
         yield return www.SendWebRequest();
 
         if (www.isNetworkError || www.isHttpError)
@@ -1129,18 +1129,18 @@ public class NetworkManager : pb_MonoBehaviourSingleton<NetworkManager>
         }
         var form = new WWWForm();
         form.AddBinaryData("file", file);
-        byte[] boundary = null;
+        byte[] formData = null;
 
-        boundary = form.data;
-        if (boundary.Length == 0)
+        formData = form.data;
+        if (formData.Length == 0)
         {
-            boundary = null;
+            formData = null;
         }
 
         using UnityWebRequest www = UnityWebRequest.Post(url + "files/upload-image-to-ducument/" + selectedLevel.id, form);
 
         www.SetRequestHeader("Authorization", "Bearer " + currentToken);
-        www.uploadHandler = new UploadHandlerRaw(boundary);
+        www.uploadHandler = new UploadHandlerRaw(formData);
         yield return www.SendWebRequest();
 
         if (www.isNetworkError || www.isHttpError)
@@ -1285,7 +1285,7 @@ public class NetworkManager : pb_MonoBehaviourSingleton<NetworkManager>
     public void UploadTolltarto()
     {
         this.url = demoUrl;
-        StartCoroutine(SaveCourse2(20, File.ReadAllText(@"E:\backup\tolltarto.json"), (courses) =>
+        StartCoroutine(SaveUncompressedCourse(20, File.ReadAllText(@"E:\backup\tolltarto.json"), (courses) =>
         {
             Debug.Log("OK!");
         }));

@@ -6,12 +6,12 @@ using UnityEngine.UI;
 public static class CustomExtensions
 {
     /// <summary>
-    /// Expects a child named text whose second child carries the Text component that gets the
+    /// Expects a child named childName whose second child carries the Text component that gets the
     /// value.
     /// </summary>
-    internal static void SetText(this GameObject go, string text, string value)
+    internal static void SetText(this GameObject go, string childName, string value)
     {
-        go.transform.Find(text).GetChild(1).GetComponent<Text>().text = value;
+        go.transform.Find(childName).GetChild(1).GetComponent<Text>().text = value;
     }
 
     /// <summary>

@@ -45,8 +45,8 @@ public class UploadLevelObjects : MonoBehaviour
             yield break;
         }
 
-        Transform transform = FindObjectOfType<FileDragAndDrop>().paretnObject.transform;
-        UploadedFile[] uploadedFiles = transform.GetComponentsInChildren<UploadedFile>(true);
+        Transform parent = FindObjectOfType<FileDragAndDrop>().paretnObject.transform;
+        UploadedFile[] uploadedFiles = parent.GetComponentsInChildren<UploadedFile>(true);
         List<int> usedFileIDs = new List<int>();
         // Set by any upload, delete or link request that fails, so the end says the save failed.
         bool failed = false;
@@ -277,14 +277,14 @@ public class UploadLevelObjects : MonoBehaviour
         Debug.LogWarning(ToStr(files));
         return -1;
     }
-    private static string ToStr(NetworkManager.WSFile[] a)
+    private static string ToStr(NetworkManager.WSFile[] files)
     {
-        string b = "";
-        foreach (NetworkManager.WSFile item in a)
+        string text = "";
+        foreach (NetworkManager.WSFile item in files)
         {
-            b += item + "\r\n";
+            text += item + "\r\n";
         }
-        return b;
+        return text;
     }
 
     /// <summary>

@@ -15,7 +15,7 @@ public class StatisticManager : MonoBehaviour
         instance = this;
     }
 
-    private readonly Dictionary<string, StageStats> stageCompleteTime = new Dictionary<string, StageStats>();
+    private readonly Dictionary<string, StageStats> stageStats = new Dictionary<string, StageStats>();
 
     public class StageStats
     {
@@ -47,14 +47,14 @@ public class StatisticManager : MonoBehaviour
     /// </summary>
     public void FinishedStage(string stage, float time, bool success)
     {
-        if (stageCompleteTime.ContainsKey(stage))
+        if (stageStats.ContainsKey(stage))
         {
-            stageCompleteTime[stage].stageTimes.Add(time);
-            stageCompleteTime[stage].timesStarted++;
+            stageStats[stage].stageTimes.Add(time);
+            stageStats[stage].timesStarted++;
             if (success)
-                stageCompleteTime[stage].completed++;
+                stageStats[stage].completed++;
             else
-                stageCompleteTime[stage].failed++;
+                stageStats[stage].failed++;
         }
         else
         {
@@ -68,7 +68,7 @@ public class StatisticManager : MonoBehaviour
                 failed = success == true ? (uint)0 : (uint)1,
             };
             newStage.stageTimes.Add(time);
-            stageCompleteTime.Add(stage, newStage);
+            stageStats.Add(stage, newStage);
         }
     }
 

@@ -18,7 +18,7 @@ namespace WebGLFileUploaderExample
 	{
 		public pb_PrefabBrowser prefabBrowser;
 
-		RuntimeTriLibLoader trlib;
+		RuntimeTriLibLoader triLibLoader;
 		GameObject paretnObject;
 
 		IEnumerator Start ()
@@ -28,7 +28,7 @@ namespace WebGLFileUploaderExample
 			yield return new WaitForEndOfFrame ();
 
 			paretnObject = GameObject.Find("uploaded objects");
-			trlib = GameObject.Find("RuntimeTriLibLoader").GetComponent<RuntimeTriLibLoader>();
+			triLibLoader = GameObject.Find("RuntimeTriLibLoader").GetComponent<RuntimeTriLibLoader>();
 
 			WebGLFileUploader.WebGLFileUploadManager.SetDebug(false);
 
@@ -89,9 +89,9 @@ namespace WebGLFileUploaderExample
 				if (file.isSuccess) {
 					
 					Debug.Log ("file.filePath: " + file.filePath + " exists:" + File.Exists (file.filePath));
-					byte[] ifileAsBytes = File.ReadAllBytes (file.filePath);
+					byte[] fileBytes = File.ReadAllBytes (file.filePath);
 					// An empty file has no first byte to show.
-					Debug.Log ("byteArray size: " + ifileAsBytes.Length + " firstchar:" + (ifileAsBytes.Length > 0 ? ifileAsBytes[0].ToString () : ""));
+					Debug.Log ("byteArray size: " + fileBytes.Length + " firstchar:" + (fileBytes.Length > 0 ? fileBytes[0].ToString () : ""));
 
 					// Takes the text after the last dot, lower-cased, so "Photo.JPG" gives "jpg".
 					// With no dot, LastIndexOf returns -1 and the whole name is used.
@@ -104,7 +104,7 @@ namespace WebGLFileUploaderExample
 						case "json": break;
 						case "assetbundle": 
 
-							AssetBundle ab = AssetBundle.LoadFromMemory(ifileAsBytes);
+							AssetBundle ab = AssetBundle.LoadFromMemory(fileBytes);
 							prefabBrowser.AddBundle (ab);
 
 						break;
@@ -241,7 +241,7 @@ namespace WebGLFileUploaderExample
 						// Zip archives also go to the model loader.
 						case "zip":
 							
-							trlib.LoadFromMemory(ifileAsBytes,file.name,paretnObject, false, false);
+							triLibLoader.LoadFromMemory(fileBytes,file.name,paretnObject, false, false);
 
 						break;
 						
@@ -267,13 +267,13 @@ namespace WebGLFileUploaderExample
 							Canvas canvas = tgo.AddComponent<Canvas> ();
 							canvas.renderMode = RenderMode.WorldSpace;
 
-							MeshRenderer MR = tgo.GetComponent<MeshRenderer> ();
+							MeshRenderer meshRenderer = tgo.GetComponent<MeshRenderer> ();
 
 							GameObject background = new GameObject ("BG");
 							background.transform.SetParent (tgo.transform);
 							// Sizing waits for the end of the frame, once the text mesh bounds are
 							// known.
-							StartCoroutine (ResizeHelpBG (MR, background, file.filePath));
+							StartCoroutine (ResizeHelpBG (meshRenderer, background, file.filePath));
 
 							Graphic graphic = background.AddComponent<UnityEngine.UI.Image> ();
 							graphic.material = GameObject.Find ("ReferenceHelpUI").GetComponent<ReferenceSaver> ().ReferenceV2 as Material;
@@ -295,7 +295,7 @@ namespace WebGLFileUploaderExample
 						// as an asset bundle.
 						if (file.name.ToLower() == file.name.Substring(file.name.LastIndexOf('.') + 1).ToLower())
 						{
-							AssetBundle ab2 = AssetBundle.LoadFromMemory(ifileAsBytes);
+							AssetBundle ab2 = AssetBundle.LoadFromMemory(fileBytes);
 							
 							prefabBrowser.AddBundle (ab2);
 						} else {

@@ -174,11 +174,11 @@ public class UserStatManager : pb_MonoBehaviourSingleton<UserStatManager>
         /// <summary>
         /// Starts a collector per quiz name; a null or empty list gives an empty result, never null.
         /// </summary>
-        public static List<Collector> ConvertQuiz(List<UserManager.Quiz> c)
+        public static List<Collector> ConvertQuiz(List<UserManager.Quiz> quizzes)
         {
             var newList = new List<Collector>();
-            if (c == null || c.Count == 0) return newList;
-            newList.AddQuizList(c);
+            if (quizzes == null || quizzes.Count == 0) return newList;
+            newList.AddQuizList(quizzes);
             return newList;
         }
     }
@@ -206,7 +206,7 @@ public class UserStatManager : pb_MonoBehaviourSingleton<UserStatManager>
         if (user.trainings == null || user.trainings.Count == 0) return;
         var authUser = UserManager.instance.GetUserByName(SavedUser.instance.currentUser.Value.Username);
         // Reads the signed-in user's last training; null when that user has none.
-        var lastAuthUser = authUser.trainings?.LastOrDefault();
+        var lastAuthUserTraining = authUser.trainings?.LastOrDefault();
 
         foreach (var training in user.trainings)
             if (training.Name == SavedUser.instance.levelName)

@@ -14,23 +14,23 @@ public class OpenCurseButton : MonoBehaviour
     public void openCurse()
     {
         var user = SavedUser.instance.currentUser.Value;
-        var couresName = this.GetComponentInChildren<Text>().text;
+        var courseName = this.GetComponentInChildren<Text>().text;
         var dialogPrefab = this.GetComponent<MenuLoadScene>().dialogPrefab;
         // The course path is the working directory joined with the course name taken from the
         // button's label text.
-        var xmlPath = System.IO.Directory.GetCurrentDirectory() + "/" + couresName;
+        var coursePath = System.IO.Directory.GetCurrentDirectory() + "/" + courseName;
         // Only plain users open the course and update their training progress; every other access
         // level sees statistics instead.
         if (user.Access == UserManager.UserType.User)
         {
-            this.GetComponent<MenuLoadScene>().Open(xmlPath);
+            this.GetComponent<MenuLoadScene>().Open(coursePath);
             var trainings = SavedUser.instance.currentUser.Value.addedTrainings;
             for (int i = 0; i < trainings.Count; i++)
             {
                 // The list item is copied, edited and written back by index, which also works if
                 // the element is a struct.
                 var training = SavedUser.instance.currentUser.Value.addedTrainings[i];
-                if (trainings[i].TrainingName == couresName)
+                if (trainings[i].TrainingName == courseName)
                 {
                     // Marks the matching training as in progress, dated today without a time part,
                     // then saves and refreshes the list.
@@ -44,7 +44,7 @@ public class OpenCurseButton : MonoBehaviour
         }
         else
         {
-             UserStatManager.instance.ShowStats(user, couresName);
+             UserStatManager.instance.ShowStats(user, courseName);
         }
 
 

@@ -174,6 +174,6 @@ public class RuntimeCADLoader : MonoBehaviour
     /// </summary>
     static Vector3 ToUnity(AForge.Math.Vector3 v3)
     {
-        return new Vector3((float)v3.X, (float)v3.Z, (float)v3.Y);
+        return new Vector3(v3.X, v3.Z, v3.Y);
     }
 }

@@ -9,7 +9,7 @@ public class WebSocketServerScript : MonoBehaviour
     void Start()
     {
         // Listens on all interfaces at Port and serves clients on "/sync".
-        WebSocketSharp.Server.WebSocketServer wss = new WebSocketSharp.Server.WebSocketServer((int)Port);
+        WebSocketSharp.Server.WebSocketServer wss = new WebSocketSharp.Server.WebSocketServer(Port);
         wss.AddWebSocketService<SyncObjects>("/sync");
         wss.Start();
         Debug.Log("wss started: " + wss.IsListening);

@@ -43,16 +43,16 @@ public class HandStatistics : pb_MonoBehaviourSingleton<HandStatistics>
 
     private IEnumerator DataCollector()
     {
-        var wfs = new WaitForSecondsRealtime(0.1f);
-        var uwfs = new WaitForSecondsRealtime(0.5f);
+        var idleWait = new WaitForSecondsRealtime(0.1f);
+        var sampleWait = new WaitForSecondsRealtime(0.5f);
 
         while (true)
         {
-            while (!collectData || isEditor) yield return wfs;
+            while (!collectData || isEditor) yield return idleWait;
             GestureResult left = GestureProvider.LeftHand, right = GestureProvider.RightHand;
             if (left != null || right != null) data.Add(true);
             else data.Add(false);
-            yield return uwfs;
+            yield return sampleWait;
         }
     }
 }

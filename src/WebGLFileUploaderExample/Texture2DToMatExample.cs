@@ -12,7 +12,7 @@ namespace WebGLFileUploaderExample
 {
 
 	/// <summary>
-	/// Texture2D to mat example.
+	/// Puts the files uploaded through the web page into the asset browser, by file type.
 	/// </summary>
 	public class Texture2DToMatExample : MonoBehaviour
 	{

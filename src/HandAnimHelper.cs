@@ -110,30 +110,30 @@ public class HandAnimHelper : MonoBehaviour
     /// </summary>
     public void GrabItem()
     {
-        GameObject nameIndex = GetGrabbedObject();
-        if(!nameIndex) return;
+        GameObject grabbedObject = GetGrabbedObject();
+        if(!grabbedObject) return;
 
         StopAllCoroutines();
         GetComponent<Animator>().enabled = true;
-        if(nameIndex.name.Contains("base"))
+        if(grabbedObject.name.Contains("base"))
         {
             GetComponent<Animator>().SetTrigger("base");
         }
-        else if(nameIndex.name.Contains("topBack"))
+        else if(grabbedObject.name.Contains("topBack"))
         {
             GetComponent<Animator>().SetTrigger("topBack");
         }
-        else if(nameIndex.name.Contains("wdriver") || nameIndex.name.Contains("JustThe"))
+        else if(grabbedObject.name.Contains("wdriver") || grabbedObject.name.Contains("JustThe"))
         {
             // These branches call a Set method that already swaps hands and fills frames; the
             // steps below then run a second time.
             SetScrewdriver();
         }
-        else if(nameIndex.name.Contains("seeger_plier"))
+        else if(grabbedObject.name.Contains("seeger_plier"))
         {
             SetSeegerPlier();
         }
-        else if(nameIndex.name.Contains("hammer"))
+        else if(grabbedObject.name.Contains("hammer"))
         {
             SetAnimFist();
         }
@@ -154,17 +154,15 @@ public class HandAnimHelper : MonoBehaviour
 
     public void SetAllIdle()
     {
-        foreach(var i in FindObjectsOfType<HandAnimHelper>())
+        foreach(var helper in FindObjectsOfType<HandAnimHelper>())
         {
-            i.SetAnimIdle();
+            helper.SetAnimIdle();
         }
     }
 
     private GameObject GetGrabbedObject()
     {
         // Needs a HackedHand on this object or a parent.
-        var attach = GetComponentInParent<HackedHand>();
-        var obj = attach.currentAttachedObject;
-        return obj;
+        return GetComponentInParent<HackedHand>().currentAttachedObject;
     }
 }

@@ -76,7 +76,7 @@ public class TwoHandGrab : MonoBehaviour
         isRunning = false;
     }
 
-    IEnumerator GrabTheObject(OffsetHolder tcd)
+    IEnumerator GrabTheObject(OffsetHolder holder)
     {
         if (helperGO != null)
         {
@@ -85,16 +85,16 @@ public class TwoHandGrab : MonoBehaviour
         GameObject helper = new GameObject();
         helperGO = helper;
 
-        attachedGameObject = tcd.gameObject;
-        OriginalParent = tcd.transform.parent;
+        attachedGameObject = holder.gameObject;
+        OriginalParent = holder.transform.parent;
 
-        helper.transform.SetParent(tcd.transform);
+        helper.transform.SetParent(holder.transform);
         helper.transform.localPosition = Vector3.zero;
         helper.transform.localEulerAngles = Vector3.zero;
         
         var alreadyInGO = false;
        
-        Vector3 meshSize = tcd.GetComponentInChildren<MeshRenderer>().bounds.size;
+        Vector3 meshSize = holder.GetComponentInChildren<MeshRenderer>().bounds.size;
        
         stop = true;
         while (stop)
@@ -102,8 +102,8 @@ public class TwoHandGrab : MonoBehaviour
             isRunning = true;
             // The grab engages only when each hand is within 0.15 units of its offset point on the
             // object.
-            if (Vector3.Distance(tcd.transform.TransformPoint(tcd.LeftOffset), leftHandPos) < 0.15 &&
-                Vector3.Distance(tcd.transform.TransformPoint(tcd.Offset), rightHandPos) < 0.15)
+            if (Vector3.Distance(holder.transform.TransformPoint(holder.LeftOffset), leftHandPos) < 0.15 &&
+                Vector3.Distance(holder.transform.TransformPoint(holder.Offset), rightHandPos) < 0.15)
             {
                 Vector3 middlePoint = (leftHandPos + rightHandPos) / 2;
 
@@ -121,7 +121,7 @@ public class TwoHandGrab : MonoBehaviour
                     // inherited scale.
                     yield return null;
                     helper.transform.localScale = Vector3.one;
-                    tcd.transform.SetParent(helper.transform);
+                    holder.transform.SetParent(helper.transform);
                     yield return null;
                 }
 

@@ -7,26 +7,26 @@ using Valve.VR;
 public class TrackerFinder : MonoBehaviour
 {
 	private bool setupOk;
-	private SteamVR_TrackedObject svrto;
+	private SteamVR_TrackedObject trackedObject;
 
 	private void Start()
 	{
-		svrto = GetComponent<SteamVR_TrackedObject>();
+		trackedObject = GetComponent<SteamVR_TrackedObject>();
 
-		StringBuilder tons = new StringBuilder(128);
-		ETrackedPropertyError tpe = ETrackedPropertyError.TrackedProp_Success;
+		StringBuilder modelName = new StringBuilder(128);
+		ETrackedPropertyError error = ETrackedPropertyError.TrackedProp_Success;
 
 		for (uint i = 0; i < 17u; ++i)
 		{
-			tons.Clear();
+			modelName.Clear();
 			// Start gives up if OpenVR isn't running; Update keeps retrying each frame until a
 			// tracker is found.
 			if (OpenVR.System == null) return;
-			OpenVR.System.GetStringTrackedDeviceProperty(i, ETrackedDeviceProperty.Prop_RenderModelName_String, tons, 128, ref tpe);
+			OpenVR.System.GetStringTrackedDeviceProperty(i, ETrackedDeviceProperty.Prop_RenderModelName_String, modelName, 128, ref error);
 			if (OpenVR.System.GetTrackedDeviceClass(i) == ETrackedDeviceClass.GenericTracker)
 			{
-				Debug.Log(tons.ToString());
-				svrto.index = (SteamVR_TrackedObject.EIndex)(int)i;
+				Debug.Log(modelName.ToString());
+				trackedObject.index = (SteamVR_TrackedObject.EIndex)i;
 				setupOk = true;
 				break;
 			}
@@ -40,22 +40,22 @@ public class TrackerFinder : MonoBehaviour
 			return;
 		}
 
-		StringBuilder tons = new StringBuilder(128);
-		ETrackedPropertyError tpe = ETrackedPropertyError.TrackedProp_Success;
+		StringBuilder modelName = new StringBuilder(128);
+		ETrackedPropertyError error = ETrackedPropertyError.TrackedProp_Success;
 
 		for (uint i = 0; i < 17u; ++i)
 		{
-			tons.Clear();
+			modelName.Clear();
 			if (OpenVR.System == null) { }
 			else
 			{
-				OpenVR.System.GetStringTrackedDeviceProperty(i, ETrackedDeviceProperty.Prop_RenderModelName_String, tons, 128, ref tpe);
+				OpenVR.System.GetStringTrackedDeviceProperty(i, ETrackedDeviceProperty.Prop_RenderModelName_String, modelName, 128, ref error);
 
 				// Also accepts devices whose render model name contains "tracker_vive".
-				if (OpenVR.System.GetTrackedDeviceClass(i) == ETrackedDeviceClass.GenericTracker || tons.ToString().Contains("tracker_vive"))
+				if (OpenVR.System.GetTrackedDeviceClass(i) == ETrackedDeviceClass.GenericTracker || modelName.ToString().Contains("tracker_vive"))
 				{
-					Debug.Log(tons.ToString());
-					svrto.index = (SteamVR_TrackedObject.EIndex)(int)i;
+					Debug.Log(modelName.ToString());
+					trackedObject.index = (SteamVR_TrackedObject.EIndex)i;
 					setupOk = true;
 					break;
 				}

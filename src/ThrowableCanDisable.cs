@@ -73,13 +73,13 @@ public class ThrowableCanDisable : Throwable
 		onPickUp.AddListener(DelayedPickup);
 		// Volume of the first child mesh bounds; e.g. 0.05 x 0.05 x 0.1 gives 0.00025, below
 		// 0.0004, so the item snaps to the hand. With no mesh the volume stays 0 and it snaps too.
-		float num = 0f;
+		float volume = 0f;
 		if (GetComponentInChildren<MeshRenderer>())
 		{
 			Vector3 size = GetComponentInChildren<MeshRenderer>().bounds.size;
-			num = size.x * size.y * size.z;
+			volume = size.x * size.y * size.z;
 		}
-		if (num < 0.0004f)
+		if (volume < 0.0004f)
 		{
 			attachmentFlags |= Hand.AttachmentFlags.SnapOnAttach;
 		}
@@ -166,23 +166,23 @@ public class ThrowableCanDisable : Throwable
 	[Button()]
 	public void ResetPosition(bool silent = false)
 	{
-		Rigidbody component = GetComponent<Rigidbody>();
-		bool isKinematic = component.isKinematic;
-		component.isKinematic = true;
-		component.isKinematic = false;
+		Rigidbody body = GetComponent<Rigidbody>();
+		bool isKinematic = body.isKinematic;
+		body.isKinematic = true;
+		body.isKinematic = false;
 		transform.position = startPos;
 		transform.rotation = startRot;
 
 		ControllerToIris myControllerToIris = FindObjectOfType<ControllerToIris>();
-		component.isKinematic = isKinematic;
+		body.isKinematic = isKinematic;
 		// The start pose is shifted back by the controller's late reposition offset, as in Lerp.
 		transform.position -= myControllerToIris.lateRepositionOffset;
 
 		// A gravity-driven item is frozen in place at its start pose after a reset.
-		if (component.useGravity)
+		if (body.useGravity)
 		{
-			component.useGravity = false;
-			component.isKinematic = true;
+			body.useGravity = false;
+			body.isKinematic = true;
 		}
 
 		if (!silent)
@@ -284,7 +284,6 @@ public class ThrowableCanDisable : Throwable
 	/// </summary>
 	private bool IsInPos(Hand hand, OffsetHolder oh)
 	{
-		GameObject gameObject = oh.gameObject;
 		if (hand.handType == SteamVR_Input_Sources.RightHand)
 		{
 			return Vector3.Distance(PreviewHand.Instance.GetHandRootPos(oh, false), Macro.FindDeepChild(hand.transform, "Root").position) <= 0.05f;

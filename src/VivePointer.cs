@@ -36,8 +36,8 @@ public class VivePointer: MonoBehaviour
 
 
 
-    Queue<Vector3> fromQueue;
-    int i;
+    Queue<Vector3> hitQueue;
+    int hitCount;
     Vector3 avgHitPoint;
     Vector3 transformedHitPoint;
     /// <summary>
@@ -57,8 +57,8 @@ public class VivePointer: MonoBehaviour
 
         line.positionCount = 2;
         line.enabled = false;
-        fromQueue = new Queue<Vector3>();
-        i = 0;
+        hitQueue = new Queue<Vector3>();
+        hitCount = 0;
     }
 
     public void Update()
@@ -110,25 +110,25 @@ public class VivePointer: MonoBehaviour
 
             // The hit point is stored in the local space of the hit object's first child, so that
             // object needs at least one child.
-            fromQueue.Enqueue(hit.transform.GetChild(0).InverseTransformPoint(hit.point));
-            i++;
+            hitQueue.Enqueue(hit.transform.GetChild(0).InverseTransformPoint(hit.point));
+            hitCount++;
             // Ten samples are averaged, then the queue is emptied, so the mouse moves once every
             // ten frames of hits and not on a sliding window.
-            if (fromQueue.Count == 10)
+            if (hitQueue.Count == 10)
             {
-                Vector3 avgNum = new Vector3();
+                Vector3 avg = new Vector3();
 
-                foreach (var num in fromQueue)
+                foreach (var point in hitQueue)
                 {
-                    avgNum += num;
+                    avg += point;
                 }
-                avgNum /= fromQueue.Count;
-                avgHitPoint = avgNum;
+                avg /= hitQueue.Count;
+                avgHitPoint = avg;
 
-                while (fromQueue.Count == 10)
+                while (hitQueue.Count == 10)
                 {
 
-                    fromQueue.Dequeue();
+                    hitQueue.Dequeue();
 
                 }
 

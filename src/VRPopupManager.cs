@@ -48,9 +48,9 @@ public class VRPopupManager : pb_MonoBehaviourSingleton<VRPopupManager>
         popupText.text = value;
     }
 
-    IEnumerator DelayAction(Action a, float t)
+    IEnumerator DelayAction(Action action, float seconds)
     {
-        yield return new WaitForSeconds(t);
-        a();
+        yield return new WaitForSeconds(seconds);
+        action();
     }
 }

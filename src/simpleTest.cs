@@ -14,12 +14,12 @@ public class simpleTest : MonoBehaviour
         if (gameObject.GetComponent<CapsuleCollider>()) {
             bool ok = false;
 
-            Vector3 p2 = gameObject.transform.position;
+            Vector3 position = gameObject.transform.position;
 
-            int lifeTime = 9999;
+            int radius = 9999;
 
-            // The sphere radius is lifeTime, which is 9999 units.
-            if (Physics.CheckSphere(p2, lifeTime,Physics.DefaultRaycastLayers))
+            // The sphere radius is 9999 units.
+            if (Physics.CheckSphere(position, radius,Physics.DefaultRaycastLayers))
             { // Object is colliding?
                 if (!ok)
                 {

@@ -10,7 +10,6 @@ public class TrackerOffsetHelperEditor : MonoBehaviour
     void SetOffset()
     {
         ModelRenderer mr = GetComponent<ModelRenderer>();
-        Transform t = mr.tracker;
-        mr.offset = mr.transform.InverseTransformPoint(t.position);
+        mr.offset = mr.transform.InverseTransformPoint(mr.tracker.position);
     }
 }

@@ -4,7 +4,7 @@ using UnityEngine;
 public static class StFPS
 {
     static List<float> fpsBuffer = new List<float>();
-    static float fpsB = 0;
+    static float fpsSum = 0;
     static int fps = 0;
 
     /// <summary>
@@ -21,12 +21,12 @@ public static class StFPS
         {
             for (int i = 0; i < count; i++)
             {
-                fpsB += fpsBuffer[i];
+                fpsSum += fpsBuffer[i];
             }
             fpsBuffer = new List<float>() { 1.0f / deltaTime };
-            fpsB /= count;
-            fps = Mathf.RoundToInt(fpsB);
-            fpsB = 0;
+            fpsSum /= count;
+            fps = Mathf.RoundToInt(fpsSum);
+            fpsSum = 0;
         }
         return fps;
     }

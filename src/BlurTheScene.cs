@@ -82,18 +82,18 @@ public class BlurTheScene : MonoBehaviour
         float duration = 0.5f;
         // At frame rate dt the loop runs about 0.5/dt frames; because time can pass the duration,
         // the Lerp parameter is clamped to 1.
-        CanvasGroup cggo = blurImage.GetComponent<CanvasGroup>();
-        Material blurgo = blur.GetComponent<Image>().material;
+        CanvasGroup canvasGroup = blurImage.GetComponent<CanvasGroup>();
+        Material blurMaterial = blur.GetComponent<Image>().material;
         Color color = blurImage2.GetComponent<Image>().material.GetColor("_Color");
         while (time <= duration)
         {
             time += Time.deltaTime;
-            cggo.alpha = Mathf.Lerp(startAlpha, endAlpha, time / duration);
+            canvasGroup.alpha = Mathf.Lerp(startAlpha, endAlpha, time / duration);
             // The blur material is shared, so setting _BumpAmt changes every Image that uses it,
             // not only this one.
-            blurgo.SetFloat("_BumpAmt",cggo.alpha * 10f);
+            blurMaterial.SetFloat("_BumpAmt",canvasGroup.alpha * 10f);
             // Up to 155 of 255, written back to the second image's material.
-            color.a = cggo.alpha * 155f / 255f;
+            color.a = canvasGroup.alpha * 155f / 255f;
             blurImage2.GetComponent<Image>().material.SetColor("_Color", color);
             yield return null;
         }

@@ -30,14 +30,14 @@ public class TutorialInjector : MonoBehaviour
         yield return new WaitForSeconds(5.5f);
         if(loadScene == 1)
         {
-            var play = gameObject.AddComponent<AudioSource>();
-            play.clip = ac;
-            play.Play();            
+            var audioSource = gameObject.AddComponent<AudioSource>();
+            audioSource.clip = ac;
+            audioSource.Play();            
             if(MiscLogicManager.instance.OnEnded != null)
                 MiscLogicManager.instance.OnEnded.AddListener(FindObjectOfType<GazeRestarter>().OnLevelEnded);
-            while (play.isPlaying)
+            while (audioSource.isPlaying)
                 yield return new WaitForEndOfFrame();
-            play = null;
+            audioSource = null;
         }
         Destroy(gameObject);
     }

@@ -7,16 +7,16 @@ using UnityEngine.UI;
 [RequireComponent(typeof(Text))]
 public class TextRoller : MonoBehaviour
 {
-    Text t;
-    byte c = 0;
+    Text label;
+    byte code = 0;
     void Start()
     {
-        t = GetComponent<Text>();
+        label = GetComponent<Text>();
     }
     void Update()
     {
-        t.text = "" + (char)c;
+        label.text = "" + (char)code;
         // The byte wraps from 255 back to 0.
-        c += 1;
+        code += 1;
     }
 }

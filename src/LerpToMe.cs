@@ -15,9 +15,9 @@ public class LerpToMe : MonoBehaviour
     public UnityEvent onFinished;
     GameObject target;
 
-    public void DoTheLerp(GameObject o)
+    public void DoTheLerp(GameObject item)
     {
-        this.target = o;
+        this.target = item;
         StartCoroutine(Lerp());
     }
 

@@ -285,8 +285,8 @@ public class ViveController : MonoBehaviour
                 Vector3 hand2Position = Player.GetComponent<Valve.VR.InteractionSystem.Player>().hands[0].transform.localPosition;
                 // Ratio of current to starting hand spread. Example: 0.3 m at grab and 0.6 m now
                 // doubles the starting scale.
-                float distance = Vector3.Distance(hand1Position, hand2Position) / initialDistance;
-                Vector3 updatedScale = new Vector3(distance * initialObjectScale.x, distance * initialObjectScale.y, distance * initialObjectScale.z);
+                float ratio = Vector3.Distance(hand1Position, hand2Position) / initialDistance;
+                Vector3 updatedScale = new Vector3(ratio * initialObjectScale.x, ratio * initialObjectScale.y, ratio * initialObjectScale.z);
                 attachedGameObject.transform.localScale = updatedScale;
             }
         }

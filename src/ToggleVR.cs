@@ -15,7 +15,7 @@ public class ToggleVR : MonoBehaviour
 	/// <summary>
 	/// Rolling window of the last 90 frame rates.
 	/// </summary>
-	private readonly List<float> avgFps = new();
+	private readonly List<float> fpsSamples = new();
 	
 	public void Toggle()
 	{
@@ -48,18 +48,18 @@ public class ToggleVR : MonoBehaviour
 	private void Update()
 	{
 		// Until 90 samples exist, AutoToggle is not applied.
-		if (avgFps.Count < 90)
+		if (fpsSamples.Count < 90)
 		{
-			avgFps.Add(1f / Time.deltaTime);
+			fpsSamples.Add(1f / Time.deltaTime);
 		}
 		else
 		{
-			avgFps.Add(1f / Time.deltaTime);
-			avgFps.RemoveAt(0);
+			fpsSamples.Add(1f / Time.deltaTime);
+			fpsSamples.RemoveAt(0);
 			if (AutoToggle)
 			{
 				// An average under 24 fps turns XR off; at or above it XR is turned back on.
-				if (avgFps.Average() < 24f)
+				if (fpsSamples.Average() < 24f)
 				{
 					if (XRSettings.enabled)
 					{
@@ -73,6 +73,6 @@ public class ToggleVR : MonoBehaviour
 			}
 		}
 
-		avgFPS = avgFps.Average();
+		avgFPS = fpsSamples.Average();
 	}
 }

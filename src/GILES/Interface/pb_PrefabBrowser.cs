@@ -161,40 +161,40 @@ namespace GILES.Interface
 
             foreach (KeyValuePair<GameObject, LoadPanel> keyPair in prefabs)
             {
-                GameObject b = null;
+                GameObject buttonGo = null;
 
                 switch (keyPair.Value)
                 {
                     case LoadPanel.Models:
-                        b = pb_ObjectUtility.AddChild(Models);
+                        buttonGo = pb_ObjectUtility.AddChild(Models);
                         break;
 
                     case LoadPanel.Videos:
-                        b = pb_ObjectUtility.AddChild(Videos);
+                        buttonGo = pb_ObjectUtility.AddChild(Videos);
                         break;
 
                     case LoadPanel.Pictures:
-                        b = pb_ObjectUtility.AddChild(Pictures);
+                        buttonGo = pb_ObjectUtility.AddChild(Pictures);
                         break;
 
                     case LoadPanel.Sounds:
-                        b = pb_ObjectUtility.AddChild(Sounds);
+                        buttonGo = pb_ObjectUtility.AddChild(Sounds);
                         break;
 
                     case LoadPanel.Helps:
-                        b = pb_ObjectUtility.AddChild(Helps);
+                        buttonGo = pb_ObjectUtility.AddChild(Helps);
                         break;
 
                     case LoadPanel.Scripts:
-                        b = pb_ObjectUtility.AddChild(Scripts);
+                        buttonGo = pb_ObjectUtility.AddChild(Scripts);
                         break;
 
                     default:
-                        b = pb_ObjectUtility.AddChild(Unknown);
+                        buttonGo = pb_ObjectUtility.AddChild(Unknown);
                         break;
                 }
 
-                pb_PrefabBrowserItemButton button = b.AddComponent<pb_PrefabBrowserItemButton>();
+                pb_PrefabBrowserItemButton button = buttonGo.AddComponent<pb_PrefabBrowserItemButton>();
                 button.asset = keyPair.Key;
                 button.Initialize(false);
                 button.onClick.AddListener(pb_Hierarchy.instance.RebuildInspector);
@@ -215,7 +215,7 @@ namespace GILES.Interface
                     textFormatting(button,badge.GetComponentInChildren<Text>(), keyPair.Key.name);
                 }
 
-                b.AddComponent<Mask>();
+                buttonGo.AddComponent<Mask>();
             }
 
             StartStageOnLoad ssol = FindObjectOfType<StartStageOnLoad>();
@@ -475,40 +475,40 @@ namespace GILES.Interface
                 if (keyPair.Key == null)
                     continue;
 
-                GameObject b = null;
+                GameObject buttonGo = null;
 
                 switch (keyPair.Value)
                 {
                     case LoadPanel.Models:
-                        b = global ? pb_ObjectUtility.AddChild(Models) : pb_ObjectUtility.AddChild(Models);
+                        buttonGo = global ? pb_ObjectUtility.AddChild(Models) : pb_ObjectUtility.AddChild(Models);
                         break;
 
                     case LoadPanel.Videos:
-                        b = global ? pb_ObjectUtility.AddChild(Videos) : pb_ObjectUtility.AddChild(Videos);
+                        buttonGo = global ? pb_ObjectUtility.AddChild(Videos) : pb_ObjectUtility.AddChild(Videos);
                         break;
 
                     case LoadPanel.Pictures:
-                        b = global ? pb_ObjectUtility.AddChild(Pictures) : pb_ObjectUtility.AddChild(Pictures);
+                        buttonGo = global ? pb_ObjectUtility.AddChild(Pictures) : pb_ObjectUtility.AddChild(Pictures);
                         break;
 
                     case LoadPanel.Sounds:
-                        b = global ? pb_ObjectUtility.AddChild(Sounds) : pb_ObjectUtility.AddChild(Sounds);
+                        buttonGo = global ? pb_ObjectUtility.AddChild(Sounds) : pb_ObjectUtility.AddChild(Sounds);
                         break;
 
                     case LoadPanel.Helps:
-                        b = global ? pb_ObjectUtility.AddChild(Helps) : pb_ObjectUtility.AddChild(Helps);
+                        buttonGo = global ? pb_ObjectUtility.AddChild(Helps) : pb_ObjectUtility.AddChild(Helps);
                         break;
 
                     case LoadPanel.Scripts:
-                        b = global ? pb_ObjectUtility.AddChild(Scripts) : pb_ObjectUtility.AddChild(Scripts);
+                        buttonGo = global ? pb_ObjectUtility.AddChild(Scripts) : pb_ObjectUtility.AddChild(Scripts);
                         break;
 
                     default:
-                        b = global ? pb_ObjectUtility.AddChild(Unknown) : pb_ObjectUtility.AddChild(Unknown);
+                        buttonGo = global ? pb_ObjectUtility.AddChild(Unknown) : pb_ObjectUtility.AddChild(Unknown);
                         break;
                 }
 
-                pb_PrefabBrowserItemButton button = b.AddComponent<pb_PrefabBrowserItemButton>();
+                pb_PrefabBrowserItemButton button = buttonGo.AddComponent<pb_PrefabBrowserItemButton>();
                 button.asset = keyPair.Key;
                 if (global)
                 {
@@ -536,7 +536,7 @@ namespace GILES.Interface
                     textFormatting(button, badge.GetComponentInChildren<Text>(), keyPair.Key.name);
                 }
 
-                b.AddComponent<Mask>();
+                buttonGo.AddComponent<Mask>();
                 iteration++;
             }
         }
@@ -634,40 +634,40 @@ namespace GILES.Interface
                     if (keyPair.Key == null)
                         continue;
 
-                    GameObject b = null;
+                    GameObject buttonGo = null;
 
                     switch (keyPair.Value)
                     {
                         case LoadPanel.Models:
-                            b = pb_ObjectUtility.AddChild(Models);
+                            buttonGo = pb_ObjectUtility.AddChild(Models);
                             break;
 
                         case LoadPanel.Videos:
-                            b = pb_ObjectUtility.AddChild(Videos);
+                            buttonGo = pb_ObjectUtility.AddChild(Videos);
                             break;
 
                         case LoadPanel.Pictures:
-                            b = pb_ObjectUtility.AddChild(Pictures);
+                            buttonGo = pb_ObjectUtility.AddChild(Pictures);
                             break;
 
                         case LoadPanel.Sounds:
-                            b = pb_ObjectUtility.AddChild(Sounds);
+                            buttonGo = pb_ObjectUtility.AddChild(Sounds);
                             break;
 
                         case LoadPanel.Helps:
-                            b = pb_ObjectUtility.AddChild(Helps);
+                            buttonGo = pb_ObjectUtility.AddChild(Helps);
                             break;
 
                         case LoadPanel.Scripts:
-                            b = pb_ObjectUtility.AddChild(Scripts);
+                            buttonGo = pb_ObjectUtility.AddChild(Scripts);
                             break;
 
                         default:
-                            b = pb_ObjectUtility.AddChild(Unknown);
+                            buttonGo = pb_ObjectUtility.AddChild(Unknown);
                             break;
                     }
 
-                    pb_PrefabBrowserItemButton button = b.AddComponent<pb_PrefabBrowserItemButton>();
+                    pb_PrefabBrowserItemButton button = buttonGo.AddComponent<pb_PrefabBrowserItemButton>();
                     button.asset = keyPair.Key;
 
                     // Only uploads have a path; resources get none.
@@ -688,7 +688,7 @@ namespace GILES.Interface
                         textFormatting(button, badge.GetComponentInChildren<Text>(), keyPair.Key.name);
                     }
 
-                    b.AddComponent<Mask>();
+                    buttonGo.AddComponent<Mask>();
                     iteration++;
                 }
             }
@@ -706,40 +706,40 @@ namespace GILES.Interface
                         continue;
                     }
 
-                    GameObject b = null;
+                    GameObject buttonGo = null;
 
                     switch (keyPair.Value)
                     {
                         case LoadPanel.Models:
-                            b = pb_ObjectUtility.AddChild(Models);
+                            buttonGo = pb_ObjectUtility.AddChild(Models);
                             break;
 
                         case LoadPanel.Videos:
-                            b = pb_ObjectUtility.AddChild(Videos);
+                            buttonGo = pb_ObjectUtility.AddChild(Videos);
                             break;
 
                         case LoadPanel.Pictures:
-                            b = pb_ObjectUtility.AddChild(Pictures);
+                            buttonGo = pb_ObjectUtility.AddChild(Pictures);
                             break;
 
                         case LoadPanel.Sounds:
-                            b = pb_ObjectUtility.AddChild(Sounds);
+                            buttonGo = pb_ObjectUtility.AddChild(Sounds);
                             break;
 
                         case LoadPanel.Helps:
-                            b = pb_ObjectUtility.AddChild(Helps);
+                            buttonGo = pb_ObjectUtility.AddChild(Helps);
                             break;
 
                         case LoadPanel.Scripts:
-                            b = pb_ObjectUtility.AddChild(Scripts);
+                            buttonGo = pb_ObjectUtility.AddChild(Scripts);
                             break;
 
                         default:
-                            b = pb_ObjectUtility.AddChild(Unknown);
+                            buttonGo = pb_ObjectUtility.AddChild(Unknown);
                             break;
                     }
 
-                    pb_PrefabBrowserItemButton button = b.AddComponent<pb_PrefabBrowserItemButton>();
+                    pb_PrefabBrowserItemButton button = buttonGo.AddComponent<pb_PrefabBrowserItemButton>();
                     button.asset = keyPair.Key;
 
                     button.fullFilePath = uploadedModels.Keys.ToList().IndexOf(keyPair.Key) is int l && l >= 0 ? filePaths[l] : "";
@@ -761,7 +761,7 @@ namespace GILES.Interface
                         textFormatting(button, badge.GetComponentInChildren<Text>(), keyPair.Key.name);
                     }
 
-                    b.AddComponent<Mask>();
+                    buttonGo.AddComponent<Mask>();
                     iteration++;
                 }
             }
@@ -790,46 +790,46 @@ namespace GILES.Interface
 
             foreach (KeyValuePair<GameObject, LoadPanel> keyPair in prefabs)
             {
-                GameObject b = null;
+                GameObject buttonGo = null;
 
                 switch (keyPair.Value)
                 {
                     case LoadPanel.Models:
-                        b = pb_ObjectUtility.AddChild(Models);
+                        buttonGo = pb_ObjectUtility.AddChild(Models);
                         break;
 
                     case LoadPanel.Videos:
-                        b = pb_ObjectUtility.AddChild(Videos);
+                        buttonGo = pb_ObjectUtility.AddChild(Videos);
                         break;
 
                     case LoadPanel.Pictures:
-                        b = pb_ObjectUtility.AddChild(Pictures);
+                        buttonGo = pb_ObjectUtility.AddChild(Pictures);
                         break;
 
                     case LoadPanel.Sounds:
-                        b = pb_ObjectUtility.AddChild(Sounds);
+                        buttonGo = pb_ObjectUtility.AddChild(Sounds);
                         break;
 
                     case LoadPanel.Helps:
-                        b = pb_ObjectUtility.AddChild(Helps);
+                        buttonGo = pb_ObjectUtility.AddChild(Helps);
                         break;
 
                     case LoadPanel.Scripts:
-                        b = pb_ObjectUtility.AddChild(Scripts);
+                        buttonGo = pb_ObjectUtility.AddChild(Scripts);
                         break;
 
                     default:
-                        b = pb_ObjectUtility.AddChild(Unknown);
+                        buttonGo = pb_ObjectUtility.AddChild(Unknown);
                         break;
                 }
 
-                pb_PrefabBrowserItemButton button = b.AddComponent<pb_PrefabBrowserItemButton>();
+                pb_PrefabBrowserItemButton button = buttonGo.AddComponent<pb_PrefabBrowserItemButton>();
                 button.asset = keyPair.Key;
                 button.Initialize(false);
                 button.onClick.AddListener(pb_Hierarchy.instance.RebuildInspector);
                 Instantiate(PrefabBrowserDeleteButton, button.transform);
 
-                b.AddComponent<Mask>();
+                buttonGo.AddComponent<Mask>();
             }
         }
 

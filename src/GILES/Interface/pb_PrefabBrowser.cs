@@ -328,9 +328,9 @@ namespace GILES.Interface
 
             foreach (string file in filesPath)
             {
-                foreach (string fileNames in files)
+                foreach (string fileName in files)
                 {
-                    if (file.EndsWith(fileNames))
+                    if (file.EndsWith(fileName))
                     {
                         outputList.Add(file);
                         break;
@@ -355,11 +355,11 @@ namespace GILES.Interface
         /// One-shot gate. The panel is rebuilt exactly once, on the first frame where neither
         /// loading flag is set. Later rebuilds must be requested through ReloadAll.
         /// </summary>
-        bool flag = true;
+        bool reloadPending = true;
 
         void Update()
         {
-            if (!flag)
+            if (!reloadPending)
             {
                 return;
             }
@@ -369,7 +369,7 @@ namespace GILES.Interface
                 return;
             }
 
-            flag = false;
+            reloadPending = false;
             ReloadAll();
         }
 

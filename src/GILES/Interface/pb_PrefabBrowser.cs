@@ -234,7 +234,7 @@ namespace GILES.Interface
                     // outputList2 too.
                     List<string> fullList = outputList2;
                     fullList.AddRange(outputList);
-                    fullList.AddRange(outputList3);;
+                    fullList.AddRange(outputList3);
                     // Distinct drops paths that appear in more than one of the three lists.
                     // Otherwise the same file would be loaded twice.
                     StartCoroutine(FindObjectOfType<FileDragAndDrop>().ThreadedLoad(fullList.Distinct<string>().ToList(), false));
@@ -945,17 +945,17 @@ namespace GILES.Interface
             }
             else
             {
-                foreach (object o in Models.transform)
-                    Destroy(((Transform)o).gameObject);
+                foreach (Transform t in Models.transform)
+                    Destroy(t.gameObject);
 
-                foreach (object o in Pictures.transform)
-                    Destroy(((Transform)o).gameObject);
+                foreach (Transform t in Pictures.transform)
+                    Destroy(t.gameObject);
 
-                foreach (object o in Sounds.transform)
-                    Destroy(((Transform)o).gameObject);
+                foreach (Transform t in Sounds.transform)
+                    Destroy(t.gameObject);
 
-                foreach (object o in Videos.transform)
-                    Destroy(((Transform)o).gameObject);
+                foreach (Transform t in Videos.transform)
+                    Destroy(t.gameObject);
 
                 foreach (Transform t in Helps.transform)
                 {
@@ -967,11 +967,11 @@ namespace GILES.Interface
                     Destroy(t.gameObject);
                 }
 
-                foreach (object o in Scripts.transform)
-                    Destroy(((Transform)o).gameObject);
+                foreach (Transform t in Scripts.transform)
+                    Destroy(t.gameObject);
 
-                foreach (object o in Unknown.transform)
-                    Destroy(((Transform)o).gameObject);
+                foreach (Transform t in Unknown.transform)
+                    Destroy(t.gameObject);
             }
         }
 

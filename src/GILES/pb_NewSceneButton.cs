@@ -16,12 +16,12 @@ namespace GILES
 		/// </summary>
 		public void OpenNewScene()
 		{
-			pb_MonoBehaviourSingleton<HashingManager>.instance.ClearHashTable();
-			pb_MonoBehaviourSingleton<pb_Scene>.instance.Clear();
+			HashingManager.instance.ClearHashTable();
+			pb_Scene.instance.Clear();
 
-			pb_MonoBehaviourSingleton<Interface.pb_Hierarchy>.instance.RebuildInspector();
+			Interface.pb_Hierarchy.instance.RebuildInspector();
 			Controller.Instance.ClearAll();
-			pb_MonoBehaviourSingleton<PanoramaManager>.instance.ClearImage();
+			PanoramaManager.instance.ClearImage();
 		}
 	}
 }

@@ -36,7 +36,7 @@ namespace GILES
 			Destroy(GameObject.Find("[ChaperoneInfo]"));
 			Destroy(GameObject.Find("pb_AssetBundles Singleton"));
 			Destroy(GameObject.Find("Player"));
-			pb_MonoBehaviourSingleton<HashingManager>.instance.ClearHashTable();
+			HashingManager.instance.ClearHashTable();
 			SceneManager.LoadScene(scene);
 		}
 	}

@@ -21,15 +21,15 @@ namespace GILES
 
 			// Both stack events refresh the button, because a change to the undo stack can also
 			// change what is redoable.
-			if(pb_ScriptableObjectSingleton<Undo>.instance.undoStackModified != null)
-				pb_ScriptableObjectSingleton<Undo>.instance.undoStackModified += RedoStackModified;
+			if(Undo.instance.undoStackModified != null)
+				Undo.instance.undoStackModified += RedoStackModified;
 			else
-				pb_ScriptableObjectSingleton<Undo>.instance.undoStackModified = RedoStackModified;
+				Undo.instance.undoStackModified = RedoStackModified;
 
-			if(pb_ScriptableObjectSingleton<Undo>.instance.redoStackModified != null)
-				pb_ScriptableObjectSingleton<Undo>.instance.redoStackModified += RedoStackModified;
+			if(Undo.instance.redoStackModified != null)
+				Undo.instance.redoStackModified += RedoStackModified;
 			else
-				pb_ScriptableObjectSingleton<Undo>.instance.redoStackModified = RedoStackModified;
+				Undo.instance.redoStackModified = RedoStackModified;
 
 			// Loading or clearing a level disables redo whatever the stacks hold.
 			pb_Scene.AddOnLevelLoadedListener(delegate() { interactable = false; });

@@ -46,8 +46,8 @@ namespace GILES
 
 		public void Save(string path)
 		{
-			pb_MonoBehaviourSingleton<LoadingManager>.instance.SetLoading();
-			pb_MonoBehaviourSingleton<LoadingManager>.instance.ShowWindow();
+			LoadingManager.instance.SetLoading();
+			LoadingManager.instance.ShowWindow();
 			// One line each: the dropdown index, the four toggles as True or False, then question,
 			// answers A to D and timeout. The text fields are Base64 of UTF-8 so user newlines
 			// cannot shift lines, e.g. "Yes" is stored as "WWVz".
@@ -75,7 +75,7 @@ namespace GILES
 			if (!pb_FileUtility.IsValidPath(fileName, ".qiz"))
 			{
 				Debug.LogWarning(fileName + " is not a valid path.");
-				pb_MonoBehaviourSingleton<LoadingManager>.instance.HideWindow(false);
+				LoadingManager.instance.HideWindow(false);
 				return;
 			}
 
@@ -84,7 +84,7 @@ namespace GILES
 			// Hands the written file to the drag-and-drop handler as a dropped file, with
 			// backslash separators and a (-1,-1) point.
 			FileDragAndDrop.instance.OnFiles(new List<string> { path.Replace('/', '\\') }, new POINT { x=-1, y = -1 });
-			pb_MonoBehaviourSingleton<LoadingManager>.instance.HideWindow(false);
+			LoadingManager.instance.HideWindow(false);
 			// Every quiz action refills its dropdown so the new file can be picked.
 			QuizAction[] quizzes = GameObject.FindObjectsOfType<QuizAction>();
 			foreach (QuizAction quiz in quizzes)

@@ -49,14 +49,14 @@ namespace GILES
 			// checked and written file is the sanitized name, not the raw path.
 			if (File.Exists(fileName))
             {
-				pb_MonoBehaviourSingleton<YesNoPopupManager>.instance.ShowPopup("FILE_EXISTS", "FILE_OVERWRITE_CONFIRM");
-				pb_MonoBehaviourSingleton<YesNoPopupManager>.instance.InvokeOnYes(delegate ()
+				YesNoPopupManager.instance.ShowPopup("FILE_EXISTS", "FILE_OVERWRITE_CONFIRM");
+				YesNoPopupManager.instance.InvokeOnYes(delegate ()
 				{
 					StartCoroutine(RealSave(fileName));
 				});
-				pb_MonoBehaviourSingleton<YesNoPopupManager>.instance.InvokeOnNo(delegate ()
+				YesNoPopupManager.instance.InvokeOnNo(delegate ()
 				{
-					pb_MonoBehaviourSingleton<PopupManager>.instance.ShowPopup("SAVE_CANCELED", "FILE_NOT_SAVED");
+					PopupManager.instance.ShowPopup("SAVE_CANCELED", "FILE_NOT_SAVED");
 				});
 			} else
             {
@@ -89,8 +89,8 @@ namespace GILES
 			// only logged, not saved.
 			if (sa || fileName.EndsWith("env")) //env has no StartAction so don't bother
 			{
-				pb_MonoBehaviourSingleton<LoadingManager>.instance.SetLoading();
-				pb_MonoBehaviourSingleton<LoadingManager>.instance.ShowWindow();
+				LoadingManager.instance.SetLoading();
+				LoadingManager.instance.ShowWindow();
 				if (sa)
 				{
 					// Restarts from the start action, and the level is saved only once
@@ -102,8 +102,8 @@ namespace GILES
 				}
 
 				pb_FileUtility.SaveFile(fileName, pb_Scene.SaveLevel());
-				pb_MonoBehaviourSingleton<LoadingManager>.instance.HideWindow(false);
-				pb_MonoBehaviourSingleton<PopupManager>.instance.ShowPopup("SAVED", "SAVED");
+				LoadingManager.instance.HideWindow(false);
+				PopupManager.instance.ShowPopup("SAVED", "SAVED");
 			}
 		}
 	}

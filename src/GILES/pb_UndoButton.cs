@@ -10,7 +10,7 @@ namespace GILES
 			base.Start();
 
 			// Every stack change raises both events, so one of them is enough here.
-			pb_ScriptableObjectSingleton<Undo>.instance.undoStackModified += UndoStackModified;
+			Undo.instance.undoStackModified += UndoStackModified;
 
 			pb_Scene.AddOnLevelLoadedListener(delegate() { interactable = false; });
 			pb_Scene.AddOnLevelClearedListener(delegate() { interactable = false; });

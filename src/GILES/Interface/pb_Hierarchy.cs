@@ -114,9 +114,9 @@ namespace GILES.Interface
         /// others. Ancestors of highlighted entries are activated, so highlights are never left
         /// hidden.
         /// </summary>
-        private void HighlightSelected(Transform p, List<GameObject> selection)
+        private void HighlightSelected(Transform panel, List<GameObject> selection)
         {
-            foreach (Transform child in p.transform)
+            foreach (Transform child in panel.transform)
             {
                 if (child.GetComponent<ReferenceSaver>())
                 {

@@ -38,7 +38,7 @@ namespace GILES
 			pb_Selection.Clear();
 		}
 
-		void OnSelectionChanged(System.Collections.Generic.IEnumerable<GameObject> go)
+		void OnSelectionChanged(System.Collections.Generic.IEnumerable<GameObject> selection)
 		{
 			interactable = pb_Selection.activeGameObject != null;
 		}

@@ -99,10 +99,10 @@ namespace GILES.Interface
 		{
 			foreach (GameObject go in pb_Selection.gameObjects)
 			{
-				GILES.OffsetHolder sm = go.GetComponent<GILES.OffsetHolder>();
-				if (sm != null)
+				GILES.OffsetHolder holder = go.GetComponent<GILES.OffsetHolder>();
+				if (holder != null)
 				{
-					sm.Offset = (Vector3)value;
+					holder.Offset = (Vector3)value;
 				}
 			}
 			// Notifies selection listeners that the selected objects changed outside the selection
@@ -115,10 +115,10 @@ namespace GILES.Interface
 		{
 			foreach (GameObject go in pb_Selection.gameObjects)
 			{
-				GILES.OffsetHolder sm = go.GetComponent<GILES.OffsetHolder>();
-				if (sm != null)
+				GILES.OffsetHolder holder = go.GetComponent<GILES.OffsetHolder>();
+				if (holder != null)
 				{
-					sm.Rotation = (Vector3)value;
+					holder.Rotation = (Vector3)value;
 				}
 			}
 			pb_Selection.OnExternalUpdate();
@@ -129,10 +129,10 @@ namespace GILES.Interface
 		{
 			foreach (GameObject go in pb_Selection.gameObjects)
 			{
-				GILES.OffsetHolder sm = go.GetComponent<GILES.OffsetHolder>();
-				if (sm != null)
+				GILES.OffsetHolder holder = go.GetComponent<GILES.OffsetHolder>();
+				if (holder != null)
 				{
-					sm.LeftOffset = (Vector3)value;
+					holder.LeftOffset = (Vector3)value;
 				}
 			}
 			pb_Selection.OnExternalUpdate();
@@ -143,10 +143,10 @@ namespace GILES.Interface
 		{
 			foreach (GameObject go in pb_Selection.gameObjects)
 			{
-				GILES.OffsetHolder sm = go.GetComponent<GILES.OffsetHolder>();
-				if (sm != null)
+				GILES.OffsetHolder holder = go.GetComponent<GILES.OffsetHolder>();
+				if (holder != null)
 				{
-					sm.LeftRotation = (Vector3)value;
+					holder.LeftRotation = (Vector3)value;
 				}
 			}
 			pb_Selection.OnExternalUpdate();

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using SystemIoDirectory = System.IO.Directory;
+using System.IO;
 
 namespace GILES.Interface
 {
@@ -116,7 +116,7 @@ namespace GILES.Interface
 
         bool ValidDir(string dir)
         {
-            return !string.IsNullOrEmpty(dir) && SystemIoDirectory.Exists(dir);
+            return !string.IsNullOrEmpty(dir) && Directory.Exists(dir);
         }
 
         public void SetFile(string path)

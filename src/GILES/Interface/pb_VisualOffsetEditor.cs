@@ -68,7 +68,7 @@ public class pb_VisualOffsetEditor : pb_ComponentEditor
         //button image:
         buttonImg.sprite = GameObject.Find("SaveButton").GetComponent<Image>().sprite;
         buttonImg.type = Image.Type.Sliced;
-        buttonImg.color = new Color(255, 255, 255, 0.15686274510980000000f);
+        buttonImg.color = new Color(255, 255, 255, 40/255f);
 
         //button group parent:
         menuItemGo.transform.SetParent(horizontalParent.transform);
@@ -102,7 +102,7 @@ public class pb_VisualOffsetEditor : pb_ComponentEditor
         //button image:
         buttonImg2.sprite = GameObject.Find("SaveButton").GetComponent<Image>().sprite;
         buttonImg2.type = Image.Type.Sliced;
-        buttonImg2.color = new Color(255, 255, 255, 0.15686274510980000000f);
+        buttonImg2.color = new Color(255, 255, 255, 40/255f);
 
         //button group parent:
         menuItemGo2.transform.SetParent(horizontalParent.transform);

@@ -25,11 +25,11 @@ public class TextEditorHelper : MonoBehaviour
     /// </summary>
     public void BUTTON_Bold()
     {
-        int startStington = inField.selectionStringAnchorPosition;
-        int startInputField = inField.stringPosition;
+        int anchor = inField.selectionStringAnchorPosition;
+        int caret = inField.stringPosition;
         // Anchor and caret may be in either order, so sort them into start ≤ end.
-        int start = startStington < startInputField ? startStington : startInputField;
-        int end = startStington > startInputField ? startStington : startInputField;
+        int start = anchor < caret ? anchor : caret;
+        int end = anchor > caret ? anchor : caret;
         // Empty selection does nothing.
         if (start == end) return;
         string valueCut = inField.text;
@@ -115,10 +115,10 @@ public class TextEditorHelper : MonoBehaviour
     /// </summary>
     public void BUTTON_Italic()
     {
-        int startStington = inField.selectionStringAnchorPosition;
-        int startInputField = inField.stringPosition;
-        int start = startStington < startInputField ? startStington : startInputField;
-        int end = startStington > startInputField ? startStington : startInputField;
+        int anchor = inField.selectionStringAnchorPosition;
+        int caret = inField.stringPosition;
+        int start = anchor < caret ? anchor : caret;
+        int end = anchor > caret ? anchor : caret;
         if (start == end) return;
         string valueCut = inField.text;
         string whole = inField.text;
@@ -189,10 +189,10 @@ public class TextEditorHelper : MonoBehaviour
     /// </summary>
     public void BUTTON_Underline()
     {
-        int startStington = inField.selectionStringAnchorPosition;
-        int startInputField = inField.stringPosition;
-        int start = startStington < startInputField ? startStington : startInputField;
-        int end = startStington > startInputField ? startStington : startInputField;
+        int anchor = inField.selectionStringAnchorPosition;
+        int caret = inField.stringPosition;
+        int start = anchor < caret ? anchor : caret;
+        int end = anchor > caret ? anchor : caret;
         if (start == end) return;
         string valueCut = inField.text;
         string whole = inField.text;

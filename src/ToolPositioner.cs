@@ -26,8 +26,7 @@ public class ToolPositioner : MonoBehaviour
 		{
 			instance = this;
 		}
-		GameObject[] array = tools;
-		foreach (GameObject obj in array)
+		foreach (GameObject obj in tools)
 		{
 			obj.SetActive(false);
 		}
@@ -39,8 +38,7 @@ public class ToolPositioner : MonoBehaviour
 		{
 			instance = this;
 		}
-		GameObject[] array = tools;
-		foreach (GameObject obj in array)
+		foreach (GameObject obj in tools)
 		{
 			obj.SetActive(false);
 		}
@@ -63,21 +61,19 @@ public class ToolPositioner : MonoBehaviour
 	/// </summary>
 	public GameObject GetToolByName(string tool)
 	{
-		GameObject[] array = tools;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject listed in tools)
 		{
-			if (gameObject.name == tool)
+			if (listed.name == tool)
 			{
-				return gameObject;
+				return listed;
 			}
 		}
 		
-		array = genericTools.Values.ToArray();
-		foreach (GameObject gameObject in array)
+		foreach (GameObject generic in genericTools.Values.ToArray())
 		{
-			if (gameObject.name == tool)
+			if (generic.name == tool)
 			{
-				return gameObject;
+				return generic;
 			}
 		}
 		return null;
@@ -85,8 +81,7 @@ public class ToolPositioner : MonoBehaviour
 
 	public GameObject GetToolBlue(GameObject tool)
 	{
-		CollisionEvents[] componentsInChildren = ToolParent.GetComponentsInChildren<CollisionEvents>(true);
-		foreach (CollisionEvents collisionEvents in componentsInChildren)
+		foreach (CollisionEvents collisionEvents in ToolParent.GetComponentsInChildren<CollisionEvents>(true))
 		{
 			// Matches by substring, so a name that contains another tool's name can return the
 			// wrong ghost.
@@ -168,25 +163,24 @@ public class ToolPositioner : MonoBehaviour
 	/// </summary>
 	private void RecursiveBlueJob(Transform parent)
 	{
-		MeshRenderer component = parent.GetComponent<MeshRenderer>();
-		Collider component2 = parent.GetComponent<Collider>();
-		if (component)
+		MeshRenderer meshRenderer = parent.GetComponent<MeshRenderer>();
+		Collider collider = parent.GetComponent<Collider>();
+		if (meshRenderer)
 		{
-			Material[] materials = component.materials;
-			int num = materials.Length;
-			for (int i = 0; i < num; i++)
+			Material[] materials = meshRenderer.materials;
+			for (int i = 0; i < materials.Length; i++)
 			{
 				materials[i] = RimLight;
 			}
-			component.materials = materials;
+			meshRenderer.materials = materials;
 		}
-		if (component2)
+		if (collider)
 		{
-			Destroy(component2);
+			Destroy(collider);
 		}
-		foreach (Transform item in parent)
+		foreach (Transform child in parent)
 		{
-			RecursiveBlueJob(item);
+			RecursiveBlueJob(child);
 		}
 	}
 }

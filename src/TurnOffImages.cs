@@ -14,10 +14,10 @@ public class TurnOffImages : MonoBehaviour
 	[Button()]
 	public void TurnOff()
 	{
-		Graphic[] componentsInChildren = GetComponentsInChildren<Graphic>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		Graphic[] graphics = GetComponentsInChildren<Graphic>();
+		for (int i = 0; i < graphics.Length; i++)
 		{
-			(componentsInChildren[i]).enabled = false;
+			graphics[i].enabled = false;
 		}
 	}
 }

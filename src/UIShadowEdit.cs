@@ -5,10 +5,10 @@ using UnityEngine.UI;
 [RequireComponent(typeof(Shadow))]
 public class UIShadowEdit : MonoBehaviour
 {
-    private Shadow sw;
+    private Shadow shadow;
     void Start()
     {
-        sw = GetComponent<Shadow>();
+        shadow = GetComponent<Shadow>();
     }
     /// <summary>
     /// Expects "x;y", e.g. "2;-2" sets offset (2, -2); fewer than two parts throws.
@@ -16,12 +16,12 @@ public class UIShadowEdit : MonoBehaviour
     public void SetShadowEffect(string value)
     {
         var vals = value.Split(';');
-        sw.effectDistance = new Vector2((vals[0]).StoF(), (vals[1].StoF()));
+        shadow.effectDistance = new Vector2(vals[0].StoF(), vals[1].StoF());
     }
     public void ToggleShadow()
     {
         // Flips the shadow between lower-right (1, -1) and upper-left (-1, 1) based on the sign of
         // x.
-        sw.effectDistance = sw.effectDistance.x > 0 ? new Vector2(-1, 1) : new Vector2(1, -1);
+        shadow.effectDistance = shadow.effectDistance.x > 0 ? new Vector2(-1, 1) : new Vector2(1, -1);
     }
 }

@@ -64,18 +64,18 @@ public class ScrollScaler : MonoBehaviour
         var raycastResults = GetEventSystemRaycastResults();
 
         // determine if any are for scaler window, aka is pointer not over any window allowing scaler to check for events
-        bool exitFlag = false;
+        bool overScaler = false;
         foreach (var r in raycastResults)
         {
             // Zoom only when this canvas itself is under the pointer, not just some other UI
             // element.
             if (r.gameObject == gameObject)
             {
-                exitFlag = true;
+                overScaler = true;
                 break;
             }
         }
-        if (!exitFlag) { return; }
+        if (!overScaler) { return; }
         
         if (Input.mouseScrollDelta.y > 0 && transform.localScale.x < maxZoom)
         {

@@ -7,11 +7,11 @@ using UnityEngine.UI;
 /// </summary>
 public class OnDraggedQuizPicture: MonoBehaviour
 {
-    private InputField _if;
+    private InputField inputField;
 
     private void Start()
     {
-        _if = GetComponent<InputField>();
+        inputField = GetComponent<InputField>();
     }
 
     void OnSimpleDragAndDropEvent(DragAndDropCell.DropEventDescriptor desc)
@@ -20,7 +20,7 @@ public class OnDraggedQuizPicture: MonoBehaviour
         {
             // The name is read from a button on the item itself, while the image check looks in
             // its children too.
-            _if.text = desc.item.GetComponent<GILES.Interface.pb_PrefabBrowserItemButton>().asset.name;
+            inputField.text = desc.item.GetComponent<GILES.Interface.pb_PrefabBrowserItemButton>().asset.name;
         }
 
         desc.permission = false;

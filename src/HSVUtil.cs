@@ -63,7 +63,7 @@ public static class HSVUtil
     {
       H = 360 - delta,
       S = s,
-      V = v / (double)255
+      V = v / 255
     };
   }
 

@@ -261,16 +261,16 @@ public class FileDragAndDrop : MonoBehaviour
     /// </summary>
     private static GameObject HelpObject(string fileName, string text)
     {
-        string[] c = text.Split(':');
+        string[] values = text.Split(':');
         GameObject help = new GameObject(fileName);
         TextMeshPro tm = help.AddComponent<TextMeshPro>();
-        tm.color = new Color(Convert.ToSingle(c[0]), Convert.ToSingle(c[1]), Convert.ToSingle(c[2]), Convert.ToSingle(c[3]));
+        tm.color = new Color(Convert.ToSingle(values[0]), Convert.ToSingle(values[1]), Convert.ToSingle(values[2]), Convert.ToSingle(values[3]));
         tm.text = text.Remove(0, text.IndexOf("\n") + 1);
         tm.autoSizeTextContainer = true;
 
         GameObject background = new GameObject("BG");
         background.transform.SetParent(help.transform, false);
-        background.AddComponent<Image>().color = new Color(Convert.ToSingle(c[4]), Convert.ToSingle(c[5]), Convert.ToSingle(c[6]), Convert.ToSingle(c[7]));
+        background.AddComponent<Image>().color = new Color(Convert.ToSingle(values[4]), Convert.ToSingle(values[5]), Convert.ToSingle(values[6]), Convert.ToSingle(values[7]));
         help.transform.localScale = Vector3.one * 0.02f;
         return help;
     }

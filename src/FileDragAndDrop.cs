@@ -290,10 +290,10 @@ public class FileDragAndDrop : MonoBehaviour
         Vector3[] vertices = mesh.vertices;
         foreach (string line in edits.Split('\n'))
         {
-            string[] v = line.Split(';');
-            if (v.Length < 4)
+            string[] parts = line.Split(';');
+            if (parts.Length < 4)
                 continue;
-            vertices[int.Parse(v[0])] = new Vector3(float.Parse(v[1]), float.Parse(v[2]), float.Parse(v[3]));
+            vertices[int.Parse(parts[0])] = new Vector3(float.Parse(parts[1]), float.Parse(parts[2]), float.Parse(parts[3]));
         }
         mesh.vertices = vertices;
     }

@@ -153,12 +153,12 @@ namespace UnityEngine
         /// bases' constructors still run.</summary>
         static Component New(Type type)
         {
-            const System.Reflection.BindingFlags all = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
-            if (type.GetConstructor(all, null, Type.EmptyTypes, null) != null) return (Component)Activator.CreateInstance(type, true);
+            const System.Reflection.BindingFlags anyAccess = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+            if (type.GetConstructor(anyAccess, null, Type.EmptyTypes, null) != null) return (Component)Activator.CreateInstance(type, true);
             object c = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
             Type b = type.BaseType;
-            while (b.GetConstructor(all, null, Type.EmptyTypes, null) == null) b = b.BaseType;
-            b.GetConstructor(all, null, Type.EmptyTypes, null).Invoke(c, null);
+            while (b.GetConstructor(anyAccess, null, Type.EmptyTypes, null) == null) b = b.BaseType;
+            b.GetConstructor(anyAccess, null, Type.EmptyTypes, null).Invoke(c, null);
             return (Component)c;
         }
 
